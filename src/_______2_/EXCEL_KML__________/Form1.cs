@@ -1,0 +1,661 @@
+using System;
+using System.Windows.Forms;
+using System.Collections;
+using System.Management;
+using ICSharpCode.SharpZipLib.Zip;
+using HSL.InstrCommunication;
+using GMap.NET;
+using GMap.NET.MapProviders;
+using GMap.NET.WindowsForms;
+using GMap.NET.WindowsForms.Markers;
+using GMap.NET.WindowsForms.ToolTips;
+using System.IO.IsolatedStorage;
+using Win32;
+
+using NSrtm.Core;
+using 大地坐标解算基站扇区坐标生成2014._4._12;//转换内核文件中的空间参考系
+using EXCEL转KML高级模式通用版改版;
+
+
+namespace EXCEL转KML高级模式通用版本改版
+{
+    public partial class Form1: Form
+    {
+       public int TablehasLonStart;
+      public int LonLatStartRow;
+      public int LongitudeColumn;
+      public int LatitudeColumn;
+      public int NormalIconColor;
+      public int NormalIconScal;
+      public int HighlightIconColor;
+      public int HighlightLabelColor;
+      public int NormalIconHref;
+      public int HighlightIconHref;
+      public int NormalLabelScal;
+      public int HighlightIconScale;
+      public int NormalLabelColor;
+      public int HighlightLabelScale;
+      public  int LonLatColumn;
+      private string description;
+      private string kmldata;
+      private int aa;
+      public  const string cadathead= "<![CDATA[";
+      public const string conplacemarkname = "<Placemark><name>";
+      public const string condescriptiontxt="</name><description>";
+      public const string advertisement = "软件作者：示例软件工作室，官方网站：http://www.sample-gis.example/  示例地理信息系统,QQ群：示例软件1（群号：000000000）（群号：000000001）（群号：000000002）";
+      public string linecolcet;
+
+      public string linestyletxt;
+      public string linestyleurl;
+      //这就是线条样式
+      public int NormalLineColor;
+      public int NormalLineScale;
+      public int HighlightLineColor;
+      public int HighlightLineScale;
+      public int LineHight;
+      public int LineHightMode;
+      public string NormalLineColord;
+      public string NormalLineScaled;
+      public string HighlightLineColord;
+      public string HighlightLineScaled;
+      public string LineHightd;
+       public string LineHightd1;
+      public string LineHightModed;
+      public  const string desctiptionconid="</description><styleUrl>#";
+      public  const string conattiduemode="</styleUrl><LineString><tessellate>1</tessellate><altitudeMode>";
+      public  const string linemodend="</altitudeMode><coordinates>";
+      public  const string lineplaceend="</coordinates></LineString></Placemark>";
+      //以上就是创建线条kml文件的各种信息片段
+      public int endLongitudeColumn;
+      public int endLatitudeColumn;
+      public int r;
+
+    public System.Windows.Forms.DataGridView dataGridView1;
+    public System.Windows.Forms.Button button4;
+    public System.Windows.Forms.ComboBox NormalIconHrefcomboBox5;
+    public System.Windows.Forms.ComboBox NormalIconScalcomboBox6;
+    public System.Windows.Forms.ComboBox NormalIconColorcomboBox7;
+    public System.Windows.Forms.ComboBox NormalLabelScalcomboBox3;
+    public System.Windows.Forms.ComboBox NormalLabelColorcomboBox1;
+    public System.Windows.Forms.ComboBox HighlightIconHrefcomboBox4;
+    public System.Windows.Forms.ComboBox HighlightIconScalecomboBox8;
+    public System.Windows.Forms.ComboBox HighlightIconColorcomboBox9;
+    public System.Windows.Forms.ComboBox HighlightLabelScalecomboBox10;
+    public System.Windows.Forms.ComboBox HighlightLabelColorcomboBox11;
+
+
+
+
+
+    public System.Windows.Forms.ComboBox HightlightLineScalecomboBox14;
+    public System.Windows.Forms.ComboBox HighlightLineColorcomboBox15;
+    public System.Windows.Forms.ComboBox NormalLineScalecomboBox12;
+    public System.Windows.Forms.ComboBox NormalLineColorcomboBox13;
+    public System.Windows.Forms.ComboBox LineModecomboBox1;
+    public System.Windows.Forms.NumericUpDown LineHightNumbericUpdown;
+    public System.Windows.Forms.NumericUpDown HighlighLineScalnumericUpDown8;
+    public System.Windows.Forms.Button HighLightLineColorbutton9;
+    public System.Windows.Forms.NumericUpDown NormalLineScalnumericUpDown6;
+    public System.Windows.Forms.Button NormalLineColorButton8;
+    public System.Windows.Forms.CheckedListBox IconInnerImageColumns;
+    public System.Windows.Forms.CheckedListBox IconInnerTextColumns;
+    public System.Windows.Forms.CheckedListBox IconNameColumns;
+    public System.Windows.Forms.TextBox textBox6;
+    public System.Windows.Forms.TextBox textBox1;
+    public System.Windows.Forms.ComboBox LatitudeColumncomboBox1;
+    public System.Windows.Forms.ComboBox LongitudeColumncomboBox1;
+    public System.Windows.Forms.ComboBox LatitudeColumncomboBox2;
+    public System.Windows.Forms.ComboBox LongitudeColumncomboBox2;
+    public System.Windows.Forms.ComboBox comboBox1LonLatarray;
+    public System.Windows.Forms.ComboBox comboBoxLineHight;
+    public System.Windows.Forms.ComboBox comboBox1LineMode;
+    public System.Windows.Forms.TextBox textBox2;
+
+      //以下是手动设置部分
+      public System.Windows.Forms.ComboBox comboBoxPairStyletag;
+      public System.Windows.Forms.ComboBox comboBoxNormalStyrl;
+      public System.Windows.Forms.ComboBox comboBoxHightligtStyle;
+      public System.Windows.Forms.ComboBox comboBoxPairStyle;
+
+     public System.Windows.Forms.CheckBox checkBoxXmlStyle;  
+     
+    private System.Windows.Forms.RadioButton rb_dfmne;
+     private System.Windows.Forms.RadioButton rbDMSLikeDStyle;
+     private System.Windows.Forms.RadioButton rB_dmsStyle;
+      public System.Windows.Forms.CheckedListBox checkedListBox2;
+        public ArrayList pointnamearray;  //这是点名称所在数据集列的数组，默认情况下为所有列
+        public ArrayList pointdescriptionarray ; //这是描述信息所在的列，默认情况下为所有列
+        public ArrayList pointpicturearray ; //这是要显示图片的描述列，默认情况下为所有列
+      private 读取EXCEL.creatsimplepointarray cr = new 读取EXCEL.creatsimplepointarray();
+     private bool sameicon;
+     public bool isreg;//是否注册
+
+     public bool cantuse;
+     private bool isSameColumn;
+     private bool isSameRow;
+     private bool isinsamexls;
+     
+     public string createLineKmlWithoutXmlHeader2016616(Ionic.Zip.ZipFile z)
+      {
+          TablehasLonStart = Convert.ToInt32(this.textBox1.Text);
+          LonLatStartRow = Convert.ToInt32(this.textBox6.Text) - 1;
+          LongitudeColumn = this.LongitudeColumncomboBox1.SelectedIndex;
+          LatitudeColumn = this.LatitudeColumncomboBox1.SelectedIndex;
+          NormalIconColor = this.NormalIconColorcomboBox7.SelectedIndex;
+          NormalIconScal = this.NormalIconScalcomboBox6.SelectedIndex;
+          NormalIconHref = this.NormalIconHrefcomboBox5.SelectedIndex;
+          HighlightIconColor = this.HighlightIconColorcomboBox9.SelectedIndex;
+          HighlightIconScale = this.HighlightIconScalecomboBox8.SelectedIndex;
+          HighlightIconHref = this.HighlightIconHrefcomboBox4.SelectedIndex;
+          NormalLabelScal = this.NormalLabelScalcomboBox3.SelectedIndex;
+          NormalLabelColor = this.NormalLabelColorcomboBox1.SelectedIndex;
+          HighlightLabelScale = this.HighlightLabelScalecomboBox10.SelectedIndex;
+          HighlightLabelColor = this.HighlightLabelColorcomboBox11.SelectedIndex;
+
+          //以下为线条样式信息
+          NormalLineColor = this.NormalLineColorcomboBox13.SelectedIndex;
+          NormalLineScale = this.NormalLineScalecomboBox12.SelectedIndex;
+          HighlightLineColor = this.HighlightLineColorcomboBox15.SelectedIndex;
+          HighlightLineScale = this.HightlightLineScalecomboBox14.SelectedIndex;
+
+          //以下为批量数据的属性信息
+          pointnamearray.Clear();//清除所有
+          pointdescriptionarray.Clear();//清除所有
+          pointpicturearray.Clear();//清除所有
+          for (int i = 0; i < this.IconNameColumns.Items.Count; i++)
+          {
+              if (this.IconNameColumns.GetItemChecked(i))
+              {
+                  pointnamearray.Add(i.ToString());
+              }
+          }
+
+          for (int i = 0; i < this.IconInnerTextColumns.Items.Count; i++)
+          {
+              if (this.IconInnerTextColumns.GetItemChecked(i))
+              {
+                  pointdescriptionarray.Add(i.ToString());
+              }
+          }
+
+          for (int i = 0; i < this.IconInnerImageColumns.Items.Count; i++)
+          {
+              if (this.IconInnerImageColumns.GetItemChecked(i))
+              {
+                  pointpicturearray.Add(i.ToString());
+              }
+          }
+
+
+
+          kmldata = "";
+          linecolcet = "";
+          linestyletxt="";
+          string descriptiont;
+          descriptiont = "";
+
+          if (!isreg)
+          {
+              descriptiont += advertisement;
+          }
+
+          
+          //点描述个性化处理开始
+
+          descriptiont = descriptiont + "这是" + creatpointname(LonLatStartRow - 1) + "到" + creatpointname(this.dataGridView1.RowCount - 3) + "的线路";
+
+          for (int i = 0; i < pointdescriptionarray.Count; i++)
+          {
+              descriptiont = descriptiont + "<tr><td>" + dataGridView1.Columns[Convert.ToInt32((string)pointdescriptionarray[i])].HeaderCell.Value.ToString() + "</td><td>" + dataGridView1[Convert.ToInt32((string)pointdescriptionarray[i]), aa].Value.ToString() + "</td></tr>";
+          }
+          descriptiont = "<table border=\"1\">" + descriptiont + "</table>";
+          //点描述个性化处理结束
+          
+          
+          for (int i = LonLatStartRow - 1; i < dataGridView1.RowCount-1; i++)
+          {
+              if (this.dataGridView1[LongitudeColumn, i].Value.ToString().Trim() != "" && this.dataGridView1[LatitudeColumn, i].Value.ToString().Trim() !="")
+              {
+                  
+                  if (comboBoxLineHight.Text == "未选定")
+                  {
+                      LineHightd = LineHightNumbericUpdown.Value.ToString();
+                  }
+                  else
+                  {
+                      LineHightd = dataGridView1[LineHight, i].Value.ToString();
+                  }
+               
+                
+                if (rB_dmsStyle.Checked)
+                  {
+                kmldata =kmldata+dmf2d(dataGridView1[LongitudeColumn, i].Value.ToString()) + "," + dmf2d(dataGridView1[LatitudeColumn, i].Value.ToString()) + ","+LineHightd+"\r\n";
+                
+                 }
+                else if (rb_dfmne.Checked)
+                {
+
+                    kmldata = kmldata + PTKdmf2d(dataGridView1[LongitudeColumn, i].Value.ToString()) + "," + PTKdmf2d(dataGridView1[LatitudeColumn, i].Value.ToString()) + "," + LineHightd+"\r\n";
+                }
+                 else if  (rbDMSLikeDStyle.Checked)
+                 {
+
+                    kmldata = kmldata + RTKdmf2d(dataGridView1[LongitudeColumn, i].Value.ToString())+ "," + RTKdmf2d(dataGridView1[LatitudeColumn, i].Value.ToString()) + ","+LineHightd+"\r\n";
+                 }
+                else
+                {
+                    kmldata = kmldata + dataGridView1[LongitudeColumn, i].Value.ToString()+ "," + dataGridView1[LatitudeColumn, i].Value.ToString() + ","+LineHightd+"\r\n";
+
+                }
+               
+              }
+          }
+
+          linestyletxt = cr.creatlinearraystyle("ABC", ToHexColor(NormalLineColorButton8.BackColor).ToString(), NormalLineScalnumericUpDown6.Value.ToString(), ToHexColor(HighLightLineColorbutton9.BackColor), HighlighLineScalnumericUpDown8.Value.ToString());
+          kmldata = conplacemarkname + creatpointname(LonLatStartRow - 1) + "到" + creatpointname(this.dataGridView1.RowCount - 3) + condescriptiontxt + descriptiont + this.textBox2.Text + "</description><styleUrl>#ABC</styleUrl><LineString><tessellate>1</tessellate><altitudeMode>"+LineModecomboBox1.Text+linemodend + kmldata + lineplaceend;
+        
+
+          return "<Folder><name>线条</name>"+linestyletxt+kmldata+"</Folder>";
+
+      }
+
+
+
+     public string createLineSegmentKmlWithoutXmlHeader2016616(Ionic.Zip.ZipFile z)
+     {
+         //先在表格中增加一列
+         DataGridView dgv11 = this.dataGridView1;
+         DataGridViewTextBoxColumn dtv11 = new DataGridViewTextBoxColumn();
+         int colid11 = dgv11.Columns.Count - 1;
+         dtv11.HeaderText = "当前点与下一点距离";
+         dgv11.Columns.Insert(colid11, dtv11);
+
+         if (cantuse)
+         {
+             MessageBox.Show("限止使用此功能,注册后才能使用");
+         }
+         else
+         {
+             button4.Enabled = false;
+
+             TablehasLonStart = Convert.ToInt32(this.textBox1.Text);
+             LonLatStartRow = Convert.ToInt32(this.textBox6.Text) - 1;
+             LongitudeColumn = this.LongitudeColumncomboBox1.SelectedIndex;
+             LatitudeColumn = this.LatitudeColumncomboBox1.SelectedIndex;
+             endLongitudeColumn = this.LongitudeColumncomboBox2.SelectedIndex;
+             endLatitudeColumn = this.LatitudeColumncomboBox2.SelectedIndex;
+             NormalIconColor = this.NormalIconColorcomboBox7.SelectedIndex;
+             NormalIconScal = this.NormalIconScalcomboBox6.SelectedIndex;
+             NormalIconHref = this.NormalIconHrefcomboBox5.SelectedIndex;
+             HighlightIconColor = this.HighlightIconColorcomboBox9.SelectedIndex;
+             HighlightIconScale = this.HighlightIconScalecomboBox8.SelectedIndex;
+             HighlightIconHref = this.HighlightIconHrefcomboBox4.SelectedIndex;
+             NormalLabelScal = this.NormalLabelScalcomboBox3.SelectedIndex;
+             NormalLabelColor = this.NormalLabelColorcomboBox1.SelectedIndex;
+             HighlightLabelScale = this.HighlightLabelScalecomboBox10.SelectedIndex;
+             HighlightLabelColor = this.HighlightLabelColorcomboBox11.SelectedIndex;
+
+             NormalLineColor = this.NormalLineColorcomboBox13.SelectedIndex;
+             NormalLineScale = this.NormalLineScalecomboBox12.SelectedIndex;
+             HighlightLineColor = this.HighlightLineColorcomboBox15.SelectedIndex;
+             HighlightLineScale = this.HightlightLineScalecomboBox14.SelectedIndex;
+             LineHight = this.comboBoxLineHight.SelectedIndex;
+             LonLatColumn = this.comboBox1LonLatarray.SelectedIndex;
+             LineHightMode = this.comboBox1LineMode.SelectedIndex;
+
+             //以下为批量数据的属性信息
+             pointnamearray.Clear();//清除所有
+             pointdescriptionarray.Clear();//清除所有
+             pointpicturearray.Clear();//清除所有
+
+
+             kmldata = "";
+             linecolcet = "";
+             linestyletxt = "";
+             sameicon = true;
+
+             for (int i = 0; i < this.IconNameColumns.Items.Count; i++)
+             {
+                 if (this.IconNameColumns.GetItemChecked(i))
+                 {
+                     pointnamearray.Add(i.ToString());
+                 }
+             }
+
+             for (int i = 0; i < this.checkedListBox2.Items.Count; i++)
+             {
+                 if (this.checkedListBox2.GetItemChecked(i))
+                 {
+                     pointdescriptionarray.Add(i.ToString());
+                 }
+             }
+
+             for (int i = 0; i < this.IconInnerImageColumns.Items.Count; i++)
+             {
+                 if (this.IconInnerImageColumns.GetItemChecked(i))
+                 {
+                     pointpicturearray.Add(i.ToString());
+                 }
+             }
+
+             string descriptiont;
+             descriptiont = "";
+
+             if (!isreg)
+             {
+                 descriptiont += advertisement;
+
+             }
+             if (isSameColumn)
+             {
+                 for (int i = LonLatStartRow - 1; i < dataGridView1.RowCount - 2; i++)
+                 {
+                     if (this.dataGridView1[LongitudeColumn, i].Value != null)
+                     {
+                         if (this.dataGridView1[LongitudeColumn, i + 1].Value.ToString().Trim() != "" && this.dataGridView1[LatitudeColumn, i + 1].Value.ToString().Trim() != "")
+                         {
+                             descriptiont = "";
+                             //点描述个性化处理开始
+
+                             for (int j = 0; j < pointdescriptionarray.Count; j++)
+                             {
+                                 descriptiont = descriptiont + "<tr><td>" + dataGridView1.Columns[Convert.ToInt32((string)pointdescriptionarray[j])].HeaderCell.Value.ToString() + "</td><td>" + dataGridView1[Convert.ToInt32((string)pointdescriptionarray[j]), i].Value.ToString() + "</td></tr>";
+                             }
+
+                             descriptiont = "<table border=\"1\">" + descriptiont + "</table>";
+                             //描述个性化处理结束
+                             if (comboBoxLineHight.Text == "未选定")
+                             {
+                                 LineHightd = LineHightNumbericUpdown.Value.ToString();
+                                 LineHightd1 = LineHightd;
+                             }
+                             else
+                             {
+                                 LineHightd = dataGridView1[LineHight, i].Value.ToString();
+                                 LineHightd1 = dataGridView1[LineHight,i+1].Value.ToString();
+                             }
+                             if (rB_dmsStyle.Checked)
+                             {
+                                 descriptiont = "这条线大概长约:" + (System.Math.Round(GetDistance(Convert.ToDouble(dmf2d(dataGridView1[LatitudeColumn, i].Value.ToString())), Convert.ToDouble(dmf2d(dataGridView1[LongitudeColumn, i].Value.ToString())), Convert.ToDouble(dmf2d(dataGridView1[LatitudeColumn, i + 1].Value.ToString())), Convert.ToDouble(dmf2d(dataGridView1[LongitudeColumn, i + 1].Value.ToString()))), 2)).ToString() + "米" + descriptiont;
+                                 //把距离写入表格类
+                                 dgv11[colid11, i].Value = System.Math.Round(GetDistance(Convert.ToDouble(dmf2d(dataGridView1[LatitudeColumn, i].Value.ToString())), Convert.ToDouble(dmf2d(dataGridView1[LongitudeColumn, i].Value.ToString())), Convert.ToDouble(dmf2d(dataGridView1[LatitudeColumn, i + 1].Value.ToString())), Convert.ToDouble(dmf2d(dataGridView1[LongitudeColumn, i + 1].Value.ToString()))), 2).ToString();
+                                 //把描述添加cdata结构中
+                                 descriptiont = cadathead + creatpointinnerpicture(i) + descriptiont + "]]>";
+                                 kmldata = conplacemarkname + creatpointname(i) + "到" + creatpointname(i + 1) + condescriptiontxt + descriptiont + "</description><styleUrl>#lineshare</styleUrl><LineString><tessellate>1</tessellate><altitudeMode>" + LineModecomboBox1.Text + linemodend + dmf2d(dataGridView1[LongitudeColumn, i].Value.ToString()) + "," + dmf2d(dataGridView1[LatitudeColumn, i].Value.ToString()) + "," + LineHightd + " " + dmf2d(dataGridView1[LongitudeColumn, i + 1].Value.ToString()) + "," + dmf2d(dataGridView1[LatitudeColumn, i + 1].Value.ToString()) + "," + LineHightd1 + lineplaceend;
+                             }
+                             else if (rb_dfmne.Checked)
+                             {
+
+                                 descriptiont = "这条线大概长约:" + (System.Math.Round(GetDistance(Convert.ToDouble(PTKdmf2d(dataGridView1[LatitudeColumn, i].Value.ToString())), Convert.ToDouble(PTKdmf2d(dataGridView1[LongitudeColumn, i].Value.ToString())), Convert.ToDouble(PTKdmf2d(dataGridView1[LatitudeColumn, i + 1].Value.ToString())), Convert.ToDouble(PTKdmf2d(dataGridView1[LongitudeColumn, i + 1].Value.ToString()))), 2)).ToString() + "米" + descriptiont;
+                                 descriptiont = cadathead + creatpointinnerpicture(i) + descriptiont + "]]>";
+                                 kmldata = conplacemarkname + creatpointname(i) + "到" + creatpointname(i + 1) + condescriptiontxt + descriptiont + "</description><styleUrl>#lineshare</styleUrl><LineString><tessellate>1</tessellate><altitudeMode>" + LineModecomboBox1.Text + linemodend + PTKdmf2d(dataGridView1[LongitudeColumn, i].Value.ToString()) + "," + PTKdmf2d(dataGridView1[LatitudeColumn, i].Value.ToString()) + "," + LineHightd + " " + PTKdmf2d(dataGridView1[LongitudeColumn, i + 1].Value.ToString()) + "," + PTKdmf2d(dataGridView1[LatitudeColumn, i + 1].Value.ToString()) + "," + LineHightd1 + lineplaceend;
+                             }
+                             else if (rbDMSLikeDStyle.Checked)
+                             {
+
+                                 descriptiont = "这条线大概长约:" + (System.Math.Round(GetDistance(Convert.ToDouble(RTKdmf2d(dataGridView1[LatitudeColumn, i].Value.ToString())), Convert.ToDouble(RTKdmf2d(dataGridView1[LongitudeColumn, i].Value.ToString())), Convert.ToDouble(RTKdmf2d(dataGridView1[LatitudeColumn, i + 1].Value.ToString())), Convert.ToDouble(RTKdmf2d(dataGridView1[LongitudeColumn, i + 1].Value.ToString()))), 2)).ToString() + "米" + descriptiont;
+                                 descriptiont = cadathead + creatpointinnerpicture(i) + descriptiont + "]]>";//把距离写入表格类
+                                 dgv11[colid11, i].Value = System.Math.Round(GetDistance(Convert.ToDouble(RTKdmf2d(dataGridView1[LatitudeColumn, i].Value.ToString())), Convert.ToDouble(RTKdmf2d(dataGridView1[LongitudeColumn, i].Value.ToString())), Convert.ToDouble(RTKdmf2d(dataGridView1[LatitudeColumn, i + 1].Value.ToString())), Convert.ToDouble(RTKdmf2d(dataGridView1[LongitudeColumn, i + 1].Value.ToString()))), 2).ToString();
+                                 kmldata = conplacemarkname + creatpointname(i) + "到" + creatpointname(i + 1) + condescriptiontxt + descriptiont + "</description><styleUrl>#lineshare</styleUrl><LineString><tessellate>1</tessellate><altitudeMode>" + LineModecomboBox1.Text + linemodend + RTKdmf2d(dataGridView1[LongitudeColumn, i].Value.ToString()) + "," + RTKdmf2d(dataGridView1[LatitudeColumn, i].Value.ToString()) + "," + LineHightd + " " + RTKdmf2d(dataGridView1[LongitudeColumn, i + 1].Value.ToString()) + "," + RTKdmf2d(dataGridView1[LatitudeColumn, i + 1].Value.ToString()) + "," + LineHightd1 + lineplaceend;
+                             }
+                             else
+                             {
+
+                                 descriptiont = "这条线大概长约:" + (System.Math.Round(GetDistance(Convert.ToDouble(dataGridView1[LatitudeColumn, i].Value.ToString()), Convert.ToDouble(dataGridView1[LongitudeColumn, i].Value.ToString()), Convert.ToDouble(dataGridView1[LatitudeColumn, i + 1].Value.ToString()), Convert.ToDouble(dataGridView1[LongitudeColumn, i + 1].Value.ToString())), 2)).ToString() + "米" + descriptiont;
+                                 descriptiont = cadathead + creatpointinnerpicture(i) + descriptiont + "]]>";
+                                 //把距离写入表格类
+                                 dgv11[colid11, i].Value = System.Math.Round(GetDistance(Convert.ToDouble(dataGridView1[LatitudeColumn, i].Value.ToString()), Convert.ToDouble(dataGridView1[LongitudeColumn, i].Value.ToString()), Convert.ToDouble(dataGridView1[LatitudeColumn, i + 1].Value.ToString()), Convert.ToDouble(dataGridView1[LongitudeColumn, i + 1].Value.ToString())), 2).ToString();
+                                 kmldata = conplacemarkname + creatpointname(i) + "到" + creatpointname(i + 1) + condescriptiontxt + descriptiont + "</description><styleUrl>#lineshare</styleUrl><LineString><tessellate>1</tessellate><altitudeMode>" + LineModecomboBox1.Text + linemodend + dataGridView1[LongitudeColumn, i].Value.ToString() + "," + dataGridView1[LatitudeColumn, i].Value.ToString() + "," + LineHightd + " " + dataGridView1[LongitudeColumn, i + 1].Value.ToString() + "," + dataGridView1[LatitudeColumn, i + 1].Value.ToString() + "," + LineHightd1 + lineplaceend;
+
+                             }
+
+
+                             linecolcet += kmldata;
+                         }
+
+                     }
+
+                 }
+
+             }
+
+
+
+
+
+
+             if (this.isinsamexls)
+             {
+                 for (int i = LonLatStartRow - 1; i < dataGridView1.RowCount; i++)
+                 {
+                     if (this.dataGridView1[LonLatColumn, i].Value != null)
+                     {
+                         if (this.dataGridView1[LonLatColumn, i].Value.ToString().Trim() != "")
+                         {
+                             //点描述个性化处理开始
+                             for (int j = 0; j < pointdescriptionarray.Count; j++)
+                             {
+                                 descriptiont = descriptiont + "<tr><td>" + dataGridView1.Columns[Convert.ToInt32((string)pointdescriptionarray[j])].HeaderCell.Value.ToString() + "</td><td>" + dataGridView1[Convert.ToInt32((string)pointdescriptionarray[j]), aa].Value.ToString() + "</td></tr>";
+                             }
+                             descriptiont = "<table border=\"1\">" + descriptiont + "</table>";
+                             //点描述个性化处理结束
+
+                             if (NormalLineColorcomboBox13.Text == "未选定")
+                             {
+                                 NormalLineColord = ToHexColor(NormalLineColorButton8.BackColor).ToString();
+                             }
+                             else
+                             {
+                                 NormalLineColord = dataGridView1[NormalLineColor, i].Value.ToString();
+                             }
+                             if (NormalLineScalecomboBox12.Text == "未选定")
+                             {
+                                 NormalLineScaled = NormalLineScalnumericUpDown6.Value.ToString();
+                             }
+                             else
+                             {
+                                 NormalLineScaled = dataGridView1[NormalLineScale, i].Value.ToString();
+                             }
+                             if (HighlightLineColorcomboBox15.Text == "未选定")
+                             {
+                                 HighlightLineColord = ToHexColor(HighLightLineColorbutton9.BackColor).ToString();
+                             }
+                             else
+                             {
+                                 HighlightLineColord = dataGridView1[HighlightLineColor, i].Value.ToString();
+                             }
+                             if (HightlightLineScalecomboBox14.Text == "未选定")
+                             {
+                                 HighlightLineScaled = HighlighLineScalnumericUpDown8.Value.ToString();
+                             }
+                             else
+                             {
+                                 HighlightLineScaled = dataGridView1[HighlightLineScale, i].Value.ToString();
+                             }
+                             if (comboBoxLineHight.Text == "未选定")
+                             {
+                                 LineHightd = LineHightNumbericUpdown.Value.ToString();
+                             }
+                             else
+                             {
+                                 LineHightd = dataGridView1[LineHight, i].Value.ToString();
+                             }
+
+                             if (comboBox1LineMode.Text == "未选定")
+                             {
+                                 LineHightModed = LineModecomboBox1.Text;
+                             }
+                             else
+                             {
+                                 LineHightModed = dataGridView1[LineHightMode, i].Value.ToString();
+                             }
+
+
+                             if (!(this.checkBoxXmlStyle.Checked))
+                             {
+                                 linestyleurl = "linestyle" + i.ToString();
+                                 linestyletxt = linestyletxt + cr.creatlinearraystyle("linestyle" + i.ToString(), NormalLineColord, NormalLineScaled, HighlightLineColord, HighlightLineScaled);
+                             }
+                             else
+                             {
+                                 linestyleurl = dataGridView1[comboBoxPairStyletag.SelectedIndex, i].Value.ToString();
+                                 //线条样式XML文件
+                                 if (!linestyletxt.Contains(dataGridView1[comboBoxPairStyle.SelectedIndex, i].Value.ToString()))
+                                 {
+                                     linestyletxt = linestyletxt + dataGridView1[comboBoxPairStyle.SelectedIndex, i].Value.ToString();
+                                 }
+
+
+                                 //普通线条样式XML文件
+                                 if (!linestyletxt.Contains(dataGridView1[comboBoxNormalStyrl.SelectedIndex, i].Value.ToString()))
+                                 {
+                                     linestyletxt = linestyletxt + dataGridView1[comboBoxNormalStyrl.SelectedIndex, i].Value.ToString();
+                                 }
+
+
+                                 //突显线条样式XML文件
+                                 if (!linestyletxt.Contains(dataGridView1[comboBoxHightligtStyle.SelectedIndex, i].Value.ToString()))
+                                 {
+                                     linestyletxt = linestyletxt + dataGridView1[comboBoxHightligtStyle.SelectedIndex, i].Value.ToString();
+                                 }
+
+                             }
+
+                             //地点字符拼接
+                             if (!rB_dmsStyle.Checked)
+                             {
+                                 kmldata = conplacemarkname + creatpointname(i) + condescriptiontxt + descriptiont + desctiptionconid + linestyleurl + conattiduemode + LineHightModed + linemodend + dataGridView1[LonLatColumn, i].Value.ToString() + lineplaceend;
+                             }
+
+                             else if (rb_dfmne.Checked)
+                             {
+                                 kmldata = conplacemarkname + creatpointname(i) + condescriptiontxt + descriptiont + desctiptionconid + linestyleurl + conattiduemode + PTKdmf2d(LineHightModed) + linemodend + PTKdmf2d(dataGridView1[LonLatColumn, i].Value.ToString()) + lineplaceend;
+                             }
+                             else if (rbDMSLikeDStyle.Checked)
+                             {
+                                 kmldata = conplacemarkname + creatpointname(i) + condescriptiontxt + descriptiont + desctiptionconid + linestyleurl + conattiduemode + RTKdmf2d(LineHightModed) + linemodend + RTKdmf2d(dataGridView1[LonLatColumn, i].Value.ToString()) + lineplaceend;
+                             }
+
+                             else
+                             {
+                                 kmldata = conplacemarkname + creatpointname(i) + condescriptiontxt + descriptiont + desctiptionconid + linestyleurl + conattiduemode + dmf2d(LineHightModed) + linemodend + dmf2d(dataGridView1[LonLatColumn, i].Value.ToString()) + lineplaceend;
+
+                             }
+                             kmldata = kmldata.Replace(",0", "," + LineHightd);
+                             linecolcet += kmldata;
+                         }
+                     }
+
+                 }
+             }
+
+             if (this.isSameRow)
+             {
+                 for (int i = LonLatStartRow - 1; i < dataGridView1.RowCount; i++)
+                 {
+                     if (this.dataGridView1[LongitudeColumn, i].Value != null)
+                     {
+                         if (this.dataGridView1[LongitudeColumn, i].Value.ToString().Trim() != "" && this.dataGridView1[LatitudeColumn, i].Value.ToString().Trim() != "")
+                         {
+
+                             descriptiont = "";
+                             //点描述个性化处理开始
+                             for (int j = 0; j < pointdescriptionarray.Count; j++)
+                             {
+                                 descriptiont = descriptiont + "<hr>" + dataGridView1.Columns[Convert.ToInt32((string)pointdescriptionarray[j])].HeaderCell.Value.ToString() + ":" + dataGridView1[Convert.ToInt32((string)pointdescriptionarray[j]), i].Value.ToString() + "</hr>";
+                             }
+
+                             if (NormalLineColorcomboBox13.Text == "未选定")
+                             {
+                                 NormalLineColord = ToHexColor(NormalLineColorButton8.BackColor).ToString();
+                             }
+                             else
+                             {
+                                 NormalLineColord = dataGridView1[NormalLineColor, i].Value.ToString();
+                             }
+                             if (NormalLineScalecomboBox12.Text == "未选定")
+                             {
+                                 NormalLineScaled = NormalLineScalnumericUpDown6.Value.ToString();
+                             }
+                             else
+                             {
+                                 NormalLineScaled = dataGridView1[NormalLineScale, i].Value.ToString();
+                             }
+                             if (HighlightLineColorcomboBox15.Text == "未选定")
+                             {
+                                 HighlightLineColord = ToHexColor(HighLightLineColorbutton9.BackColor).ToString();
+                             }
+                             else
+                             {
+                                 HighlightLineColord = dataGridView1[HighlightLineColor, i].Value.ToString();
+                             }
+                             if (HightlightLineScalecomboBox14.Text == "未选定")
+                             {
+                                 HighlightLineScaled = HighlighLineScalnumericUpDown8.Value.ToString();
+                             }
+                             else
+                             {
+                                 HighlightLineScaled = dataGridView1[HighlightLineScale, i].Value.ToString();
+                             }
+                             if (comboBoxLineHight.Text == "未选定")
+                             {
+                                 LineHightd = LineHightNumbericUpdown.Value.ToString();
+                             }
+                             else
+                             {
+                                 LineHightd = dataGridView1[LineHight, i].Value.ToString();
+                             }
+                             if (comboBox1LineMode.Text == "未选定")
+                             {
+                                 LineHightModed = LineModecomboBox1.Text;
+                             }
+                             else
+                             {
+                                 LineHightModed = dataGridView1[LineHightMode, i].Value.ToString();
+                             }
+                             linestyletxt = linestyletxt + cr.creatlinearraystyle("linestyle" + i.ToString(), NormalLineColord, NormalLineScaled, HighlightLineColord, HighlightLineScaled);
+
+
+
+                             //地点字符拼接
+
+                             if (!rB_dmsStyle.Checked)
+                             {
+                                 kmldata = conplacemarkname + creatpointname(i) + condescriptiontxt + descriptiont + "</description><styleUrl>#linestyle" + i.ToString() + conattiduemode + LineHightModed + linemodend + dataGridView1[LongitudeColumn, i].Value.ToString() + "," + dataGridView1[LatitudeColumn, i].Value.ToString() + "," + LineHightd + " " + dataGridView1[endLongitudeColumn, i].Value.ToString() + "," + dataGridView1[endLatitudeColumn, i].Value.ToString() + "," + LineHightd + lineplaceend;
+
+                             }
+                             else if (rbDMSLikeDStyle.Checked)
+                             {
+                                 kmldata = conplacemarkname + creatpointname(i) + condescriptiontxt + descriptiont + "</description><styleUrl>#linestyle" + i.ToString() + conattiduemode + LineHightModed + linemodend + RTKdmf2d(dataGridView1[LongitudeColumn, i].Value.ToString()) + "," + RTKdmf2d(dataGridView1[LatitudeColumn, i].Value.ToString()) + "," + LineHightd + " " + RTKdmf2d(dataGridView1[endLongitudeColumn, i].Value.ToString()) + "," + RTKdmf2d(dataGridView1[endLatitudeColumn, i].Value.ToString()) + "," + LineHightd + lineplaceend;
+
+                             }
+                             else if (rb_dfmne.Checked)
+                             {
+                                 kmldata = conplacemarkname + creatpointname(i) + condescriptiontxt + descriptiont + "</description><styleUrl>#linestyle" + i.ToString() + conattiduemode + LineHightModed + linemodend + PTKdmf2d(dataGridView1[LongitudeColumn, i].Value.ToString()) + "," + PTKdmf2d(dataGridView1[LatitudeColumn, i].Value.ToString()) + "," + LineHightd + " " + PTKdmf2d(dataGridView1[endLongitudeColumn, i].Value.ToString()) + "," + PTKdmf2d(dataGridView1[endLatitudeColumn, i].Value.ToString()) + "," + LineHightd + lineplaceend;
+
+                             }
+                             else
+                             {
+                                 kmldata = conplacemarkname + creatpointname(i) + condescriptiontxt + descriptiont + "</description><styleUrl>#linestyle" + i.ToString() + conattiduemode + LineHightModed + linemodend + dmf2d(dataGridView1[LongitudeColumn, i].Value.ToString()) + "," + dmf2d(dataGridView1[LatitudeColumn, i].Value.ToString()) + "," + LineHightd + " " + dmf2d(dataGridView1[endLongitudeColumn, i].Value.ToString()) + "," + dmf2d(dataGridView1[endLatitudeColumn, i].Value.ToString()) + "," + LineHightd + lineplaceend;
+
+                             }
+                             descriptiont = "";
+                             linecolcet += kmldata;
+                         }
+                     }
+
+                 }
+
+             }
+             if (this.isSameColumn)
+             {
+                 linestyletxt = cr.creatlinearraystyle("lineshare", ToHexColor(NormalLineColorButton8.BackColor).ToString(), NormalLineScalnumericUpDown6.Value.ToString(), ToHexColor(HighLightLineColorbutton9.BackColor), HighlighLineScalnumericUpDown8.Value.ToString());
+             }
+         }
+
+         //用完以后立刻把填充进去的距离列删除掉，避免之后执行其他功能时距离列也映射进去
+         dgv11.Columns.RemoveAt(dgv11.Columns.Count - 2);
+         return "<Folder><name>线段</name>"+linestyletxt+linecolcet+"</Folder>";
+     }
+    }
+}
