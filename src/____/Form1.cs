@@ -5,15 +5,10 @@ using System.Windows.Forms;
 using System.IO;
 using System.Collections;
 using System.Data.OleDb;
-using DXJ.GIS.Coord;
-using DXJ.GIS.dbs;
-using CZX_hightmap;
 using System.Drawing.Drawing2D;
 using Ionic.Zip;
 using EXCEL转KML高级模式通用版本改版;
 using System.Drawing.Imaging;
-using EXCEL转XLS;
-using Ludo_SRTM;
 
 namespace EXCEL转KML高级模式通用版本改版
 {

@@ -10,21 +10,13 @@ using NPOI.HSSF.UserModel;
 using NPOI.OpenXmlFormats.Dml.Diagram;
 using NPOI.SS.UserModel;
 using NPOI.XSSF.UserModel;
-using SET_IMGLIB;
-using 百度坐标与图片;
 using 读取EXCEL;
 using Ionic.Zip;
 using DataTable = System.Data.DataTable;
-using MPExcel;
 
 using ACCESS连接类;
-using GPS球面化平面化相互转换;
-using GPS卫星外推;
 
 using Excel = Microsoft.Office.Interop.Excel;
-using NSrtm.Core;
-using NSrtm.Core.Helpers;
-using  NSrtm.Core.Model;
 using KML处理专家;
 
 namespace EXCEL转KML高级模式通用版本改版

@@ -367,10 +367,10 @@ namespace EXCEL转KML高级模式通用版本改版
                 }
             }
 
-            NormalIcon.BackgroundImage = Image.FromFile(Path.Combine(Application.StartupPath + "\\图标\\pushpin", "ylw-pushpin.png"));
-            NormalIcon.BackgroundImage.Tag = Path.Combine(Application.StartupPath + "\\图标\\pushpin", "ylw-pushpin.png");
-            HiglightIcon.BackgroundImage = Image.FromFile(Path.Combine(Application.StartupPath + "\\图标\\pushpin", "red-pushpin.png"));
-            HiglightIcon.BackgroundImage.Tag = Path.Combine(Application.StartupPath + "\\图标\\pushpin", "red-pushpin.png");
+            NormalIcon.BackgroundImage = Image.FromFile(Path.Combine(Application.StartupPath, "图标", "pushpin", "ylw-pushpin.png"));
+            NormalIcon.BackgroundImage.Tag = Path.Combine(Application.StartupPath, "图标", "pushpin", "ylw-pushpin.png");
+            HiglightIcon.BackgroundImage = Image.FromFile(Path.Combine(Application.StartupPath, "图标", "pushpin", "red-pushpin.png"));
+            HiglightIcon.BackgroundImage.Tag = Path.Combine(Application.StartupPath, "图标", "pushpin", "red-pushpin.png");
             Control.CheckForIllegalCrossThreadCalls = false;
 
             foreach (string name in retkey.GetSubKeyNames())

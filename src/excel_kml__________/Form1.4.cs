@@ -23,7 +23,6 @@ using System.Data.SqlClient;
 using System.Threading;//多线程
 
 
-using PhotoSprite;
 
 
 
@@ -33,10 +32,8 @@ using PhotoSprite;
 
 using System.Security.Cryptography;
 
-using Exif;
 
 
-using Win32;
 
 
 

@@ -232,5 +232,42 @@ namespace EXCEL转KML高级模式通用版本改版
            
         }
 
+        /// <summary>
+        /// 三相架空线路：三条线经过各行，各在自己的高度和颜色
+        /// </summary>
+        public void createThreedLine(System.Drawing.Color firstcolor, System.Drawing.Color secondcolor, System.Drawing.Color thirdcolor, string linedescription)
+        {
+            LonLatStartRow = Convert.ToInt32(textBox6.Text) - 1;
+            LongitudeColumn = LongitudeColumncomboBox1.SelectedIndex;
+            LatitudeColumn = LatitudeColumncomboBox1.SelectedIndex;
+            System.Drawing.Color[] linecolors = { firstcolor, secondcolor, thirdcolor };
+            decimal[] lineheights = { line1HeightnumericUpDown16.Value, line2HeightnumericUpDown17.Value, line3HeightnumericUpDown18.Value };
+            string threestyle = "";
+            string threeline = "";
+            for (int k = 0; k < 3; k++)
+            {
+                string linedata = "";
+                for (int z = LonLatStartRow - 1; z < dataGridView1.RowCount - 1; z++)
+                {
+                    string lon = dataGridView1[LongitudeColumn, z].Value.ToString().Trim();
+                    string lat = dataGridView1[LatitudeColumn, z].Value.ToString().Trim();
+                    if (lon != "" && lat != "")
+                    {
+                        if (rB_dmsStyle.Checked) { lon = dmf2d(lon); lat = dmf2d(lat); }
+                        else if (rb_dfmne.Checked) { lon = PTKdmf2d(lon); lat = PTKdmf2d(lat); }
+                        else if (rbDMSLikeDStyle.Checked) { lon = RTKdmf2d(lon); lat = RTKdmf2d(lat); }
+                        linedata = linedata + lon + "," + lat + "," + lineheights[k].ToString() + "\r\n";
+                    }
+                }
+                threestyle += cr.creatlinearraystyle("line" + (k + 1), ToHexColor(linecolors[k]), NormalLineScalnumericUpDown6.Value.ToString(), ToHexColor(linecolors[k]), HighlighLineScalnumericUpDown8.Value.ToString());
+                threeline += conplacemarkname + "第" + (k + 1) + "相线" + condescriptiontxt + linedescription + "</description><styleUrl>#line" + (k + 1) + "</styleUrl><LineString><tessellate>1</tessellate><altitudeMode>" + LineModecomboBox1.Text + linemodend + linedata + lineplaceend;
+            }
+            saveFileDialog1.Filter = "KML文件|*.kml";
+            if (saveFileDialog1.ShowDialog() == DialogResult.OK)
+            {
+                File.WriteAllText(saveFileDialog1.FileName, kmlstartconname + Path.GetFileNameWithoutExtension(saveFileDialog1.FileName) + "</name>" + threestyle + threeline + "</Document></kml>");
+                MessageBox.Show("已经生成");
+            }
+        }
     }
 }

@@ -10,9 +10,7 @@ using MyPinYin;
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
 using NPOI.XSSF.UserModel;
-using SQLiteHelperTestApp;
 using Excel = Microsoft.Office.Interop.Excel;
-using ini;
 namespace EXCEL转KML高级模式通用版本改版
 {
     public partial class Form1 : Form

@@ -8,8 +8,6 @@ using NPOI.POIFS.FileSystem;
 using NPOI.HSSF.UserModel;
 
 using 读取EXCEL;
-using 大奇地图10_0;
-using 独立扇区生成;
 
 using System.Xml.Serialization;
 
@@ -91,7 +89,7 @@ namespace EXCEL转KML高级模式通用版本改版
 
                   string desctiptiontemp = "";
                   if(isreg==false){
-                      desctiptiontemp += Form1.advertisement;
+                      desctiptiontemp += advertisement;
                   }
 
 

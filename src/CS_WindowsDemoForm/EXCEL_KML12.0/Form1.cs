@@ -7,7 +7,6 @@ using System.Drawing;
 using System.IO;
 using System.Text;
 using System.Windows.Forms;
-using MouseKeyboardLibrary;
 using System.Linq;
 using System.Windows;
 
@@ -84,7 +83,7 @@ namespace EXCEL转KML高级模式通用版本改版
         public Boolean cantuse = false;
 
         photo2kml.SoftReg sr = new photo2kml.SoftReg();
-        Microsoft.Win32.RegistryKey retkey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("SOFTWARE", true).CreateSubKey("txzdqrj").CreateSubKey("txzdqrj.INI");
+        Microsoft.Win32.RegistryKey retkey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey("SOFTWARE").CreateSubKey("txzdqrj").CreateSubKey("txzdqrj.INI");
 
         private Boolean is2 = false;
 
@@ -481,6 +480,7 @@ namespace EXCEL转KML高级模式通用版本改版
             if (!((DataTable)dgv.DataSource).Columns.Contains("未选定"))
             {
                 ((DataTable)dgv.DataSource).Columns.Add("未选定");
+                dgv.DataSource = ((DataTable)dgv.DataSource).Copy();//Mono 的表格不显示绑定后新加的列
             }
 
             //清空列表
@@ -716,6 +716,7 @@ namespace EXCEL转KML高级模式通用版本改版
             //给dataGridView1添加未选定列
 
             ((DataTable)dataGridView1.DataSource).Columns.Add("未选定");
+            dataGridView1.DataSource = ((DataTable)dataGridView1.DataSource).Copy();
         }
 
         public void opencsv(string filepath)
@@ -723,6 +724,7 @@ namespace EXCEL转KML高级模式通用版本改版
             GetDataSetFromCSV(Directory.GetParent(filepath).ToString(), Path.GetFileName(filepath));
 
             ((DataTable)dataGridView1.DataSource).Columns.Add("未选定");
+            dataGridView1.DataSource = ((DataTable)dataGridView1.DataSource).Copy();
         }
 
         /// <summary>

@@ -5,18 +5,12 @@ using System.Windows.Forms;
 using System.Drawing.Drawing2D;
 using System.Drawing;
 using ACCESS连接类;
-using OpenExcel;
 using System.IO;
 using System.Security.Cryptography;
 using Microsoft.Win32;
 using 坐标解算;
-using DXJ.Teresa.DB;
-using CArr = DXJ.Teresa.DB.CArr;
-using CommonArray = DXJ.Teresa.Algorithm.CommonArray;
 using System.Data.OleDb;
 using System.Management;
-using NSrtm.Core;
-using NSrtm.Utility;
 using System.Data.SqlClient;
 using System.Xml.XPath;
 

@@ -9,51 +9,21 @@ using ICSharpCode.SharpZipLib.Zip;
 using 读取EXCEL;
 using KMLPOINTDIALOG;
 
-using 智能SRTM区域提取;
-using ToolSet.Collections.Generic;
-
-using GMap_NET_WindowsForms_base_demo;
-using OldDotNetLib;
-
-using ArrangeIconLib;
-using GMap.NET;
-using GMap.NET.WindowsForms;
-using GMap.NET.WindowsForms.Markers;
-using EXCEL转KML高级模式通用版本改版.DataBaseQuery;
 
 
-using Gauss_Linewearing;
-using GpsCoordinateTransfer;
-using xyTOColnRow;
 
-using CheckBamaGrid;
 
-using 坐标转换;
+
+
 using System.Linq;
-using APMonitoringSolution;
 
-using System.Data.SQLite;
-using Managements;
-using GeneralInterFaceLib;
 using Ionic.Zip;
 using System.Diagnostics.Eventing.Reader;
 
-using DBConnectcsharp;
-using SqlConnectionPublicHelperClassLib;
-using GMap.NET.MapProviders;
 
-using excel_spring;
-using GMap.NET.WindowsForms.ToolTips;
-using GMap.NET.Internals;
 
 using System.Net.Sockets;
-using ThumbBar.net;
 using System.IO.Compression;
-using Exif.Interop;
-using PhotoSprite.Core.Types;
-using PhotoSprite.Core.Types.GraphicsProvider;
-using PhotoSprite.Core.Types.SpriteProvider;
-using PhotoSprite.Core.Thumbnails;
 
 using System.Security.Cryptography.X509Certificates;
 
@@ -72,15 +42,9 @@ using System.Security.Cryptography;
 using NPOI.XSSF.UserModel;
 using System.Xml.XPath;
 using System.Xml.Serialization;
-using SecondPlaceDownloader;
-using Geodesy;
-using 双线合并;
-using XmlExplorer.Controls;
-using ExcelToKMLMode6;
 
 namespace EXCEL转KML高级模式通用版本改版
 {
-    using DataBaseQuery;
 
 
     public partial class Form1 : Form

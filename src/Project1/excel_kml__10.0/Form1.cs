@@ -19,13 +19,7 @@ using NPOI.HSSF;
 using NPOI.SS;
 using NPOI.SS.Util;
 using System.Xml.Serialization;
-using NPOI.HPSF;
-using excel.coordinates;
-using Exif;
 using Ionic.Zlib;
-using TinIdx;
-using ImageGlassCropThumbs;
-using System.Data.SQLite;
 namespace EXCEL转KML高级模式通用版本改版
 {
     public partial class Form1 : Form

@@ -3,137 +3,28 @@ using System.Windows.Forms;
 using System.Collections;
 using System.Management;
 using ICSharpCode.SharpZipLib.Zip;
-using HSL.InstrCommunication;
-using GMap.NET;
-using GMap.NET.MapProviders;
-using GMap.NET.WindowsForms;
-using GMap.NET.WindowsForms.Markers;
-using GMap.NET.WindowsForms.ToolTips;
 using System.IO.IsolatedStorage;
-using Win32;
 
-using NSrtm.Core;
-using 大地坐标解算基站扇区坐标生成2014._4._12;//转换内核文件中的空间参考系
-using EXCEL转KML高级模式通用版改版;
 
 
 namespace EXCEL转KML高级模式通用版本改版
 {
     public partial class Form1: Form
     {
-       public int TablehasLonStart;
-      public int LonLatStartRow;
-      public int LongitudeColumn;
-      public int LatitudeColumn;
-      public int NormalIconColor;
-      public int NormalIconScal;
-      public int HighlightIconColor;
-      public int HighlightLabelColor;
-      public int NormalIconHref;
-      public int HighlightIconHref;
-      public int NormalLabelScal;
-      public int HighlightIconScale;
-      public int NormalLabelColor;
-      public int HighlightLabelScale;
-      public  int LonLatColumn;
-      private string description;
-      private string kmldata;
-      private int aa;
-      public  const string cadathead= "<![CDATA[";
-      public const string conplacemarkname = "<Placemark><name>";
-      public const string condescriptiontxt="</name><description>";
-      public const string advertisement = "软件作者：示例软件工作室，官方网站：http://www.sample-gis.example/  示例地理信息系统,QQ群：示例软件1（群号：000000000）（群号：000000001）（群号：000000002）";
-      public string linecolcet;
 
-      public string linestyletxt;
-      public string linestyleurl;
       //这就是线条样式
-      public int NormalLineColor;
-      public int NormalLineScale;
-      public int HighlightLineColor;
-      public int HighlightLineScale;
-      public int LineHight;
-      public int LineHightMode;
-      public string NormalLineColord;
-      public string NormalLineScaled;
-      public string HighlightLineColord;
-      public string HighlightLineScaled;
-      public string LineHightd;
-       public string LineHightd1;
-      public string LineHightModed;
-      public  const string desctiptionconid="</description><styleUrl>#";
-      public  const string conattiduemode="</styleUrl><LineString><tessellate>1</tessellate><altitudeMode>";
-      public  const string linemodend="</altitudeMode><coordinates>";
-      public  const string lineplaceend="</coordinates></LineString></Placemark>";
       //以上就是创建线条kml文件的各种信息片段
-      public int endLongitudeColumn;
-      public int endLatitudeColumn;
-      public int r;
-
-    public System.Windows.Forms.DataGridView dataGridView1;
-    public System.Windows.Forms.Button button4;
-    public System.Windows.Forms.ComboBox NormalIconHrefcomboBox5;
-    public System.Windows.Forms.ComboBox NormalIconScalcomboBox6;
-    public System.Windows.Forms.ComboBox NormalIconColorcomboBox7;
-    public System.Windows.Forms.ComboBox NormalLabelScalcomboBox3;
-    public System.Windows.Forms.ComboBox NormalLabelColorcomboBox1;
-    public System.Windows.Forms.ComboBox HighlightIconHrefcomboBox4;
-    public System.Windows.Forms.ComboBox HighlightIconScalecomboBox8;
-    public System.Windows.Forms.ComboBox HighlightIconColorcomboBox9;
-    public System.Windows.Forms.ComboBox HighlightLabelScalecomboBox10;
-    public System.Windows.Forms.ComboBox HighlightLabelColorcomboBox11;
 
 
 
 
 
-    public System.Windows.Forms.ComboBox HightlightLineScalecomboBox14;
-    public System.Windows.Forms.ComboBox HighlightLineColorcomboBox15;
-    public System.Windows.Forms.ComboBox NormalLineScalecomboBox12;
-    public System.Windows.Forms.ComboBox NormalLineColorcomboBox13;
-    public System.Windows.Forms.ComboBox LineModecomboBox1;
-    public System.Windows.Forms.NumericUpDown LineHightNumbericUpdown;
-    public System.Windows.Forms.NumericUpDown HighlighLineScalnumericUpDown8;
-    public System.Windows.Forms.Button HighLightLineColorbutton9;
-    public System.Windows.Forms.NumericUpDown NormalLineScalnumericUpDown6;
-    public System.Windows.Forms.Button NormalLineColorButton8;
-    public System.Windows.Forms.CheckedListBox IconInnerImageColumns;
-    public System.Windows.Forms.CheckedListBox IconInnerTextColumns;
-    public System.Windows.Forms.CheckedListBox IconNameColumns;
-    public System.Windows.Forms.TextBox textBox6;
-    public System.Windows.Forms.TextBox textBox1;
-    public System.Windows.Forms.ComboBox LatitudeColumncomboBox1;
-    public System.Windows.Forms.ComboBox LongitudeColumncomboBox1;
-    public System.Windows.Forms.ComboBox LatitudeColumncomboBox2;
-    public System.Windows.Forms.ComboBox LongitudeColumncomboBox2;
-    public System.Windows.Forms.ComboBox comboBox1LonLatarray;
-    public System.Windows.Forms.ComboBox comboBoxLineHight;
-    public System.Windows.Forms.ComboBox comboBox1LineMode;
-    public System.Windows.Forms.TextBox textBox2;
+
 
       //以下是手动设置部分
-      public System.Windows.Forms.ComboBox comboBoxPairStyletag;
-      public System.Windows.Forms.ComboBox comboBoxNormalStyrl;
-      public System.Windows.Forms.ComboBox comboBoxHightligtStyle;
-      public System.Windows.Forms.ComboBox comboBoxPairStyle;
 
-     public System.Windows.Forms.CheckBox checkBoxXmlStyle;  
      
-    private System.Windows.Forms.RadioButton rb_dfmne;
-     private System.Windows.Forms.RadioButton rbDMSLikeDStyle;
-     private System.Windows.Forms.RadioButton rB_dmsStyle;
-      public System.Windows.Forms.CheckedListBox checkedListBox2;
-        public ArrayList pointnamearray;  //这是点名称所在数据集列的数组，默认情况下为所有列
-        public ArrayList pointdescriptionarray ; //这是描述信息所在的列，默认情况下为所有列
-        public ArrayList pointpicturearray ; //这是要显示图片的描述列，默认情况下为所有列
-      private 读取EXCEL.creatsimplepointarray cr = new 读取EXCEL.creatsimplepointarray();
-     private bool sameicon;
-     public bool isreg;//是否注册
 
-     public bool cantuse;
-     private bool isSameColumn;
-     private bool isSameRow;
-     private bool isinsamexls;
      
      public string createLineKmlWithoutXmlHeader2016616(Ionic.Zip.ZipFile z)
       {

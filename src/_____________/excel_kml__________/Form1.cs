@@ -6,21 +6,15 @@ using System.Linq;
 using System.IO.Compression;
 using System.Text;
 using System.Threading;
-using System.Web.UI;
 using System.Windows.Forms;
 using ImageGlass.ThumbBar;
 using Ionic.Zip;
 using Microsoft.Office.Interop.Excel;
 using Microsoft.Win32;
-using MouseKeyboardLibrary;
 using NPOI.HSSF.UserModel;
 using NPOI.HSSF.Util;
 using NPOI.SS.UserModel;
 using NPOI.XSSF.UserModel;
-using NSrtm.Core;
-using RegistryUtil;
-using SQLiteHelperTestApp;
-using XmlExplorer.Controls;
 using Array = System.Array;
 using CellType = NPOI.SS.UserModel.CellType;
 using DataSet = System.Data.DataSet;
@@ -30,14 +24,8 @@ using IFont = NPOI.SS.UserModel.IFont;
 using IRow = NPOI.SS.UserModel.IRow;
 using Process = System.Diagnostics.Process;
 using Timer = System.Windows.Forms.Timer;
-using ExcelHelper;
-using LTC_Library;
 using System.Data.OleDb;
-using DBType;
-using DbHelper;
 using System.Collections;
-using DbHelper.SQLiteDNET45;
-using System.Data.SQLite;
 using System.Management;
 
 namespace EXCEL转KML高级模式通用版本改版
@@ -63,7 +51,7 @@ namespace EXCEL转KML高级模式通用版本改版
 
         #region 辅助函数
 
-        public static ArrayList DedupStringList(ArrayList list)
+        public ArrayList DedupStringList(ArrayList list)
         {
             if (list == null)
                 return new ArrayList(0);

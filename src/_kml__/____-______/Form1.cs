@@ -5,17 +5,10 @@ using System.Linq;
 using System.Windows.Forms;
 using 读取EXCEL;
 using Microsoft.Win32;
-using excelawseome.form5;
 using Excel = Microsoft.Office.Interop.Excel;
 using System.Data.OleDb;
 using System.Data.SqlClient;
 using System.Management;
-using selritec;
-using NPOIexceltodb;
-using SQLiteHelperForStationDatabase;
-using DGTKTWO;
-using 创建工具条此项目用.configcontrol;
-using DataGridViewGeneralTool;
 
 namespace EXCEL转KML高级模式通用版本改版
 {

@@ -1,32 +1,16 @@
 using System;
 using System.IO;
 using Excel = Microsoft.Office.Interop.Excel;
-using MouseKeyboardLibrary;
 using System.Drawing.Imaging;
 using System.Linq;
 using System.Windows.Forms;
-using Interop.EARTHLib;
 using Microsoft.Office.Interop.Excel;
 using NPOI.SS.UserModel;
-using GMap.NET;
-using GMap.NET.MapProviders;
-using OpenExcel;
 using ImageGlass.ThumbBar;
-using PhotoSprite;
 using Ionic.Zip;
-using Excel99;
-using XmlExplorer.Controls;
 using Ionic;
 using System.Diagnostics;
-using GMap.NET.Internals;
-using GMap.NET.WindowsForms.ToolTips;
-using GMap.NET.WindowsForms;
 using Process = System.Diagnostics.Process;
-using ShellControl0;
-using DrareTra;
-using excel99;
-using Excel转KML终极版;
-using KML1;
 
 namespace EXCEL转KML高级模式通用版本改版
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Windows.Forms;
-using 大奇地图10._0;
 using Microsoft.Office.Interop.Excel;
 using 读取EXCEL;
 
@@ -13,209 +12,115 @@ namespace EXCEL转KML高级模式通用版本改版
         /// <summary>
         /// 经纬度起始行
         /// </summary>
-        public int TablehasLonStart;
 
-        public int LonLatStartRow;
 
         /// <summary>
         /// 储存列号信息用的临时变量，使用时赋予该值。
         /// </summary>
-        public int LongitudeColumn;
 
-        public int LatitudeColumn;
 
-        public int NormalIconColor;
 
-        public int NormalIconScal;
 
-        public int HighlightIconColor;
 
-        public int HighlightLabelColor;
 
-        public int NormalIconHref;
 
-        public int HighlightIconHref;
 
-        public int NormalLabelScal;
 
-        public int HighlightIconScale;
 
-        public int NormalLabelColor;
 
-        public int HighlightLabelScale;
 
-        public int LonLatColumn;
 
         /// <summary>
         /// 每一个placemark下的description内容，跟着placemark命令放在全局kmldata
         /// </summary>
-        private string description;
 
-        private string kmldata;
 
-        public const string conplacemarkname = "<Placemark><name>";
 
-        public const string condescriptiontxt = "</name><description>";
 
-        public const string kmlstartconnameNoXmlHeader = "<Document><name>";
 
-        public string linecolcet;
 
-        public string linestyletxt;
 
-        public string linestyleurl;
 
-        public int NormalLineColor;
 
-        public int NormalLineScale;
 
-        public int HighlightLineColor;
 
-        public int HighlightLineScale;
 
-        public int LineHight;
 
-        public int LineHightMode;
 
-        public string NormalLineColord;
 
-        public string NormalLineScaled;
 
-        public string HighlightLineColord;
 
-        public string HighlightLineScaled;
 
-        public string LineHightd;
 
-        public string LineHightModed;
 
-        public const string desctiptionconid = "</description><styleUrl>#";
 
-        public const string conattiduemode =
-                              "</styleUrl><LineString><tessellate>1</tessellate><altitudeMode>";
 
-        public const string linemodend = "</altitudeMode><coordinates>";
 
-        public const string lineplaceend =
-                              "</coordinates></LineString></Placemark>";
 
-        public int endLongitudeColumn;
 
-        public int endLatitudeColumn;
 
-        public DataGridView dataGridView1;
 
-        public SaveFileDialog saveFileDialog1;
 
-        public Button button4;
 
         /// <summary>
         /// 标注图标链接
         /// </summary>
-        public ComboBox NormalIconHrefcomboBox5;
 
         /// <summary>
         /// 标注图标尺寸
         /// </summary>
-        public ComboBox NormalIconScalcomboBox6;
 
-        public ComboBox NormalIconColorcomboBox7;
 
-        public ComboBox NormalLabelScalcomboBox3;
 
         /// <summary>
         /// 标注文字颜色
         /// </summary>
-        public ComboBox NormalLabelColorcomboBox1;
 
-        public ComboBox HighlightIconHrefcomboBox4;
 
-        public ComboBox HighlightIconScalecomboBox8;
 
-        public ComboBox HighlightIconColorcomboBox9;
 
-        public ComboBox HighlightLabelScalecomboBox10;
 
-        public ComboBox HighlightLabelColorcomboBox11;
 
-        public ComboBox HightlightLineScalecomboBox14;
 
-        public ComboBox HighlightLineColorcomboBox15;
 
-        public ComboBox NormalLineScalecomboBox12;
 
-        public ComboBox NormalLineColorcomboBox13;
 
-        public ComboBox LineModecomboBox1;
 
-        public NumericUpDown LineHightNumbericUpdown;
 
-        public NumericUpDown HighlighLineScalnumericUpDown8;
 
-        public Button HighLightLineColorbutton9;
 
-        public NumericUpDown NormalLineScalnumericUpDown6;
 
-        public Button NormalLineColorButton8;
 
-        public CheckedListBox IconInnerImageColumns;
 
-        public CheckedListBox IconInnerTextColumns;
 
-        public CheckedListBox IconNameColumns;
 
-        public TextBox textBox6;
 
-        public TextBox textBox1;
 
-        public ComboBox LatitudeColumncomboBox1;
 
-        public ComboBox LongitudeColumncomboBox1;
 
-        public ComboBox LatitudeColumncomboBox2;
 
-        public ComboBox LongitudeColumncomboBox2;
 
-        public ComboBox comboBox1LonLatarray;
 
-        public ComboBox comboBoxLineHight;
 
-        public ComboBox comboBox1LineMode;
 
-        public ComboBox comboBoxPairStyletag;
 
-        public ComboBox comboBoxNormalStyrl;
 
-        public ComboBox comboBoxHightligtStyle;
 
-        public ComboBox comboBoxPairStyle;
 
-        public CheckBox checkBoxXmlStyle;
 
-        private RadioButton rb_dfmne;
 
-        private RadioButton rbDMSLikeDStyle;
 
-        public ArrayList pointnamearray = new ArrayList();
 
-        public ArrayList pointdescriptionarray = new ArrayList();
 
-        public ArrayList pointpicturearray = new ArrayList();
 
-        private creatsimplepointarray cr = new creatsimplepointarray();
 
         /// <summary>
         /// 选定的所有行的所有列的图标信息全部相同。
         /// </summary>
-        private bool sameicon = true;
 
-        private bool isSameColumn = false;
 
-        private bool isSameRow = false;
 
-        private bool isinsamexls = false;
 
-        private RadioButton rB_dmsStyle;
         #region 由行列生成线" <Placemark><name></name><description><hr></hr></description><styleUrl>#conform1529</styleUrl><LineString><tessellate>1</tessellate><altitudeMode>clampedToGround</altitudeMode><coordinates>111.124752,23.358077,0 113.533379,23.12188,0</coordinates></LineString></Placemark>"
 
         /// <summary>

@@ -1,7 +1,6 @@
 using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
-using OpenExcel;
 using Microsoft.Office.Interop.Excel;
 using Excel = Microsoft.Office.Interop.Excel;
 using Microsoft.Office;
@@ -14,18 +13,11 @@ using System.Security.Cryptography;
 using System.Security;
 using System.Data.OleDb;
 using System.Management;
-using GMap.NET.WindowsForms;
-using GMap.NET;
-using GMap.NET.WindowsForms.Markers;
 using System.Diagnostics.Eventing.Reader;
-using ScrollSync;
 using System.Drawing.Imaging;
 using NPOI.SS.UserModel;
-using GMap.NET.MapProviders;
 using NPOI.HSSF.Util;
 using NPOI.Util;
-using System.Data.SQLite;
-using InstantWisdom.UI.Controls ;
 using System.Data.SqlClient;
 namespace EXCEL转KML高级模式通用版本改版
 {
@@ -283,28 +275,13 @@ namespace EXCEL转KML高级模式通用版本改版
         private System.Windows.Forms.TabPage tabPage20;
         private System.Windows.Forms.GroupBox groupBox19;
         public System.Windows.Forms.CheckBox checkBox7;
-        public System.Windows.Forms.NumericUpDown numericUpDown9;
         private System.Windows.Forms.Label label84;
-        public System.Windows.Forms.NumericUpDown numericUpDown10;
         private System.Windows.Forms.Label label85;
-        public System.Windows.Forms.NumericUpDown numericUpDown11;
         private System.Windows.Forms.Label label86;
-        public System.Windows.Forms.NumericUpDown numericUpDown12;
         private System.Windows.Forms.Label label90;
-        public System.Windows.Forms.NumericUpDown numericUpDown15;
         private System.Windows.Forms.Label label96;
-        public System.Windows.Forms.NumericUpDown numericUpDown14;
         private System.Windows.Forms.Label label94;
-        public System.Windows.Forms.NumericUpDown numericUpDown13;
         private System.Windows.Forms.Label label92;
-        public System.Windows.Forms.Button button26;
-        public System.Windows.Forms.Button button25;
-        public System.Windows.Forms.Button button24;
-        public System.Windows.Forms.Button button23;
-        public System.Windows.Forms.Button button22;
-        public System.Windows.Forms.Button button21;
-        public System.Windows.Forms.Button button20;
-        public System.Windows.Forms.Button button27;
         private System.Windows.Forms.TabPage tabPage21;
         private System.Windows.Forms.Button button28;
         public System.Windows.Forms.ComboBox comboBox1database;
@@ -500,21 +477,21 @@ namespace EXCEL转KML高级模式通用版本改版
         private string kmldata4;
         private string kmldata5;
         private int aa;
-        public const string cadathead = "<![CDATA[";//描述开始
-        public const string cadatend = " ]]></description><styleUrl>#";//html天津结束
-        public const string yyyy = "</styleUrl><Point><coordinates>";//经纬度栏头 
-        public const string conplacemarkname = "<Placemark><name>";//客栈名称头
-        public const string condescriptiontxt = "</name><description>";// 客栈名称结束
-        public const string qjzbsj = ",0</coordinates></Point></Placemark>";// 经纬度栏结束
+        public readonly string cadathead = "<![CDATA[";//描述开始
+        public readonly string cadatend = " ]]></description><styleUrl>#";//html天津结束
+        public readonly string yyyy = "</styleUrl><Point><coordinates>";//经纬度栏头 
+        public readonly string conplacemarkname = "<Placemark><name>";//客栈名称头
+        public readonly string condescriptiontxt = "</name><description>";// 客栈名称结束
+        public readonly string qjzbsj = ",0</coordinates></Point></Placemark>";// 经纬度栏结束
         public const string kmlend = "</Document></kml>";//结尾部分
         public const string kmlstart = "<?xml version=\"1.0\" encoding=\"UTF-8\"?><kml xmlns=\"http://www.opengis.net/kml/2.2\" xmlns:gx=\"http://www.google.com/kml/ext/2.2\" xmlns:kml=\"http://www.opengis.net/kml/2.2\" xmlns:atom=\"http://www.w3.org/2005/Atom\"><Document><name>KmlFile</name>";//点头格式1
         public const string xmlheader = "<?xml version=\"1.0\" encoding=\"UTF-8\"?><kml xmlns=\"http://www.opengis.net/kml/2.2\" xmlns:gx=\"http://www.google.com/kml/ext/2.2\" xmlns:kml=\"http://www.opengis.net/kml/2.2\" xmlns:atom=\"http://www.w3.org/2005/Atom\">";
-        public const string kmlstartconname = "<?xml version=\"1.0\" encoding=\"UTF-8\"?><kml xmlns=\"http://www.opengis.net/kml/2.2\" xmlns:gx=\"http://www.google.com/kml/ext/2.2\" xmlns:kml=\"http://www.opengis.net/kml/2.2\" xmlns:atom=\"http://www.w3.org/2005/Atom\"><Document><name>";//点头格式2
+        public readonly string kmlstartconname = "<?xml version=\"1.0\" encoding=\"UTF-8\"?><kml xmlns=\"http://www.opengis.net/kml/2.2\" xmlns:gx=\"http://www.google.com/kml/ext/2.2\" xmlns:kml=\"http://www.opengis.net/kml/2.2\" xmlns:atom=\"http://www.w3.org/2005/Atom\"><Document><name>";//点头格式2
         public const string kmldchead = "<?xml version=\"1.0\" encoding=\"UTF-8\"?><kml xmlns=\"http://www.opengis.net/kml/2.2\" xmlns:gx=\"http://www.google.com/kml/ext/2.2\" xmlns:kml=\"http://www.opengis.net/kml/2.2\" xmlns:atom=\"http://www.w3.org/2005/Atom\"><Document><name>KmlFile</name>";//点头格式2
         public const string kmlstartconnameNoXmlHeader = "<Document><name>";
         public string plackname;//kml文件名
         public string modelHeadingText;
-        public const string advertisement = "软件作者：示例软件工作室，官方网站：http://www.mapsoft.example/  示例地理信息系统,QQ群：示例软件1（群号：100000001）（群号：100000002）（群号：100000003）";
+        public readonly string advertisement = "软件作者：示例软件工作室，官方网站：http://www.mapsoft.example/  示例地理信息系统,QQ群：示例软件1（群号：100000001）（群号：100000002）（群号：100000003）";
         public string advertisementtag;//标注
 
 
@@ -566,7 +543,6 @@ namespace EXCEL转KML高级模式通用版本改版
         private string modellatlon;
         private string[] savepathsplit;
         private const double EARTH_RADIUS = 6378137.0;//地球半径
-        private int xlscount;
 
         //多边形的变量
 
@@ -600,10 +576,6 @@ namespace EXCEL转KML高级模式通用版本改版
 
 
 
-        public Form1()
-        {
-            InitializeComponent();
-        }
         private string gisTemp;
         private string convertPath;
 

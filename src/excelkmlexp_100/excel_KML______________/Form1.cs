@@ -4,7 +4,6 @@ using System.IO;
 using Microsoft.Office.Interop.Excel;
 using 读取EXCEL;
 using ACCESS连接类;
-using UTMWGS84;
 namespace EXCEL转KML高级模式通用版本改版
 {
     public partial class Form1 : Form

@@ -1,14 +1,10 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using Excel;
 using System.IO;
-using OpenExcel;
 using ExcelObj = Microsoft.Office.Interop.Excel;
 
 
-using Exif.Read;
-using System.Data.SQLite;
 using 读取EXCEL;
 using Microsoft.Win32;
 namespace EXCEL转KML高级模式通用版本改版
@@ -302,7 +298,7 @@ namespace EXCEL转KML高级模式通用版本改版
         /// <param name="color">颜色</param>
         /// <param name="opacitypercent">不透明度(0-100)</param>
         /// <returns></returns>
-        string ToHexColor(System.Drawing.Color color, int opacitypercent)
+        static string ToHexColor(System.Drawing.Color color, int opacitypercent)
         {
             String A = Convert.ToString((0x00ff) * opacitypercent / 100, 16);
             if (A.Length == 1)

@@ -5,52 +5,9 @@ namespace EXCEL转KML高级模式通用版本改版
 {
 	public partial class Form1
 	{
-		public int TablehasLonStart;
-        public int LonLatStartRow;
-        public int LongitudeColumn;
-        public int LatitudeColumn;
-        public int NormalIconColor;
-        public int NormalIconScal;
-        public int HighlightIconColor;
-        public int HighlightLabelColor;
-        public int NormalIconHref;
-        public int HighlightIconHref;
-        public int NormalLabelScal;
-        public int HighlightIconScale;
-        public int NormalLabelColor;
-        public int HighlightLabelScale;
-        public int LonLatColumn;
 
-        private string description;
 
-        private string kmldata;
-        public const string conplacemarkname = "<Placemark><name>";
-        public const string condescriptiontxt = "</name><description>";
-        public const string kmlstartconname = "<?xml version=\"1.0\" encoding=\"UTF-8\"?><kml xmlns=\"http://www.opengis.net/kml/2.2\" xmlns:gx=\"http://www.google.com/kml/ext/2.2\" xmlns:kml=\"http://www.opengis.net/kml/2.2\" xmlns:atom=\"http://www.w3.org/2005/Atom\"><Document><name>";
-        public const string advertisement = "软件作者：示例软件工作室，官方网站：http://www.mapsoft.example/  示例地理信息系统,QQ群：示例软件1（群号：100000001）（群号：100000002）（群号：100000003）";
-		public string linecolcet;
-        public string linestyletxt;
-        public string linestyleurl;
-        public int NormalLineColor;
-		public int NormalLineScale;
-		public int HighlightLineColor;
-		public int HighlightLineScale;
-		public int LineHight;
-		public int LineHightMode;
-		public string NormalLineColord;
-		public string NormalLineScaled;
-		public string HighlightLineColord;
-		public string HighlightLineScaled;
-        public string LineHightd;
-        public string LineHightd1;
-		public string LineHightModed;
-        public const string desctiptionconid = "</description><styleUrl>#";
-        public const string conattiduemode = "</styleUrl><LineString><tessellate>1</tessellate><altitudeMode>";
-        public const string linemodend = "</altitudeMode><coordinates>";
-		public const string lineplaceend = "</coordinates></LineString></Placemark>";
 
-        public int endLongitudeColumn;
-        public int endLatitudeColumn;
 		
 		
 		public string createline20151208(string savepath)

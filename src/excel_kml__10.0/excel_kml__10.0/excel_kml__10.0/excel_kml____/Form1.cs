@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using System.Data.SQLite;
 using Ionic.Zip;
 using Microsoft.Win32;
 using Excel = Microsoft.Office.Interop.Excel;

@@ -9,12 +9,7 @@ using System.Data.SqlClient;
 using ACCESS连接类;
 using Ionic.Zip;
 using ImageGlass;
-using ImageGlass.Util;
-using MouseKeyboardLibrary;
 using System.Drawing.Imaging;
-using System.ServiceModel;
-using Win32;
-using DXJ.Teresa.GIS;
 using System.Media;
 
 

@@ -1,4 +1,3 @@
-using OpenExcel;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -569,7 +568,7 @@ namespace EXCEL转KML高级模式通用版本改版
         /// <param name="lat2"></param>
         /// <param name="lng2"></param>
         /// <returns></returns>
-        public static double GetDistance(double lat1, double lng1, double lat2, double lng2)
+        public double GetDistance(double lat1, double lng1, double lat2, double lng2)
         {
 
             double radLat1 = rad(lat1);

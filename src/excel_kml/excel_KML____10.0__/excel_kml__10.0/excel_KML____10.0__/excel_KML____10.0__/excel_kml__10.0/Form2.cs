@@ -10,7 +10,6 @@ using EXCEL转KML高级模式通用版本改版;
 using KML处理专家;
 using Microsoft.Office.Interop.Excel;
 using Excel = Microsoft.Office.Interop.Excel;
-using Exif;
 
 namespace EXCEL转KML高级模式通用版本改版
 {

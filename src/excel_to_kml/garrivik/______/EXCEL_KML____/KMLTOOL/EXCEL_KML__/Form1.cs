@@ -13,14 +13,11 @@ using System.Text;
 using Microsoft.Office.Interop;
 using ICSharpCode.SharpZipLib.Zip;
 using System.Runtime.Serialization.Formatters.Binary;
-using XmlExplorer.Controls;
 using ImageGlass;
 using System.Management;
 using System.Data.SqlClient;
 using Excel = Microsoft.Office.Interop.Excel;
 using Ionic.Zip;
-using SOLDAVIK.Altezo.GIS;using OpenExcel;
-using 大奇地图;
 
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
@@ -37,79 +34,17 @@ using System.Diagnostics;namespace EXCEL转KML高级模式通用版本改版
 public partial class Form1 : Form
     {
         #region 定义变量
-        public string filename; //文件名
-        public int LatitudeColumn; //纬度名称
 
-        private string description; //声明一个变量用来存储kml文档中placemark的description信息
 
-        public const string kmlstartconname = "<?xml version=\"1.0\" encoding=\"UTF-8\"?><kml xmlns=\"http://www.opengis.net/kml/2.2\" xmlns:gx=\"http://www.google.com/kml/ext/2.2\" xmlns:kml=\"http://www.opengis.net/kml/2.2\" xmlns:atom=\"http://www.w3.org/2005/Atom\"><Document><name>";//KML文件起始声明
-        private string modelforlder;
 
         #endregion
         int xlscount = 0;
 
 #region 基本表格控件
-public DataGridView dataGridView1;
-        public System.Windows.Forms.ListBox listBox1;   //列出文件所在的文件夹
-        public ComboBox NormalIconHrefcomboBox5;
-        public ComboBox NormalIconScalcomboBox6;
-        public ComboBox NormalIconColorcomboBox7;
-        public ComboBox NormalLabelScalcomboBox3;
-        public ComboBox NormalLabelColorcomboBox1;
-        public ComboBox HighlightIconHrefcomboBox4;
-        public ComboBox HighlightIconScalecomboBox8;
-        public ComboBox HighlightIconColorcomboBox9;
-        public ComboBox HighlightLabelScalecomboBox10;
-        public ComboBox HighlightLabelColorcomboBox11;
-        public ComboBox HightlightLineScalecomboBox14;
-        public ComboBox HighlightLineColorcomboBox15;
-        public ComboBox NormalLineScalecomboBox12;
-        public ComboBox NormalLineColorcomboBox13;
-        public System.Windows.Forms.Button HighLightLineColorbutton9;
-        public System.Windows.Forms.Button NormalLineColorButton8;
-        public ColorDialog colorDialog1;
-        public CheckedListBox IconInnerImageColumns;
-        public CheckedListBox IconInnerTextColumns;
-        public CheckedListBox IconNameColumns;
-        public ComboBox LatitudeColumncomboBox1;
-        public ComboBox LongitudeColumncomboBox1;
-        public System.Windows.Forms.TextBox ModelSourceFoldertextBox2;
-        public ComboBox ModelColumnscomboBox1;
-        public FolderBrowserDialog folderBrowserDialog1;
-        public System.Windows.Forms.CheckBox HighlightModeCheckedBox;
-        public System.Windows.Forms.TextBox ShareModePathtextBox2;
-        public System.Windows.Forms.CheckBox ShareModelcheckBox1;
-        public ComboBox LatitudeColumncomboBox2;
-        public ComboBox LongitudeColumncomboBox2;
-        public RadioButton InSameRowradioButton2;
-        public RadioButton InSameColumnradioButton;
-        public System.Windows.Forms.Button button16;
-        public ComboBox targetexcelnamecomboBox1;
-        public System.Windows.Forms.CheckBox isconnectotherline;
-        public System.Windows.Forms.CheckBox checkBox2;
-        public System.Windows.Forms.CheckBox checkBox3;
-        public System.Windows.Forms.CheckBox checkBox4;
-        public RadioButton radioButton1isinsamexls;
-        public RadioButton InSameColumnradioButtonAndName;
-        public CheckedListBox checkedListBox2;
-        private OpenFileDialog openFileDialog1;
-        private System.Windows.Forms.CheckBox checkBox14;
-        private System.Windows.Forms.CheckBox checkBox15;
-        private System.Windows.Forms.CheckBox isCreatePointChk;
         #endregion
 
         #region 控件选择使用
-        public bool isXlsFileOpen = false;
-        public ArrayList DatagridViewHeadText = new ArrayList(); //用来存储datagridview的新增的文本头
         
-        public bool isreg = false; //声明变量看控件是否初始化
-        public bool isHightlightMode = false;
-        bool isShare3dModel = false;
-        bool isSameColumn = false;
-        bool isSameRow = false;
-        bool isinsamexls = false;
-        bool isSameColumAndName = false;
-        private string tempkmlline;
 
 
         private void button8_Click(object sender, EventArgs e)
@@ -431,6 +366,33 @@ public DataGridView dataGridView1;
 
 
         }
+        /// <summary>
+        /// 生成多层叠加的点线段KMZ
+        /// </summary>
+        public void createpointLinesegmentKmz(string savepath)
+        {
+            Ionic.Zip.ZipFile z = new Ionic.Zip.ZipFile();
+            savekmlinkmz(z, savepath, createPointKmlWithoutXmlHeader2016616(z) + createLineSegmentKmlWithoutXmlHeader2016616(z));
+        }
+        /// <summary>
+        /// 生成点线段模型KMZ
+        /// </summary>
+        public void createpointLinesegmentModelKmz(string savepath)
+        {
+            Ionic.Zip.ZipFile z = new Ionic.Zip.ZipFile();
+            savekmlinkmz(z, savepath, createPointKmlWithoutXmlHeader2016616(z) + createLineSegmentKmlWithoutXmlHeader2016616(z) + createModelWithoutXmlHeader2016616(z));
+        }
+        public void CreatePointAndLineSegment20170711(string savepath)
+        {
+            createpointLinesegmentKmz(savepath);
+        }
+        private void savekmlinkmz(Ionic.Zip.ZipFile z, string savepath, string kmlfolders)
+        {
+            File.WriteAllText(savepath, kmlstartconname + Path.GetFileNameWithoutExtension(savepath) + "</name>" + kmlfolders + kmlend, Encoding.UTF8);
+            z.AddFile(savepath, "");
+            z.Save(Path.ChangeExtension(savepath, ".kmz"));
+            File.Delete(savepath);
+        }
         public void searthcsvtokml(string filefoldera)
         {
             DirectoryInfo Dir = new DirectoryInfo(filefoldera);
@@ -505,6 +467,7 @@ public DataGridView dataGridView1;
                 }
                 //当打开XLS文件时，将字段加入到用作字段选择的combox中
                 ((System.Data.DataTable)dataGridView1.DataSource).Columns.Add("未选定");
+                dataGridView1.DataSource = ((System.Data.DataTable)dataGridView1.DataSource).Copy();
                 NormalIconScalcomboBox6.Items.Clear();
                 NormalIconColorcomboBox7.Items.Clear();
                 NormalIconHrefcomboBox5.Items.Clear();
@@ -629,7 +592,6 @@ public DataGridView dataGridView1;
 
         #endregion
 
-        public List<System.Drawing.PointF> p = new List<PointF>();
 
         #region 批量生成
         private void 批量生成ToolStripMenuItem1_Click(object sender, EventArgs e)

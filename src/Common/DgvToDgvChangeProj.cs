@@ -1,0 +1,7 @@
+// 表格之间坐标投影转换类：Form1 只创建它，不调用任何成员。
+namespace KML处理专家
+{
+    public class DgvToDgvChangeProj
+    {
+    }
+}
