@@ -810,7 +810,7 @@ namespace EXCEL转KML高级模式通用版本改版
 
                     Directory.CreateDirectory(directory + Path.DirectorySeparatorChar.ToString() + "thumbnail");
                     myThumbnail.StoreThumbnail(imgpath, Path.GetDirectoryName(imgpath) + Path.DirectorySeparatorChar.ToString() + "thumbnail" + Path.DirectorySeparatorChar.ToString() +
-                        MyPinYin.PinYinConverter.Get(Path.GetFileNameWithoutExtension(imgpath)).Replace("#", "") + "Thumbnail.jpg", true);
+                        MyPinYin.PinYinConverter.Get(Path.GetFileNameWithoutExtension(imgpath)).Replace("#", "").ToLower() + "thumbnail.jpg", true);
 
 
 

@@ -68,7 +68,7 @@ namespace EXCEL转KML高级模式通用版本改版
                 if (!seenList.ContainsKey(objIdStr))
                 {
                     seenList.Add(objIdStr, string.Empty);
-                    newList.Add(objIdStr);
+                    newList.Add(tempStr.Trim());
                 }
             }
             newList.TrimToSize();
