@@ -434,7 +434,7 @@ namespace EXCEL转KML高级模式通用版本改版
             }
             else
             {
-                datapath = Application.StartupPath + @"\point.mdb";
+                datapath = Path.Combine(Application.StartupPath, "point.mdb");
                 ACCESS连接类.ConnDbForAcccess hh = new ACCESS连接类.ConnDbForAcccess(datapath);
                 comboBox1database.DataSource = GetShemaTableName(datapath, "");
                 MessageBox.Show("未选定法选择数据库，使用默认数据库，选择数据库功能为专业版本功能");
@@ -454,9 +454,8 @@ namespace EXCEL转KML高级模式通用版本改版
                 dt.Columns.Add(dc);
                 //这里将列名添加到了行里面，你可以根据自己的需求从DataTable中移除，或者在绑定Excel列的时候减去这一行
 
-                DataRow dr = dt.NewRow();
-                dr[count] = dgv.Columns[count].Name.ToString();
-                dt.Rows.Add(dr);
+                if (count == 0) dt.Rows.Add(dt.NewRow());
+                dt.Rows[0][count] = dgv.Columns[count].Name.ToString();
             }
             // 循环行 
             for (int count = 0; count < dgv.Rows.Count; count++)
@@ -494,7 +493,7 @@ namespace EXCEL转KML高级模式通用版本改版
 
             dtdatabase = hh.SelectToDataTable("select * from [" + comboBox1database.Text.Trim().Replace("]", "]]") + "]");
 
-            for (int i = 0; i < dtdatabase.Columns.Count - 1; i++)
+            for (int i = 0; i < dtdatabase.Columns.Count; i++)
             {
                 DataColumn col = new DataColumn(datashema[i] + i.ToString(), System.Type.GetType("System.String"));
                 //给新表添加一列   
@@ -508,7 +507,7 @@ namespace EXCEL转KML高级模式通用版本改版
 
             for (int i = 0; i < dtexcel.Columns.Count - 1; i++)
             {
-                DataColumn col = new DataColumn(dtexcel.Rows[0][i].ToString() + (dtdatabase.Columns.Count - 1 + i).ToString(), System.Type.GetType("System.String"));
+                DataColumn col = new DataColumn(dtexcel.Rows[0][i].ToString() + (dtdatabase.Columns.Count + i).ToString(), System.Type.GetType("System.String"));
                 dt1.Columns.Add(col);
             }
 
@@ -524,24 +523,24 @@ namespace EXCEL转KML高级模式通用版本改版
             }
             for (int i = 0; i < dtexcel.Columns.Count - 1; i++)
             {
-                drnew[dtexcel.Rows[0][i].ToString() + (dtdatabase.Columns.Count - 1 + i).ToString()] = dtexcel.Rows[0][i].ToString();
+                drnew[dtexcel.Rows[0][i].ToString() + (dtdatabase.Columns.Count + i).ToString()] = dtexcel.Rows[0][i].ToString();
 
             }
             for (int i = 1; i < dtexcel.Rows.Count - 1; i++)
             {
                 tempname = dtexcel.Rows[i][comboBox1.SelectedIndex].ToString();
-                if (tempname.Trim() != "")
+                if (tempname.Trim() != "" && dtdatabase.Select(comboBox1name.Text + "='" + tempname.Replace("'", "''") + "'").Length > 0)
                 {
 
                     dr = dtdatabase.Select(comboBox1name.Text + "='" + tempname.Replace("'", "''") + "'")[0];
                     drnew = dt1.NewRow();
-                    for (int j = 0; j < dtdatabase.Columns.Count - 1; j++)
+                    for (int j = 0; j < dtdatabase.Columns.Count; j++)
                     {
                         drnew[j] = dr[j];
                     }
                     for (int j = 0; j < dtexcel.Columns.Count - 1; j++)
                     {
-                        drnew[dtdatabase.Columns.Count - 1 + j] = dtexcel.Rows[i][j];
+                        drnew[dtdatabase.Columns.Count + j] = dtexcel.Rows[i][j];
                     }
                     dt1.Rows.Add(drnew);
                 }
@@ -575,7 +574,7 @@ namespace EXCEL转KML高级模式通用版本改版
             }
             else
             {
-                datapath = Application.StartupPath + @"\point.mdb";
+                datapath = Path.Combine(Application.StartupPath, "point.mdb");
                 ACCESS连接类.ConnDbForAcccess hh = new ACCESS连接类.ConnDbForAcccess(datapath);
                 comboBox3.DataSource = GetShemaTableName(datapath, "");
                 MessageBox.Show("未选定法选择数据库，使用默认数据库，选择数据库功能为专业版本功能");
@@ -594,13 +593,13 @@ namespace EXCEL转KML高级模式通用版本改版
             try
             {
                 dataGridView1.DataSource = hh.SelectToDataTable(textBox3SQL.Text);
+                initializeSettingFromDataGridView(dataGridView1);
             }
             catch (Exception ex)
             {
 
                 MessageBox.Show(ex.ToString());
             }
-            initializeSettingFromDataGridView(dataGridView1);
         }
 
         private void button33_Click(object sender, EventArgs e)
