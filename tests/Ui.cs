@@ -79,6 +79,8 @@ namespace ExcelToKml.Tests
                 else if (type.EndsWith("DialogForm"))
                 {
                     if (Files.Count == 0) { f.Close(); continue; }
+                    var folder = f.GetType().GetField("owner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f) as FolderBrowserDialog;
+                    if (folder != null) { folder.SelectedPath = Files.Dequeue(); Controls(f).OfType<Button>().First(x => x.Text == "OK").PerformClick(); continue; }
                     var combos = Controls(f).Where(c => c.GetType() == typeof(ComboBox)).ToList();
                     combos[1].Text = Files.Dequeue();
                     Controls(f).OfType<Button>().First(x => x.Text == "Save" || x.Text == "Open").PerformClick();
