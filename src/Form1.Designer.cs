@@ -891,6 +891,7 @@ namespace EXCEL转KML高级模式通用版本改版
             this.label111.Text = "海拔列";
             this.AltcomBox.Location = new System.Drawing.Point(90, 66);
             this.AltcomBox.Name = "AltcomBox";
+            this.AltcomBox.Text = "未选定";
             this.AltcomBox.Size = new System.Drawing.Size(180, 20);
             this.AltcomBox.TabIndex = 2;
             this.label112.AutoSize = true;
@@ -1644,6 +1645,7 @@ namespace EXCEL转KML高级模式通用版本改版
             this.label12.Text = "线高度列";
             this.comboBoxLineHight.Location = new System.Drawing.Point(96, 128);
             this.comboBoxLineHight.Name = "comboBoxLineHight";
+            this.comboBoxLineHight.Text = "未选定";
             this.comboBoxLineHight.Size = new System.Drawing.Size(190, 20);
             this.comboBoxLineHight.TabIndex = 3;
             this.label13.AutoSize = true;
@@ -1716,6 +1718,7 @@ namespace EXCEL转KML高级模式通用版本改版
             this.label106.Text = "方向角列";
             this.modelHeadingcomboBox2.Location = new System.Drawing.Point(110, 50);
             this.modelHeadingcomboBox2.Name = "modelHeadingcomboBox2";
+            this.modelHeadingcomboBox2.Text = "未选定";
             this.modelHeadingcomboBox2.Size = new System.Drawing.Size(190, 20);
             this.modelHeadingcomboBox2.TabIndex = 1;
             this.CreatModelButton.Location = new System.Drawing.Point(6, 170);
@@ -2482,6 +2485,7 @@ namespace EXCEL转KML高级模式通用版本改版
             this.label83.Text = "分类字段";
             this.comboBox1kindtag.Location = new System.Drawing.Point(110, 10);
             this.comboBox1kindtag.Name = "comboBox1kindtag";
+            this.comboBox1kindtag.Text = "未选定";
             this.comboBox1kindtag.Size = new System.Drawing.Size(190, 20);
             this.tabPage24.Controls.Add(this.checkBoxXmlStyle);
             this.tabPage24.Controls.Add(this.label105);
