@@ -1341,7 +1341,7 @@ namespace EXCEL转KML高级模式通用版本改版
 
                     saveFileDialog1.Filter = "KML&KMZ文件|*.kml;*.kmz";  //如果不添加，会用excel文件名
                     saveFileDialog1.FileName = Path.GetFileNameWithoutExtension(textBox4.Text);
-                    kmldata = kmlstartconname + Path.GetFileNameWithoutExtension(saveFileDialog1.FileName) + "</name>" + IconSyle + kmldata + "</Document></kml>";
+                    kmldata = kmlstartconname + Path.GetFileNameWithoutExtension(savepath) + "</name>" + IconSyle + kmldata + "</Document></kml>";
 
                     if (Path.GetExtension(savepath) != ".kml")
                     {

@@ -358,7 +358,7 @@ public partial class Form1 : Form
             DirectoryInfo[] pppDir = Dir.GetDirectories();
             foreach (DirectoryInfo dir in pppDir)
             {
-                searthxlstokml(dir.FullName);
+                searthxlstokml20170711(dir.FullName);
             }
 
 
