@@ -347,7 +347,7 @@ namespace EXCEL转KML高级模式通用版本改版
 
                 if (this.ShareModePathtextBox2.Text == "")
                 {
-                    ShareModePathtextBox2.Text = Application.StartupPath + @"\" + @"model" + @"\" + @"SUPreview2.dae";
+                    ShareModePathtextBox2.Text = System.IO.Path.Combine(Application.StartupPath, "model", "SUPreview2.dae");
                 }
 
                 for (int i = 0; i < this.IconNameColumns.Items.Count; i++)
@@ -398,7 +398,7 @@ namespace EXCEL转KML高级模式通用版本改版
                                 }
                                 else //不公用的
                                 {
-                                    modelforldertemp = ModelSourceFoldertextBox2.Text + "\\" + dataGridView1[ModelColumnscomboBox1.SelectedIndex, i].Value.ToString();
+                                    modelforldertemp = ModelSourceFoldertextBox2.Text + System.IO.Path.DirectorySeparatorChar + dataGridView1[ModelColumnscomboBox1.SelectedIndex, i].Value.ToString();
                                     if (!modelist.Contains(modelforldertemp) && dataGridView1[ModelColumnscomboBox1.SelectedIndex, i].Value.ToString().Trim() != "")
                                     {
                                         modelist.Add(modelforldertemp);
@@ -476,18 +476,17 @@ namespace EXCEL转KML高级模式通用版本改版
                     modelist.Add(desFile);//生成的KML文本也应该添加到压缩文件中
                     if (chkboxModelDefault.Checked)
                     {
-                        savepathsplit = ShareModePathtextBox2.Text.Split('\\');
-                        modelist.Add(savepathsplit[savepathsplit.Length - 2] + @"\" + "texture0.png");
-                        modelist.Add(savepathsplit[savepathsplit.Length - 2] + @"\" + "texture1.png");
-                        modelist.Add(savepathsplit[savepathsplit.Length - 2] + @"\" + "texture2.png");
-                        modelist.Add(savepathsplit[savepathsplit.Length - 2] + @"\" + "texture3.png");
-                        modelist.Add(savepathsplit[savepathsplit.Length - 2] + @"\" + "texture4.png");
+                        modelist.Add(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(ShareModePathtextBox2.Text), "texture0.png"));
+                        modelist.Add(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(ShareModePathtextBox2.Text), "texture1.png"));
+                        modelist.Add(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(ShareModePathtextBox2.Text), "texture2.png"));
+                        modelist.Add(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(ShareModePathtextBox2.Text), "texture3.png"));
+                        modelist.Add(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(ShareModePathtextBox2.Text), "texture4.png"));
                     }
                     else
                     {
                     }
                     
-                    Ionic.Zip.ZipFile objZip = new Ionic.Zip.ZipFile();
+                    Ionic.Zip.ZipFile objZip = new Ionic.Zip.ZipFile(System.Text.Encoding.UTF8);
                     List<string> list = modelist.OfType<string>().ToList<string>();
                     objZip.AddFiles(list, "");
                     objZip.Save(System.IO.Path.ChangeExtension(desFile, ".kmz"));

@@ -105,7 +105,7 @@ namespace EXCEL转KML高级模式通用版本改版
                             }
                             else
                             {
-                                modelforldertemp = ModelSourceFoldertextBox2.Text + @"\" + dataGridView1[ModelColumnscomboBox1.SelectedIndex, k].Value.ToString();
+                                modelforldertemp = ModelSourceFoldertextBox2.Text + System.IO.Path.DirectorySeparatorChar + dataGridView1[ModelColumnscomboBox1.SelectedIndex, k].Value.ToString();
                                 if (!modelist.Contains(modelforldertemp) && dataGridView1[ModelColumnscomboBox1.SelectedIndex, k].Value.ToString().Trim() != "")
                                 {
                                     modelist.Add(modelforldertemp);
@@ -170,19 +170,18 @@ namespace EXCEL转KML高级模式通用版本改版
                 modelist.Add(savepath);
                 if (chkboxModelDefault.Checked)
                 {
-                    savepathsplit = ShareModePathtextBox2.Text.Split('\\');
-                    modelist.Add(savepathsplit[savepathsplit.Length - 2] + "\\" + "texture0.png");
-                    modelist.Add(savepathsplit[savepathsplit.Length - 2] + "\\" + "texture1.png");
-                    modelist.Add(savepathsplit[savepathsplit.Length - 2] + "\\" + "texture2.png");
-                    modelist.Add(savepathsplit[savepathsplit.Length - 2] + "\\" + "texture3.png");
-                    modelist.Add(savepathsplit[savepathsplit.Length - 2] + "\\" + "texture4.png");
+                    modelist.Add(Path.Combine(Path.GetDirectoryName(ShareModePathtextBox2.Text), "texture0.png"));
+                    modelist.Add(Path.Combine(Path.GetDirectoryName(ShareModePathtextBox2.Text), "texture1.png"));
+                    modelist.Add(Path.Combine(Path.GetDirectoryName(ShareModePathtextBox2.Text), "texture2.png"));
+                    modelist.Add(Path.Combine(Path.GetDirectoryName(ShareModePathtextBox2.Text), "texture3.png"));
+                    modelist.Add(Path.Combine(Path.GetDirectoryName(ShareModePathtextBox2.Text), "texture4.png"));
                 }
                 else
                 {
 
                 }
 
-                Ionic.Zip.ZipFile zip = new Ionic.Zip.ZipFile();
+                Ionic.Zip.ZipFile zip = new Ionic.Zip.ZipFile(System.Text.Encoding.UTF8);
                 IEnumerable<string> namelist = modelist.OfType<string>();
                 zip.AddFiles(namelist, "");
                 zip.Save(Path.ChangeExtension(savepath, ".kmz"));
