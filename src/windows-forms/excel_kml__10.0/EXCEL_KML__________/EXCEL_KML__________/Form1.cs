@@ -709,7 +709,7 @@ namespace EXCEL转KML高级模式通用版本改版
                             oldLon = dataGridView1[LongitudeColumn, trow].Value.ToString();
                             oldLat = dataGridView1[LatitudeColumn, trow].Value.ToString();
                             //替换经纬度
-                            newLonLat = ConvertDistanceToLogLat(0.00824f, oldLon,oldLat , 84.15, true);
+                            newLonLat = ConvertDistanceToLogLat(0.00824f, oldLon,oldLat , 84.15, rB_dmsStyle.Checked);
                             dataGridView1[LongitudeColumn, trow].Value = newLonLat.Split(',')[0];
                             dataGridView1[LatitudeColumn, trow].Value = newLonLat.Split(',')[1];
 
@@ -719,6 +719,7 @@ namespace EXCEL转KML高级模式通用版本改版
                     }
 
                 }
+                CreatModelButton.Enabled = true;
 
             }
 
