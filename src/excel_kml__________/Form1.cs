@@ -260,7 +260,7 @@ namespace EXCEL转KML高级模式通用版本改版
                     }
                 }
                 threestyle += cr.creatlinearraystyle("line" + (k + 1), ToHexColor(linecolors[k]), NormalLineScalnumericUpDown6.Value.ToString(), ToHexColor(linecolors[k]), HighlighLineScalnumericUpDown8.Value.ToString());
-                threeline += conplacemarkname + "第" + (k + 1) + "相线" + condescriptiontxt + linedescription + "</description><styleUrl>#line" + (k + 1) + "</styleUrl><LineString><tessellate>1</tessellate><altitudeMode>" + LineModecomboBox1.Text + linemodend + linedata + lineplaceend;
+                threeline += conplacemarkname + "第" + (k + 1) + "相线" + condescriptiontxt + linedescription + "</description><styleUrl>#line" + (k + 1) + "</styleUrl><LineString><tessellate>1</tessellate><altitudeMode>relativeToGround" + linemodend + linedata + lineplaceend;
             }
             saveFileDialog1.Filter = "KML文件|*.kml";
             if (saveFileDialog1.ShowDialog() == DialogResult.OK)
