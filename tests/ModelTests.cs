@@ -43,7 +43,6 @@ namespace ExcelToKml.Tests
         public void SharedDefaultModelKmz()
         {
             var form = Open(new[] { "一号塔", "118.5", "32.25", "", "45" }, new[] { "二号塔", "118.6", "32.3", "", "" });
-            Ui.Get<CheckBox>(form, "chkboxModelDefault").Checked = true;
             Ui.Get<ComboBox>(form, "modelHeadingcomboBox2").SelectedIndex = 4;
             string kml = Path.Combine(Ui.TempDir("Out"), "塔模型Model.kml");
             Ui.Call(form, "CreatModelButton_Click", kml);
