@@ -19,8 +19,8 @@ namespace ExcelToKml.Tests
             Directory.CreateDirectory(Path.Combine(dir, "Sub子目录"));
             string photo = Path.Combine(dir, "塔照片A.jpg");
             using (var bmp = new Bitmap(40, 30)) bmp.Save(photo, System.Drawing.Imaging.ImageFormat.Jpeg);
-            string[] head = { "名称", "经度", "纬度", "照片" };
-            Ui.Sheet(Path.Combine(dir, "Tower塔位一.xls"), head, new[] { "一号塔", "116.1", "39.1", photo }, new[] { "二号塔", "116.2", "39.2", photo }, new[] { "三号塔", "116.3", "39.3", photo });
+            string[] head = { "名称", "经度", "纬度", "照片", "连接" };
+            Ui.Sheet(Path.Combine(dir, "Tower塔位一.xls"), head, new[] { "一号塔", "116.1", "39.1", photo }, new[] { "二号塔", "116.2", "39.2", photo }, new[] { "三号塔", "116.3", "39.3", photo, "Line线路二" });
             Ui.Sheet(Path.Combine(dir, "Line线路二.xls"), head, new[] { "四号塔", "117.1", "38.1", photo }, new[] { "五号塔", "117.2", "38.2", photo });
             Ui.Sheet(Path.Combine(dir, "Sub子目录", "Branch支线三.xls"), head, new[] { "六号塔", "118.1", "37.1", photo }, new[] { "七号塔", "118.2", "37.2", photo });
             var form = Ui.Start();
@@ -48,8 +48,10 @@ namespace ExcelToKml.Tests
         public void Button16ConvertsEveryXlsOfTheChosenFolder()
         {
             string dir;
-            var form = Template(out dir, "isCreatePointChk", "checkBox3", "checkBox4");
+            var form = Template(out dir, "isCreatePointChk", "checkBox3", "checkBox4", "isconnectotherline");
+            Ui.Get<ComboBox>(form, "targetexcelnamecomboBox1").SelectedIndex = 4;
             Ui.Call(form, "button16_Click", dir);
+            Assert.Equal(new[] { "116.3,39.3,0 117.1,38.1,0" }, Coords(Kml(Path.Combine(dir, "bridage0.kml")), "LineString"));
             Assert.Equal(new[] { "116.1,39.1,0", "116.2,39.2,0", "116.3,39.3,0" }, Coords(Kml(Path.Combine(dir, "Tower塔位一.kmz")), "Point"));
             Assert.Equal(new[] { "117.1,38.1,0 117.2,38.2,0" }, Coords(Kml(Path.Combine(dir, "Line线路二线段.kml")), "LineString"));
             string sub = Path.Combine(dir, "Sub子目录", "Branch支线三");

@@ -532,7 +532,7 @@ namespace EXCEL转KML高级模式通用版本改版
                     string bridgecoordinate = cr.pointandlinehead + cr.creatsimpleline("", "", "", startlon[i].ToString() + "," + startlat[i].ToString() + ",0 " +
                         firstlon[index].ToString() + "," + firstlat[index].ToString() + ",0")
                         + cr.pointandlineend;
-                    File.WriteAllText(targetdirectory + @"\bridage" + i.ToString() + ".kml", bridgecoordinate);
+                    File.WriteAllText(Path.Combine(targetdirectory, "bridage" + i.ToString() + ".kml"), bridgecoordinate);
                 }
             }
         }

@@ -265,6 +265,7 @@ public partial class Form1 : Form
                     }
                     if (isconnectotherline.Checked)
                     {
+                        recordbridgepoints(newFile.FullName);
                         createbridge(Path.GetDirectoryName(newFile.FullName));
                     }
 
@@ -324,6 +325,7 @@ public partial class Form1 : Form
                     }
                     if (isconnectotherline.Checked)
                     {
+                        recordbridgepoints(newFile.FullName);
                         createbridge(Path.GetDirectoryName(newFile.FullName));
                     }
 
@@ -392,6 +394,27 @@ public partial class Form1 : Form
             z.AddFile(savepath, "");
             z.Save(Path.ChangeExtension(savepath, ".kmz"));
             File.Delete(savepath);
+        }
+        /// <summary>
+        /// 记下本文件的第一个点和指向其它文件的点（同 createpoint），供 createbridge 生成连接线
+        /// </summary>
+        private void recordbridgepoints(string savefilename)
+        {
+            LonLatStartRow = Convert.ToInt32(textBox6.Text) - 1;
+            LongitudeColumn = LongitudeColumncomboBox1.SelectedIndex;
+            LatitudeColumn = LatitudeColumncomboBox1.SelectedIndex;
+            firstxlsname.Add(Path.GetFileNameWithoutExtension(savefilename).Trim());
+            firstlon.Add(dataGridView1[LongitudeColumn, LonLatStartRow - 1].Value.ToString().Trim());
+            firstlat.Add(dataGridView1[LatitudeColumn, LonLatStartRow - 1].Value.ToString().Trim());
+            for (int i = LonLatStartRow - 1; i < dataGridView1.RowCount; i++)
+            {
+                if (dataGridView1[targetexcelnamecomboBox1.SelectedIndex, i].Value != null && dataGridView1[targetexcelnamecomboBox1.SelectedIndex, i].Value.ToString().Trim() != "")
+                {
+                    startlon.Add(dataGridView1[LongitudeColumn, i].Value.ToString());
+                    startlat.Add(dataGridView1[LatitudeColumn, i].Value.ToString());
+                    xlsnametag.Add(dataGridView1[targetexcelnamecomboBox1.SelectedIndex, i].Value.ToString().Trim());
+                }
+            }
         }
         public void searthcsvtokml(string filefoldera)
         {
