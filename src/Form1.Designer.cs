@@ -1637,6 +1637,7 @@ namespace EXCEL转KML高级模式通用版本改版
             this.label11.Text = "坐标串列";
             this.comboBox1LonLatarray.Location = new System.Drawing.Point(96, 100);
             this.comboBox1LonLatarray.Name = "comboBox1LonLatarray";
+            this.comboBox1LonLatarray.Text = "未选定";
             this.comboBox1LonLatarray.Size = new System.Drawing.Size(190, 20);
             this.comboBox1LonLatarray.TabIndex = 2;
             this.label12.AutoSize = true;
@@ -1654,6 +1655,7 @@ namespace EXCEL转KML高级模式通用版本改版
             this.label13.Text = "高度模式列";
             this.comboBox1LineMode.Location = new System.Drawing.Point(96, 156);
             this.comboBox1LineMode.Name = "comboBox1LineMode";
+            this.comboBox1LineMode.Text = "未选定";
             this.comboBox1LineMode.Size = new System.Drawing.Size(190, 20);
             this.comboBox1LineMode.TabIndex = 4;
             this.tabPage27.Controls.Add(this.tabControl2);
@@ -1968,6 +1970,7 @@ namespace EXCEL转KML高级模式通用版本改版
             this.label18.Text = "高度模式列";
             this.comboBox4PolygonAltitude.Location = new System.Drawing.Point(110, 94);
             this.comboBox4PolygonAltitude.Name = "comboBox4PolygonAltitude";
+            this.comboBox4PolygonAltitude.Text = "未选定";
             this.comboBox4PolygonAltitude.Size = new System.Drawing.Size(190, 20);
             this.comboBox4PolygonAltitude.TabIndex = 3;
             this.label17.AutoSize = true;
@@ -1976,6 +1979,7 @@ namespace EXCEL转KML高级模式通用版本改版
             this.label17.Text = "外框颜色列";
             this.comboBox3PolygonOutColor.Location = new System.Drawing.Point(420, 10);
             this.comboBox3PolygonOutColor.Name = "comboBox3PolygonOutColor";
+            this.comboBox3PolygonOutColor.Text = "未选定";
             this.comboBox3PolygonOutColor.Size = new System.Drawing.Size(190, 20);
             this.comboBox3PolygonOutColor.TabIndex = 4;
             this.label19.AutoSize = true;
@@ -1984,6 +1988,7 @@ namespace EXCEL转KML高级模式通用版本改版
             this.label19.Text = "外框线宽列";
             this.comboBox5PolyonLineWidth.Location = new System.Drawing.Point(420, 38);
             this.comboBox5PolyonLineWidth.Name = "comboBox5PolyonLineWidth";
+            this.comboBox5PolyonLineWidth.Text = "未选定";
             this.comboBox5PolyonLineWidth.Size = new System.Drawing.Size(190, 20);
             this.comboBox5PolyonLineWidth.TabIndex = 5;
             this.label20.AutoSize = true;
@@ -1992,6 +1997,7 @@ namespace EXCEL转KML高级模式通用版本改版
             this.label20.Text = "填充颜色列";
             this.comboBox6PolorFillColor.Location = new System.Drawing.Point(420, 66);
             this.comboBox6PolorFillColor.Name = "comboBox6PolorFillColor";
+            this.comboBox6PolorFillColor.Text = "未选定";
             this.comboBox6PolorFillColor.Size = new System.Drawing.Size(190, 20);
             this.comboBox6PolorFillColor.TabIndex = 6;
             this.button18.Location = new System.Drawing.Point(10, 126);
@@ -2099,6 +2105,7 @@ namespace EXCEL转KML高级模式通用版本改版
             this.label21.Text = "半径列";
             this.comboBox1半径.Location = new System.Drawing.Point(110, 10);
             this.comboBox1半径.Name = "comboBox1半径";
+            this.comboBox1半径.Text = "未选定";
             this.comboBox1半径.Size = new System.Drawing.Size(190, 20);
             this.label56.AutoSize = true;
             this.label56.Location = new System.Drawing.Point(10, 42);
@@ -2106,6 +2113,7 @@ namespace EXCEL转KML高级模式通用版本改版
             this.label56.Text = "高度列";
             this.comboBox2高度.Location = new System.Drawing.Point(110, 38);
             this.comboBox2高度.Name = "comboBox2高度";
+            this.comboBox2高度.Text = "未选定";
             this.comboBox2高度.Size = new System.Drawing.Size(190, 20);
             this.comboBox2高度.TabIndex = 1;
             this.label57.AutoSize = true;
@@ -2114,6 +2122,7 @@ namespace EXCEL转KML高级模式通用版本改版
             this.label57.Text = "方向角列";
             this.comboBox3方向角.Location = new System.Drawing.Point(110, 66);
             this.comboBox3方向角.Name = "comboBox3方向角";
+            this.comboBox3方向角.Text = "未选定";
             this.comboBox3方向角.Size = new System.Drawing.Size(190, 20);
             this.comboBox3方向角.TabIndex = 2;
             this.label58.AutoSize = true;
@@ -2122,6 +2131,7 @@ namespace EXCEL转KML高级模式通用版本改版
             this.label58.Text = "半功率角列";
             this.comboBox4半功率角.Location = new System.Drawing.Point(110, 94);
             this.comboBox4半功率角.Name = "comboBox4半功率角";
+            this.comboBox4半功率角.Text = "未选定";
             this.comboBox4半功率角.Size = new System.Drawing.Size(190, 20);
             this.comboBox4半功率角.TabIndex = 3;
             this.label59.AutoSize = true;
@@ -2175,7 +2185,7 @@ namespace EXCEL转KML高级模式通用版本改版
             this.textBox5默认方向角.Name = "textBox5默认方向角";
             this.textBox5默认方向角.Size = new System.Drawing.Size(80, 21);
             this.textBox5默认方向角.TabIndex = 2;
-            this.textBox5默认方向角.Text = "0";
+            this.textBox5默认方向角.Text = "120";
             this.label68.AutoSize = true;
             this.label68.Location = new System.Drawing.Point(10, 98);
             this.label68.Name = "label68";
