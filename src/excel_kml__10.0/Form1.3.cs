@@ -46,6 +46,7 @@ namespace EXCEL转KML高级模式通用版本改版
             LonLatStartRow = Convert.ToInt32(textBox6.Text) - 1;
             LongitudeColumn = LongitudeColumncomboBox1.SelectedIndex;
             LatitudeColumn = LatitudeColumncomboBox1.SelectedIndex;
+            LineHight = comboBoxLineHight.SelectedIndex;
 
             NormalIconColor = NormalIconColorcomboBox7.SelectedIndex;
             NormalIconScal = NormalIconScalcomboBox6.SelectedIndex;
@@ -114,7 +115,7 @@ namespace EXCEL转KML高级模式通用版本改版
             {
                 descriptiond = descriptiond + "<tr><td>" +
                              dataGridView1.Columns[Convert.ToInt32(pointdescriptionarray[t])].HeaderCell.Value.ToString() +
-                             "</td><td>" + dataGridView1[Convert.ToInt32(pointdescriptionarray[t]), aa].Value.ToString() + "</td></tr>";
+                             "</td><td>" + dataGridView1[Convert.ToInt32(pointdescriptionarray[t]), LonLatStartRow - 1].Value.ToString() + "</td></tr>";
             }
             descriptiond = "<table border=\"1\">" + descriptiond + "</table>";
 
@@ -217,35 +218,43 @@ namespace EXCEL转KML高级模式通用版本改版
 		if (checkBox8.Checked)
 		{
                 	 gisconvert.convertGisFile(gisconvert.GetEnumDescription(ogr2ogr.filetype.shp),Path.ChangeExtension(targetShpFolder + Path.DirectorySeparatorChar + linkshpfilename, ".shp"), gisTemp + Path.DirectorySeparatorChar + linkshpfilename);
-			Directory.Move(targetShpFolder, Path.GetDirectoryName(name) + Path.DirectorySeparatorChar + Path.GetFileNameWithoutExtension(name)+"Shp线文件");
+			MoveGisFolder(targetShpFolder, Path.GetDirectoryName(name) + Path.DirectorySeparatorChar + Path.GetFileNameWithoutExtension(name)+"Shp线文件");
 		}
 		if (checkBox9.Checked)
 		{
 			//转dxf
 			 gisconvert.convertGisFile(gisconvert.GetEnumDescription(ogr2ogr.filetype.dxf),  Path.ChangeExtension(targetCadFolder + Path.DirectorySeparatorChar + linkshpfilename, ".dxf"), gisTemp + Path.DirectorySeparatorChar + linkshpfilename);
-			Directory.Move(targetCadFolder, Path.GetDirectoryName(name) + Path.DirectorySeparatorChar+ Path.GetFileNameWithoutExtension(name) + "CAD线文件");
+			MoveGisFolder(targetCadFolder, Path.GetDirectoryName(name) + Path.DirectorySeparatorChar+ Path.GetFileNameWithoutExtension(name) + "CAD线文件");
 		}
 		if (checkBox10.Checked)
 		{
 			//转gml
 			gisconvert.convertGisFile(gisconvert.GetEnumDescription( ogr2ogr.filetype.gml),  Path.ChangeExtension(targetGmlFolder + Path.DirectorySeparatorChar + linkshpfilename, ".gml"), gisTemp + Path.DirectorySeparatorChar + linkshpfilename);
-			Directory.Move(targetGmlFolder, Path.GetDirectoryName(name) + Path.DirectorySeparatorChar + Path.GetFileNameWithoutExtension(name) + "GML线文件");
+			MoveGisFolder(targetGmlFolder, Path.GetDirectoryName(name) + Path.DirectorySeparatorChar + Path.GetFileNameWithoutExtension(name) + "GML线文件");
 		}
 		if (checkBox11.Checked)
 		{
 			//转gpx
 			gisconvert.convertGisFile(gisconvert.GetEnumDescription(ogr2ogr.filetype.gpx),  Path.ChangeExtension(targetGpxFolder + Path.DirectorySeparatorChar + linkshpfilename, ".gpx"), gisTemp + Path.DirectorySeparatorChar + linkshpfilename);
-			Directory.Move(targetGpxFolder, Path.GetDirectoryName(name) + Path.DirectorySeparatorChar + Path.GetFileNameWithoutExtension(name) + "Gpx线文件");
+			MoveGisFolder(targetGpxFolder, Path.GetDirectoryName(name) + Path.DirectorySeparatorChar + Path.GetFileNameWithoutExtension(name) + "Gpx线文件");
 		}
 		if (checkBox12.Checked)
 		{
 			//转mapinfo
 			gisconvert.convertGisFile(gisconvert.GetEnumDescription(ogr2ogr.filetype.mapinfo), Path.ChangeExtension(targetMapinfoFolder + Path.DirectorySeparatorChar + linkshpfilename, ".tab"), gisTemp + Path.DirectorySeparatorChar + linkshpfilename);
-			Directory.Move(targetMapinfoFolder, Path.GetDirectoryName(name) + Path.DirectorySeparatorChar + Path.GetFileNameWithoutExtension(name) + "Mapinfo线文件");
+			MoveGisFolder(targetMapinfoFolder, Path.GetDirectoryName(name) + Path.DirectorySeparatorChar + Path.GetFileNameWithoutExtension(name) + "Mapinfo线文件");
 		}
 	}
                 button5.Enabled = true;
             MessageBox.Show("已经生成");
+        }
+
+        // 再次生成到同一位置时，先删去上次导出的文件夹
+        private void MoveGisFolder(string source, string target)
+        {
+            if (Directory.Exists(target))
+                Directory.Delete(target, true);
+            Directory.Move(source, target);
         }
 
     }

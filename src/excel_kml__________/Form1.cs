@@ -141,6 +141,7 @@ namespace EXCEL转KML高级模式通用版本改版
                 NormalLineScale = NormalLineScalecomboBox12.SelectedIndex;
                 HighlightLineColor = HighlightLineColorcomboBox15.SelectedIndex;
                 HighlightLineScale = HightlightLineScalecomboBox14.SelectedIndex;
+                LineHight = comboBoxLineHight.SelectedIndex;
                 this.pointnamearray.Clear();
                 this.pointdescriptionarray.Clear();
                 this.pointpicturearray.Clear();
@@ -178,7 +179,7 @@ namespace EXCEL转KML高级模式通用版本改版
 
                 for (int columcet = 0; columcet < this.pointdescriptionarray.Count; columcet++)
                 {
-                    description = description + "<tr><td>" + this.dataGridView1.Columns[Convert.ToInt32(this.pointdescriptionarray[columcet])].HeaderCell.Value.ToString() + "</td><td>" + this.dataGridView1[Convert.ToInt32(this.pointdescriptionarray[columcet]), aa].Value.ToString() + "</td></tr>";
+                    description = description + "<tr><td>" + this.dataGridView1.Columns[Convert.ToInt32(this.pointdescriptionarray[columcet])].HeaderCell.Value.ToString() + "</td><td>" + this.dataGridView1[Convert.ToInt32(this.pointdescriptionarray[columcet]), LonLatStartRow - 1].Value.ToString() + "</td></tr>";
                     
                 }
 
