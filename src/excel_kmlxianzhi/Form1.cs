@@ -28,6 +28,7 @@ namespace EXCEL转KML高级模式通用版本改版
 				var insertColumnIndex = distDGV.Columns.Count - 1;
 				AddAxixColumns.HeaderText = "当前点与下一点距离";
 				distDGV.Columns.Insert(insertColumnIndex, AddAxixColumns);
+				columncount = insertColumnIndex;
 			}
 			catch
 			{
@@ -168,7 +169,7 @@ namespace EXCEL转KML高级模式通用版本改版
 									descriptiontxt = "这条线大概长约:" + Math.Round(GetDistance(Convert.ToDouble(PTKdmf2d(dataGridView1[LatitudeColumn, r].Value.ToString())), Convert.ToDouble(PTKdmf2d(dataGridView1[LongitudeColumn, r].Value.ToString())), Convert.ToDouble(PTKdmf2d(dataGridView1[LatitudeColumn, (r + 1)].Value.ToString())), Convert.ToDouble(PTKdmf2d(dataGridView1[LongitudeColumn, (r + 1)].Value.ToString()))), 2).ToString() + "米" + descriptiontxt;
 
                                     descriptiontxt = cadathead + creatpointinnerpicture(r) + descriptiontxt + "]]>";
-
+                                    distDGV[columncount, r].Value = Math.Round(GetDistance(Convert.ToDouble(PTKdmf2d(dataGridView1[LatitudeColumn, r].Value.ToString())), Convert.ToDouble(PTKdmf2d(dataGridView1[LongitudeColumn, r].Value.ToString())), Convert.ToDouble(PTKdmf2d(dataGridView1[LatitudeColumn, (r + 1)].Value.ToString())), Convert.ToDouble(PTKdmf2d(dataGridView1[LongitudeColumn, (r + 1)].Value.ToString()))), 2).ToString();
                                     kmldata = conplacemarkname + creatpointname(r) + "到" + creatpointname(r + 1) + condescriptiontxt + descriptiontxt + "</description><styleUrl>#lineshare</styleUrl><LineString><tessellate>1</tessellate><altitudeMode>" + LineModecomboBox1.Text + linemodend + PTKdmf2d(dataGridView1[LongitudeColumn, r].Value.ToString()) + "," + PTKdmf2d(dataGridView1[LatitudeColumn, r].Value.ToString()) + "," + LineHightd + " " + PTKdmf2d(dataGridView1[LongitudeColumn, (r + 1)].Value.ToString()) + "," + PTKdmf2d(dataGridView1[LatitudeColumn, (r + 1)].Value.ToString()) + "," + LineHightd1 + lineplaceend;
 
 
@@ -429,7 +430,7 @@ namespace EXCEL转KML高级模式通用版本改版
 
 
 
-                                if (!rB_dmsStyle.Checked)
+                                if (!rB_dmsStyle.Checked && !rbDMSLikeDStyle.Checked && !rb_dfmne.Checked)
                                 {
                                     kmldata = conplacemarkname + creatpointname(r) + condescriptiontxt + descriptiontxt + "</description><styleUrl>#linestyle" + r.ToString() + conattiduemode + LineHightModed + linemodend + dataGridView1[LongitudeColumn, r].Value.ToString() + "," + dataGridView1[LatitudeColumn, r].Value.ToString() + "," + LineHightd + " " + dataGridView1[endLongitudeColumn, r].Value.ToString() + "," + dataGridView1[endLatitudeColumn, r].Value.ToString() + "," + LineHightd + lineplaceend;
                                 }
@@ -512,27 +513,27 @@ namespace EXCEL转KML高级模式通用版本改版
 					if (checkBox8.Checked)
 					{
 						gisconvert.convertGisFile(gisconvert.GetEnumDescription(ogr2ogr.filetype.shp), Path.ChangeExtension(targetShpFolder + Path.DirectorySeparatorChar + sstrdst, "." + ogr2ogr.filetype.shp.ToString()), gisTemp + Path.DirectorySeparatorChar + sstrdst);
-						Directory.Move(targetShpFolder, Path.GetDirectoryName(filepath) + Path.DirectorySeparatorChar + Path.GetFileNameWithoutExtension(filepath) + "Shp线段文件");
+						MoveGisFolder(targetShpFolder, Path.GetDirectoryName(filepath) + Path.DirectorySeparatorChar + Path.GetFileNameWithoutExtension(filepath) + "Shp线段文件");
 					}
 					if (checkBox9.Checked)
 					{
 						gisconvert.convertGisFile(gisconvert.GetEnumDescription(ogr2ogr.filetype.dxf), Path.ChangeExtension(targetCadFolder + Path.DirectorySeparatorChar + sstrdst, "." + ogr2ogr.filetype.dxf.ToString()), gisTemp + Path.DirectorySeparatorChar + sstrdst);
-						Directory.Move(targetCadFolder, Path.GetDirectoryName(filepath) + Path.DirectorySeparatorChar + Path.GetFileNameWithoutExtension(filepath) + "CAD线段文件");
+						MoveGisFolder(targetCadFolder, Path.GetDirectoryName(filepath) + Path.DirectorySeparatorChar + Path.GetFileNameWithoutExtension(filepath) + "CAD线段文件");
 					}
 					if (checkBox10.Checked)
 					{
 						gisconvert.convertGisFile(gisconvert.GetEnumDescription(ogr2ogr.filetype.gml), Path.ChangeExtension(targetGmlFolder + Path.DirectorySeparatorChar + sstrdst, "." + ogr2ogr.filetype.gml.ToString()), gisTemp + Path.DirectorySeparatorChar + sstrdst);
-						Directory.Move(targetGmlFolder, Path.GetDirectoryName(filepath) + Path.DirectorySeparatorChar + Path.GetFileNameWithoutExtension(filepath) + "GML线段文件");
+						MoveGisFolder(targetGmlFolder, Path.GetDirectoryName(filepath) + Path.DirectorySeparatorChar + Path.GetFileNameWithoutExtension(filepath) + "GML线段文件");
 					}
 					if (checkBox11.Checked)
 					{
 						gisconvert.convertGisFile(gisconvert.GetEnumDescription(ogr2ogr.filetype.gpx), Path.ChangeExtension(targetGpxFolder + Path.DirectorySeparatorChar + sstrdst, "." + ogr2ogr.filetype.gpx.ToString()), gisTemp + Path.DirectorySeparatorChar + sstrdst);
-						Directory.Move(targetGpxFolder, Path.GetDirectoryName(filepath) + Path.DirectorySeparatorChar + Path.GetFileNameWithoutExtension(filepath) + "Gpx线段文件");
+						MoveGisFolder(targetGpxFolder, Path.GetDirectoryName(filepath) + Path.DirectorySeparatorChar + Path.GetFileNameWithoutExtension(filepath) + "Gpx线段文件");
 					}
 					if (checkBox12.Checked)
 					{
 						gisconvert.convertGisFile(gisconvert.GetEnumDescription(ogr2ogr.filetype.mapinfo), Path.ChangeExtension(targetMapinfoFolder + Path.DirectorySeparatorChar + sstrdst, ".tab"), gisTemp + Path.DirectorySeparatorChar + sstrdst);
-						Directory.Move(targetMapinfoFolder, Path.GetDirectoryName(filepath) + Path.DirectorySeparatorChar + Path.GetFileNameWithoutExtension(filepath) + "Mapinfo线段文件");
+						MoveGisFolder(targetMapinfoFolder, Path.GetDirectoryName(filepath) + Path.DirectorySeparatorChar + Path.GetFileNameWithoutExtension(filepath) + "Mapinfo线段文件");
 					}
 
 

@@ -155,6 +155,7 @@ namespace EXCEL转KML高级模式通用版本改版
                                                     dataGridView1[LongitudeColumn, i + 1].Value.ToString()))) , 2).ToString()
                            + "米" + kmldescription;
                                 kmldescription = cadathead + creatpointinnerpicture(i) + kmldescription + "]]>";
+                                ExcelView[newColumn.Index, i].Value = Math.Round(GetDistance(Convert.ToDouble(PTKdmf2d(dataGridView1[LatitudeColumn, i].Value.ToString())), Convert.ToDouble(PTKdmf2d(dataGridView1[LongitudeColumn, i].Value.ToString())), Convert.ToDouble(PTKdmf2d(dataGridView1[LatitudeColumn, i + 1].Value.ToString())), Convert.ToDouble(PTKdmf2d(dataGridView1[LongitudeColumn, i + 1].Value.ToString()))), 2).ToString();
                                  kmldata = conplacemarkname + creatpointname(i) + "到" + creatpointname(i + 1) + condescriptiontxt + kmldescription
                                 + "</description><styleUrl>#lineshare</styleUrl><LineString><tessellate>1</tessellate><altitudeMode>" + LineModecomboBox1.Text + linemodend
                                 + PTKdmf2d(dataGridView1[LongitudeColumn, i].Value.ToString()) + "," + PTKdmf2d(dataGridView1[LatitudeColumn, i].Value.ToString()) + "," + LineHightd + " "
@@ -223,9 +224,10 @@ namespace EXCEL转KML高级模式通用版本改版
                     {
                         if (dataGridView1[LonLatColumn, i].Value.ToString().Trim() != "")
                         {
+                            kmldescription = "";
                             for (int j = 0; j < pointdescriptionarray.Count; j++)
                             {
-                                kmldescription = kmldescription + "<tr><td>" + dataGridView1.Columns[Convert.ToInt32(pointdescriptionarray[j])].HeaderCell.Value.ToString() + "</td><td>" + dataGridView1[Convert.ToInt32(pointdescriptionarray[j]), aa].Value.ToString() + "</td></tr>";
+                                kmldescription = kmldescription + "<tr><td>" + dataGridView1.Columns[Convert.ToInt32(pointdescriptionarray[j])].HeaderCell.Value.ToString() + "</td><td>" + dataGridView1[Convert.ToInt32(pointdescriptionarray[j]), i].Value.ToString() + "</td></tr>";
                             }
                             kmldescription = "<table border=\"1\">" + kmldescription + "</table>";
 
@@ -405,7 +407,7 @@ namespace EXCEL转KML高级模式通用版本改版
 
                             }
                             linestyletxt = linestyletxt + cr.creatlinearraystyle("linestyle" + i.ToString(), NormalLineColord, NormalLineScaled, HighlightLineColord, HighlightLineScaled);
-                            if (!rB_dmsStyle.Checked)
+                            if (!rB_dmsStyle.Checked && !rbDMSLikeDStyle.Checked && !rb_dfmne.Checked)
                             {
                                 kmldata = conplacemarkname + creatpointname(i) + condescriptiontxt + kmldescription + "</description><styleUrl>#linestyle" + i.ToString() + conattiduemode + LineHightModed + linemodend
                                           + dataGridView1[LongitudeColumn, i].Value.ToString() + "," + dataGridView1[LatitudeColumn, i].Value.ToString() + "," + LineHightd + " "
