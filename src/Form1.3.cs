@@ -120,7 +120,7 @@ namespace EXCEL转KML高级模式通用版本改版
                 }
                 for (int j = LonLatStartRow - 1; j < dataGridView1.RowCount; j++)
                 {
-                    if (dataGridView1[LongitudeColumn, j].Value != null)
+                    if (Convert.ToString(dataGridView1[LongitudeColumn, j].Value) != "")
                     {
                         if (comboBox6PolorFillColor.Text == "未选定")
                         {
@@ -128,15 +128,15 @@ namespace EXCEL转KML高级模式通用版本改版
                         }
                         else
                         {
-                            if (dataGridView1[PolygonFillColor, aa].Value.ToString().Trim() != "")
+                            if (dataGridView1[PolygonFillColor, LonLatStartRow - 1].Value.ToString().Trim() != "")
                             {
                                 if (checkBox5.Checked)
                                 {
-                                    PolygonFillColord = getColorFromLevelNumber(dataGridView1[PolygonFillColor, aa].Value.ToString());
+                                    PolygonFillColord = getColorFromLevelNumber(dataGridView1[PolygonFillColor, LonLatStartRow - 1].Value.ToString());
                                 }
                                 else
                                 {
-                                    PolygonFillColord = dataGridView1[PolygonFillColor, aa].Value.ToString(); 
+                                    PolygonFillColord = dataGridView1[PolygonFillColor, LonLatStartRow - 1].Value.ToString(); 
                                 }
                             }
                             else
@@ -156,7 +156,9 @@ namespace EXCEL转KML高级模式通用版本改版
                         { PolygonAltituded = polygonHeightModecomboBox1.Text; }
                         else
                         { PolygonAltituded = dataGridView1[PolygonAltitude, j].Value.ToString(); }
-                        if (!rB_dmsStyle.Checked) { polygoncoordnates = polygoncoordnates + dataGridView1[LongitudeColumn, j].Value.ToString() + "," + dataGridView1[LatitudeColumn, j].Value.ToString() + "," + LineHightNumbericUpdown.Value.ToString() + "\r\n"; }
+                        if (rb_dfmne.Checked) { polygoncoordnates = polygoncoordnates + PTKdmf2d(dataGridView1[LongitudeColumn, j].Value.ToString()) + "," + PTKdmf2d(dataGridView1[LatitudeColumn, j].Value.ToString()) + "," + LineHightNumbericUpdown.Value.ToString() + "\r\n"; }
+                        else if (rbDMSLikeDStyle.Checked) { polygoncoordnates = polygoncoordnates + RTKdmf2d(dataGridView1[LongitudeColumn, j].Value.ToString()) + "," + RTKdmf2d(dataGridView1[LatitudeColumn, j].Value.ToString()) + "," + LineHightNumbericUpdown.Value.ToString() + "\r\n"; }
+                        else if (!rB_dmsStyle.Checked) { polygoncoordnates = polygoncoordnates + dataGridView1[LongitudeColumn, j].Value.ToString() + "," + dataGridView1[LatitudeColumn, j].Value.ToString() + "," + LineHightNumbericUpdown.Value.ToString() + "\r\n"; }
                         else
                         {
                            polygoncoordnates = polygoncoordnates + dmf2d(dataGridView1[LongitudeColumn, j].Value.ToString()) + "," + dmf2d(dataGridView1[LatitudeColumn, j].Value.ToString()) + "," + LineHightNumbericUpdown.Value.ToString() + "\r\n";
@@ -164,20 +166,20 @@ namespace EXCEL转KML高级模式通用版本改版
                     }
                 }
                 linestyletxt = creatpolygonStyle("polygonstyleshare", PolygonOuterLineColord, PolygonOuterLineWidthd, PolygonFillColord);
-                if (!rB_dmsStyle.Checked)
+                if (!rB_dmsStyle.Checked && !rb_dfmne.Checked && !rbDMSLikeDStyle.Checked)
                 {
-                    kmldata = creatpolygonplacemark(creatpointname(1), descridata, "polygonstyleshare", PolygonAltituded, polygoncoordnates + " " + dataGridView1[LongitudeColumn, LonLatStartRow - 1].Value.ToString() + "," + dataGridView1[LatitudeColumn, LonLatStartRow - 1].Value.ToString() + "," + LineHightNumbericUpdown.Value.ToString() + "\r\n");
+                    kmldata = creatpolygonplacemark(creatpointname(LonLatStartRow - 1), descridata, "polygonstyleshare", PolygonAltituded, polygoncoordnates + " " + dataGridView1[LongitudeColumn, LonLatStartRow - 1].Value.ToString() + "," + dataGridView1[LatitudeColumn, LonLatStartRow - 1].Value.ToString() + "," + LineHightNumbericUpdown.Value.ToString() + "\r\n");
                 }
                 else if(rb_dfmne.Checked)
                 { 
-                    kmldata = creatpolygonplacemark(creatpointname(1), descridata, "polygonstyleshare", PolygonAltituded, polygoncoordnates + " " + PTKdmf2d(dataGridView1[LongitudeColumn, LonLatStartRow - 1].Value.ToString()) + "," + PTKdmf2d(dataGridView1[LatitudeColumn, LonLatStartRow - 1].Value.ToString()) + "," + LineHightNumbericUpdown.Value.ToString() + "\r\n");
+                    kmldata = creatpolygonplacemark(creatpointname(LonLatStartRow - 1), descridata, "polygonstyleshare", PolygonAltituded, polygoncoordnates + " " + PTKdmf2d(dataGridView1[LongitudeColumn, LonLatStartRow - 1].Value.ToString()) + "," + PTKdmf2d(dataGridView1[LatitudeColumn, LonLatStartRow - 1].Value.ToString()) + "," + LineHightNumbericUpdown.Value.ToString() + "\r\n");
                 }
                 else if (rbDMSLikeDStyle.Checked) {
-                    kmldata = creatpolygonplacemark(creatpointname(1), descridata, "polygonstyleshare", PolygonAltituded, polygoncoordnates + " " + RTKdmf2d(dataGridView1[LongitudeColumn, LonLatStartRow - 1].Value.ToString()) + "," + RTKdmf2d(dataGridView1[LatitudeColumn, LonLatStartRow - 1].Value.ToString()) + "," + LineHightNumbericUpdown.Value.ToString() + "\r\n");
+                    kmldata = creatpolygonplacemark(creatpointname(LonLatStartRow - 1), descridata, "polygonstyleshare", PolygonAltituded, polygoncoordnates + " " + RTKdmf2d(dataGridView1[LongitudeColumn, LonLatStartRow - 1].Value.ToString()) + "," + RTKdmf2d(dataGridView1[LatitudeColumn, LonLatStartRow - 1].Value.ToString()) + "," + LineHightNumbericUpdown.Value.ToString() + "\r\n");
                 }
                 else
                 {
-                    kmldata = creatpolygonplacemark(creatpointname(1), descridata, "polygonstyleshare", PolygonAltituded, polygoncoordnates + " " + dmf2d(dataGridView1[LongitudeColumn, LonLatStartRow - 1].Value.ToString()) + "," + dmf2d(dataGridView1[LatitudeColumn, LonLatStartRow - 1].Value.ToString()) + "," + LineHightNumbericUpdown.Value.ToString() + "\r\n");
+                    kmldata = creatpolygonplacemark(creatpointname(LonLatStartRow - 1), descridata, "polygonstyleshare", PolygonAltituded, polygoncoordnates + " " + dmf2d(dataGridView1[LongitudeColumn, LonLatStartRow - 1].Value.ToString()) + "," + dmf2d(dataGridView1[LatitudeColumn, LonLatStartRow - 1].Value.ToString()) + "," + LineHightNumbericUpdown.Value.ToString() + "\r\n");
                 }
               
                 linecolcet = linecolcet + kmldata;
@@ -394,11 +396,11 @@ namespace EXCEL转KML高级模式通用版本改版
 
                targetMapinfoFolder=convertPathMapinfoPolygon+Path.DirectorySeparatorChar+temppy;//mytempfloder
                if (!Directory.Exists(targetMapinfoFolder)) { Directory.CreateDirectory(targetMapinfoFolder); }
-               if (checkBox8.Checked == true) { gisconvert.convertGisFile(gisconvert.GetEnumDescription(KML处理专家.ogr2ogr.filetype.shp), Path.ChangeExtension(targetShpFolder+Path.DirectorySeparatorChar + temppy,".shp"), gisTemp+Path.DirectorySeparatorChar + temppy); Directory.Move(targetShpFolder, Path.GetDirectoryName(file) + Path.DirectorySeparatorChar + Path.GetFileNameWithoutExtension(file) + "Shp多边形文件"); }
-               if (checkBox9.Checked == true) { gisconvert.convertGisFile(gisconvert.GetEnumDescription(KML处理专家.ogr2ogr.filetype.dxf), Path.ChangeExtension(targetCadFolder + Path.DirectorySeparatorChar + temppy, ".dxf"), gisTemp + Path.DirectorySeparatorChar + temppy); Directory.Move(targetCadFolder, Path.GetDirectoryName(file) + Path.DirectorySeparatorChar + Path.GetFileNameWithoutExtension(file) + "CAD线多边形文件"); }
-               if (checkBox10.Checked == true) { gisconvert.convertGisFile(gisconvert.GetEnumDescription(KML处理专家.ogr2ogr.filetype.gml), Path.ChangeExtension(targetGmlFolder + Path.DirectorySeparatorChar + temppy, ".gml"), gisTemp + Path.DirectorySeparatorChar + temppy); Directory.Move(targetGmlFolder, Path.GetDirectoryName(file) + Path.DirectorySeparatorChar + Path.GetFileNameWithoutExtension(file) + "GML线多边形文件"); }
-               if (checkBox11.Checked == true) { gisconvert.convertGisFile(gisconvert.GetEnumDescription(KML处理专家.ogr2ogr.filetype.gpx), Path.ChangeExtension(targetGpxFolder + Path.DirectorySeparatorChar + temppy, ".gpx"), gisTemp + Path.DirectorySeparatorChar + temppy); Directory.Move(targetGpxFolder, Path.GetDirectoryName(file) + Path.DirectorySeparatorChar + Path.GetFileNameWithoutExtension(file) + "Gpx多边形文件"); }
-               if (checkBox12.Checked == true) { gisconvert.convertGisFile(gisconvert.GetEnumDescription(KML处理专家.ogr2ogr.filetype.mapinfo), Path.ChangeExtension(targetMapinfoFolder + Path.DirectorySeparatorChar + temppy, ".tab"), gisTemp + Path.DirectorySeparatorChar + temppy); Directory.Move(targetMapinfoFolder, Path.GetDirectoryName(file) + Path.DirectorySeparatorChar + Path.GetFileNameWithoutExtension(file) + "Mapinfo多边形文件"); }               
+               if (checkBox8.Checked == true) { gisconvert.convertGisFile(gisconvert.GetEnumDescription(KML处理专家.ogr2ogr.filetype.shp), Path.ChangeExtension(targetShpFolder+Path.DirectorySeparatorChar + temppy,".shp"), gisTemp+Path.DirectorySeparatorChar + temppy); MoveGisFolder(targetShpFolder, Path.GetDirectoryName(file) + Path.DirectorySeparatorChar + Path.GetFileNameWithoutExtension(file) + "Shp多边形文件"); }
+               if (checkBox9.Checked == true) { gisconvert.convertGisFile(gisconvert.GetEnumDescription(KML处理专家.ogr2ogr.filetype.dxf), Path.ChangeExtension(targetCadFolder + Path.DirectorySeparatorChar + temppy, ".dxf"), gisTemp + Path.DirectorySeparatorChar + temppy); MoveGisFolder(targetCadFolder, Path.GetDirectoryName(file) + Path.DirectorySeparatorChar + Path.GetFileNameWithoutExtension(file) + "CAD线多边形文件"); }
+               if (checkBox10.Checked == true) { gisconvert.convertGisFile(gisconvert.GetEnumDescription(KML处理专家.ogr2ogr.filetype.gml), Path.ChangeExtension(targetGmlFolder + Path.DirectorySeparatorChar + temppy, ".gml"), gisTemp + Path.DirectorySeparatorChar + temppy); MoveGisFolder(targetGmlFolder, Path.GetDirectoryName(file) + Path.DirectorySeparatorChar + Path.GetFileNameWithoutExtension(file) + "GML线多边形文件"); }
+               if (checkBox11.Checked == true) { gisconvert.convertGisFile(gisconvert.GetEnumDescription(KML处理专家.ogr2ogr.filetype.gpx), Path.ChangeExtension(targetGpxFolder + Path.DirectorySeparatorChar + temppy, ".gpx"), gisTemp + Path.DirectorySeparatorChar + temppy); MoveGisFolder(targetGpxFolder, Path.GetDirectoryName(file) + Path.DirectorySeparatorChar + Path.GetFileNameWithoutExtension(file) + "Gpx多边形文件"); }
+               if (checkBox12.Checked == true) { gisconvert.convertGisFile(gisconvert.GetEnumDescription(KML处理专家.ogr2ogr.filetype.mapinfo), Path.ChangeExtension(targetMapinfoFolder + Path.DirectorySeparatorChar + temppy, ".tab"), gisTemp + Path.DirectorySeparatorChar + temppy); MoveGisFolder(targetMapinfoFolder, Path.GetDirectoryName(file) + Path.DirectorySeparatorChar + Path.GetFileNameWithoutExtension(file) + "Mapinfo多边形文件"); }               
             }
             MessageBox.Show("已经生成多边形");
         }

@@ -119,7 +119,7 @@ namespace EXCEL转KML高级模式通用版本改版
                 {
                     for (int i = LonLatStartRow - 1; i < dataGridView1.RowCount; i++)
                     {
-                        if (dataGridView1[LongitudeColumn, i].Value != null)
+                        if (Convert.ToString(dataGridView1[LongitudeColumn, i].Value) != "")
                         {
                             if (comboBox6PolorFillColor.Text == "未选定")
                             {
@@ -127,16 +127,16 @@ namespace EXCEL转KML高级模式通用版本改版
                             }
                             else
                             {
-                                if (dataGridView1[PolygonFillColor, aa].Value.ToString().Trim() != "")
+                                if (dataGridView1[PolygonFillColor, LonLatStartRow - 1].Value.ToString().Trim() != "")
                                 {
                                     if (checkBox5.Checked)
                                     {
-                                        PolygonFillColord = getColorFromLevelNumber(dataGridView1[PolygonFillColor, aa].Value.ToString());
+                                        PolygonFillColord = getColorFromLevelNumber(dataGridView1[PolygonFillColor, LonLatStartRow - 1].Value.ToString());
 
                                     }
                                     else
                                     {
-                                        PolygonFillColord = dataGridView1[PolygonFillColor, aa].Value.ToString();
+                                        PolygonFillColord = dataGridView1[PolygonFillColor, LonLatStartRow - 1].Value.ToString();
                                     }
                                 }
                                 else
@@ -172,7 +172,15 @@ namespace EXCEL转KML高级模式通用版本改版
                             {
                                 PolygonAltituded = dataGridView1[PolygonAltitude, i].Value.ToString();
                             }
-                            if (!rB_dmsStyle.Checked)
+                            if (rb_dfmne.Checked)
+                            {
+                                polygoncoordnates = polygoncoordnates + PTKdmf2d(dataGridView1[LongitudeColumn, i].Value.ToString()) + "," + PTKdmf2d(dataGridView1[LatitudeColumn, i].Value.ToString()) + "," + LineHightNumbericUpdown.Value.ToString() + "\r\n";
+                            }
+                            else if (rbDMSLikeDStyle.Checked)
+                            {
+                                polygoncoordnates = polygoncoordnates + RTKdmf2d(dataGridView1[LongitudeColumn, i].Value.ToString()) + "," + RTKdmf2d(dataGridView1[LatitudeColumn, i].Value.ToString()) + "," + LineHightNumbericUpdown.Value.ToString() + "\r\n";
+                            }
+                            else if (!rB_dmsStyle.Checked)
                             {
                                 polygoncoordnates = polygoncoordnates + dataGridView1[LongitudeColumn, i].Value.ToString() + "," + dataGridView1[LatitudeColumn, i].Value.ToString() + "," + LineHightNumbericUpdown.Value.ToString() + "\r\n";
                             }
@@ -183,23 +191,23 @@ namespace EXCEL转KML高级模式通用版本改版
                         }
                     }
                     linestyletxt = creatpolygonStyle("polygonstyleshare", PolygonOuterLineColord, PolygonOuterLineWidthd, PolygonFillColord);
-                    if (!rB_dmsStyle.Checked)
+                    if (!rB_dmsStyle.Checked && !rb_dfmne.Checked && !rbDMSLikeDStyle.Checked)
                     {
-                        kmldata = creatpolygonplacemark(creatpointname(1), kmlplademarkdescription, "polygonstyleshare", PolygonAltituded, polygoncoordnates + " " + dataGridView1[LongitudeColumn, LonLatStartRow - 1].Value.ToString() + "," + dataGridView1[LatitudeColumn, LonLatStartRow - 1].Value.ToString() + "," + LineHightNumbericUpdown.Value.ToString() + "\r\n");
+                        kmldata = creatpolygonplacemark(creatpointname(LonLatStartRow - 1), kmlplademarkdescription, "polygonstyleshare", PolygonAltituded, polygoncoordnates + " " + dataGridView1[LongitudeColumn, LonLatStartRow - 1].Value.ToString() + "," + dataGridView1[LatitudeColumn, LonLatStartRow - 1].Value.ToString() + "," + LineHightNumbericUpdown.Value.ToString() + "\r\n");
                     }
                     else
                         if (rb_dfmne.Checked)
                         {
-                            kmldata = creatpolygonplacemark(creatpointname(1), kmlplademarkdescription, "polygonstyleshare", PolygonAltituded, polygoncoordnates + " " + PTKdmf2d(dataGridView1[LongitudeColumn, LonLatStartRow - 1].Value.ToString()) + "," + PTKdmf2d(dataGridView1[LatitudeColumn, LonLatStartRow - 1].Value.ToString()) + "," + LineHightNumbericUpdown.Value.ToString() + "\r\n");
+                            kmldata = creatpolygonplacemark(creatpointname(LonLatStartRow - 1), kmlplademarkdescription, "polygonstyleshare", PolygonAltituded, polygoncoordnates + " " + PTKdmf2d(dataGridView1[LongitudeColumn, LonLatStartRow - 1].Value.ToString()) + "," + PTKdmf2d(dataGridView1[LatitudeColumn, LonLatStartRow - 1].Value.ToString()) + "," + LineHightNumbericUpdown.Value.ToString() + "\r\n");
                         }
                         else
                             if (rbDMSLikeDStyle.Checked)
                             {
-                                kmldata = creatpolygonplacemark(creatpointname(1), kmlplademarkdescription, "polygonstyleshare", PolygonAltituded, polygoncoordnates + " " + RTKdmf2d(dataGridView1[LongitudeColumn, LonLatStartRow - 1].Value.ToString()) + "," + RTKdmf2d(dataGridView1[LatitudeColumn, LonLatStartRow - 1].Value.ToString()) + "," + LineHightNumbericUpdown.Value.ToString() + "\r\n");
+                                kmldata = creatpolygonplacemark(creatpointname(LonLatStartRow - 1), kmlplademarkdescription, "polygonstyleshare", PolygonAltituded, polygoncoordnates + " " + RTKdmf2d(dataGridView1[LongitudeColumn, LonLatStartRow - 1].Value.ToString()) + "," + RTKdmf2d(dataGridView1[LatitudeColumn, LonLatStartRow - 1].Value.ToString()) + "," + LineHightNumbericUpdown.Value.ToString() + "\r\n");
                             }
                             else
                             {
-                                kmldata = creatpolygonplacemark(creatpointname(1), kmlplademarkdescription, "polygonstyleshare", PolygonAltituded, polygoncoordnates + " " + dmf2d(dataGridView1[LongitudeColumn, LonLatStartRow - 1].Value.ToString()) + "," + dmf2d(dataGridView1[LatitudeColumn, LonLatStartRow - 1].Value.ToString()) + "," + LineHightNumbericUpdown.Value.ToString() + "\r\n");
+                                kmldata = creatpolygonplacemark(creatpointname(LonLatStartRow - 1), kmlplademarkdescription, "polygonstyleshare", PolygonAltituded, polygoncoordnates + " " + dmf2d(dataGridView1[LongitudeColumn, LonLatStartRow - 1].Value.ToString()) + "," + dmf2d(dataGridView1[LatitudeColumn, LonLatStartRow - 1].Value.ToString()) + "," + LineHightNumbericUpdown.Value.ToString() + "\r\n");
                             }
 
                     linecolcet += kmldata;
@@ -267,6 +275,7 @@ namespace EXCEL转KML高级模式通用版本改版
                                     kmlplademarkdescription = null;
                                     kmldata = null;
                                     polygoncoordnates = null;
+                                    polygoncoordnates = polygoncoordnates + dataGridView1[LongitudeColumn, i].Value.ToString() + "," + dataGridView1[LatitudeColumn, i].Value.ToString() + "," + LineHightNumbericUpdown.Value.ToString() + "\r\n";
                                 }
                             }
                             else
