@@ -224,14 +224,15 @@ namespace EXCEL转KML高级模式通用版本改版
                                 }
                             }
 
-                            this.coordsector = dataGridView1[LongitudeColumn, i].Value.ToString() + "," + dataGridView1[LatitudeColumn, i].Value.ToString() + "," + h_default.ToString() + " " + this.coordsector;
-                            this.coordsector = this.coordsector + " " + dataGridView1[LongitudeColumn, i].Value.ToString() + "," + dataGridView1[LatitudeColumn, i].Value.ToString() + "," + h_default.ToString();
+                            string sitecoord = rB_dmsStyle.Checked ? dmf2d(dataGridView1[LongitudeColumn, i].Value.ToString()) + "," + dmf2d(dataGridView1[LatitudeColumn, i].Value.ToString()) : dataGridView1[LongitudeColumn, i].Value.ToString() + "," + dataGridView1[LatitudeColumn, i].Value.ToString();
+                            this.coordsector = sitecoord + "," + h_default.ToString() + " " + this.coordsector;
+                            this.coordsector = this.coordsector + " " + sitecoord + "," + h_default.ToString();
                             if (checkBox5基站重复.Checked)
                             {
-                                this.coordsector1 = dataGridView1[LongitudeColumn, i].Value.ToString() + "," + dataGridView1[LatitudeColumn, i].Value.ToString() + "," + h_default.ToString() + " " + this.coordsector1;
-                                this.coordsector1 = this.coordsector1 + " " + dataGridView1[LongitudeColumn, i].Value.ToString() + "," + dataGridView1[LatitudeColumn, i].Value.ToString() + "," + h_default.ToString();
-                                this.coordsector2 = dataGridView1[LongitudeColumn, i].Value.ToString() + "," + dataGridView1[LatitudeColumn, i].Value.ToString() + "," + h_default.ToString() + " " + this.coordsector2;
-                                this.coordsector2 = this.coordsector2 + " " + dataGridView1[LongitudeColumn, i].Value.ToString() + "," + dataGridView1[LatitudeColumn, i].Value.ToString() + "," + h_default.ToString();
+                                this.coordsector1 = sitecoord + "," + h_default.ToString() + " " + this.coordsector1;
+                                this.coordsector1 = this.coordsector1 + " " + sitecoord + "," + h_default.ToString();
+                                this.coordsector2 = sitecoord + "," + h_default.ToString() + " " + this.coordsector2;
+                                this.coordsector2 = this.coordsector2 + " " + sitecoord + "," + h_default.ToString();
                             }
 
 
@@ -246,8 +247,9 @@ namespace EXCEL转KML高级模式通用版本改版
                             else
                             {
                                 //2015.7.9加入双站台功能
-                                kmldata = kmldata + creatpolygonplacemark(creatpointname(i), sectordescription, "polygonstyleshare", polygonHeightModecomboBox1.Text, coordsector) +
-                                    creatpolygonplacemark(creatpointname(i), sectordescription, "polygonstyleshare", polygonHeightModecomboBox1.Text, coordsector1) +
+                                kmldata = kmldata + creatpolygonplacemark(creatpointname(i), sectordescription, "polygonstyleshare", polygonHeightModecomboBox1.Text, coordsector);
+                                if (checkBox5基站重复.Checked)
+                                    kmldata = kmldata + creatpolygonplacemark(creatpointname(i), sectordescription, "polygonstyleshare", polygonHeightModecomboBox1.Text, coordsector1) +
                                     creatpolygonplacemark(creatpointname(i), sectordescription, "polygonstyleshare", polygonHeightModecomboBox1.Text, coordsector2);
 
                             }
@@ -276,22 +278,22 @@ namespace EXCEL转KML高级模式通用版本改版
 
                     //----------转换过程
                   string t1= MyPinYin.PinYinConverter.Get(System.IO.Path.GetFileName(desFile));
-                  File.Copy(desFile, gisTemp + @"\" + t1, true);
+                  File.Copy(desFile, gisTemp + System.IO.Path.DirectorySeparatorChar + t1, true);
                   gisconvert.convertGisFile(gisconvert.
-                      GetEnumDescription(ogr2ogr.filetype.shp), System.IO.Path.ChangeExtension(convertPathShp + @"\" + t1,
-                      ".shp"), gisTemp + @"\" + t1);
+                      GetEnumDescription(ogr2ogr.filetype.shp), System.IO.Path.ChangeExtension(convertPathShp + System.IO.Path.DirectorySeparatorChar + t1,
+                      ".shp"), gisTemp + System.IO.Path.DirectorySeparatorChar + t1);
                   gisconvert.convertGisFile(gisconvert.
-                      GetEnumDescription(ogr2ogr.filetype.dxf), System.IO.Path.ChangeExtension(convertPathCad + @"\" + t1,
-                      ".dxf"), gisTemp + @"\" + t1);
+                      GetEnumDescription(ogr2ogr.filetype.dxf), System.IO.Path.ChangeExtension(convertPathCad + System.IO.Path.DirectorySeparatorChar + t1,
+                      ".dxf"), gisTemp + System.IO.Path.DirectorySeparatorChar + t1);
                   gisconvert.convertGisFile(gisconvert.
-                    GetEnumDescription(ogr2ogr.filetype.gml), System.IO.Path.ChangeExtension(convertPathGml + @"\" + t1,
-                    ".gml"), gisTemp + @"\" + t1);
+                    GetEnumDescription(ogr2ogr.filetype.gml), System.IO.Path.ChangeExtension(convertPathGml + System.IO.Path.DirectorySeparatorChar + t1,
+                    ".gml"), gisTemp + System.IO.Path.DirectorySeparatorChar + t1);
                   gisconvert.convertGisFile(gisconvert.
-                    GetEnumDescription(ogr2ogr.filetype.gpx), System.IO.Path.ChangeExtension(convertPathGpx + @"\" + t1,
-                    ".gpx"), gisTemp + @"\" + t1);
+                    GetEnumDescription(ogr2ogr.filetype.gpx), System.IO.Path.ChangeExtension(convertPathGpx + System.IO.Path.DirectorySeparatorChar + t1,
+                    ".gpx"), gisTemp + System.IO.Path.DirectorySeparatorChar + t1);
                   gisconvert.convertGisFile(gisconvert.
-                    GetEnumDescription(ogr2ogr.filetype.mapinfo), System.IO.Path.ChangeExtension(convertPathMapinfo + @"\" + t1,
-                    ".tab"), gisTemp + @"\" + t1); 
+                    GetEnumDescription(ogr2ogr.filetype.mapinfo), System.IO.Path.ChangeExtension(convertPathMapinfo + System.IO.Path.DirectorySeparatorChar + t1,
+                    ".tab"), gisTemp + System.IO.Path.DirectorySeparatorChar + t1); 
 
 
              

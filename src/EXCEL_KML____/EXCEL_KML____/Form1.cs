@@ -672,9 +672,9 @@ namespace EXCEL转KML高级模式通用版本改版
 
                                 if (checkBox5基站重复.Checked)
                                 {
-                                    coordsector1 = a.getcoordslist(Convert.ToDouble(dmf2d(dataGridView1[LongitudeColumn, i].Value.ToString())), Convert.ToDouble(dmf2d(dataGridView1[LatitudeColumn, i].Value.ToString())), h_default, r_default, ang_default, theta_default, 0, h_default);
+                                    coordsector1 = a.getcoordslist(Convert.ToDouble(dmf2d(dataGridView1[LongitudeColumn, i].Value.ToString())), Convert.ToDouble(dmf2d(dataGridView1[LatitudeColumn, i].Value.ToString())), h_default, r_default, 0, theta_default, 0, h_default);
 
-                                    coordsector2 = a.getcoordslist(Convert.ToDouble(dmf2d(dataGridView1[LongitudeColumn, i].Value.ToString())), Convert.ToDouble(dmf2d(dataGridView1[LatitudeColumn, i].Value.ToString())), h_default, r_default, ang_default, theta_default, 240, h_default);
+                                    coordsector2 = a.getcoordslist(Convert.ToDouble(dmf2d(dataGridView1[LongitudeColumn, i].Value.ToString())), Convert.ToDouble(dmf2d(dataGridView1[LatitudeColumn, i].Value.ToString())), h_default, r_default, 240, theta_default, 0, h_default);
                                 }
                             }
                             if (!fixedcheckBox5.Checked)
@@ -696,16 +696,17 @@ namespace EXCEL转KML高级模式通用版本改版
                                 }
                             }
 
-                            coordsector = dataGridView1[LongitudeColumn, i].Value.ToString() + "," + dataGridView1[LatitudeColumn, i].Value.ToString() + "," + h_default.ToString() + " " + coordsector;
-                            coordsector = coordsector + " " + dataGridView1[LongitudeColumn, i].Value.ToString() + "," + dataGridView1[LatitudeColumn, i].Value.ToString() + "," + h_default.ToString();
+                            string sitecoord = rB_dmsStyle.Checked ? dmf2d(dataGridView1[LongitudeColumn, i].Value.ToString()) + "," + dmf2d(dataGridView1[LatitudeColumn, i].Value.ToString()) : dataGridView1[LongitudeColumn, i].Value.ToString() + "," + dataGridView1[LatitudeColumn, i].Value.ToString();
+                            coordsector = sitecoord + "," + h_default.ToString() + " " + coordsector;
+                            coordsector = coordsector + " " + sitecoord + "," + h_default.ToString();
 
                             if (checkBox5基站重复.Checked)
                             {
-                                coordsector1 = dataGridView1[LongitudeColumn, i].Value.ToString() + "," + dataGridView1[LatitudeColumn, i].Value.ToString() + "," + h_default.ToString() + " " + coordsector1;
-                                coordsector1 = coordsector1 + " " + dataGridView1[LongitudeColumn, i].Value.ToString() + "," + dataGridView1[LatitudeColumn, i].Value.ToString() + "," + h_default.ToString();
+                                coordsector1 = sitecoord + "," + h_default.ToString() + " " + coordsector1;
+                                coordsector1 = coordsector1 + " " + sitecoord + "," + h_default.ToString();
 
-                                coordsector2 = dataGridView1[LongitudeColumn, i].Value.ToString() + "," + dataGridView1[LatitudeColumn, i].Value.ToString() + "," + h_default.ToString() + " " + coordsector2;
-                                coordsector2 = coordsector2 + " " + dataGridView1[LongitudeColumn, i].Value.ToString() + "," + dataGridView1[LatitudeColumn, i].Value.ToString() + "," + h_default.ToString();
+                                coordsector2 = sitecoord + "," + h_default.ToString() + " " + coordsector2;
+                                coordsector2 = coordsector2 + " " + sitecoord + "," + h_default.ToString();
                             }
 
 
@@ -716,7 +717,11 @@ namespace EXCEL转KML高级模式通用版本改版
                             }
                             else
                             {
-                                kmldata = kmldata + creatpolygonplacemark(creatpointname(i), kmlplademarkdescription, "polygonstyleshare", polygonHeightModecomboBox1.Text, coordsector) + creatpolygonplacemark(creatpointname(i), kmlplademarkdescription, "polygonstyleshare", polygonHeightModecomboBox1.Text, coordsector1) + creatpolygonplacemark(creatpointname(i), kmlplademarkdescription, "polygonstyleshare", polygonHeightModecomboBox1.Text, coordsector2);
+                                kmldata = kmldata + creatpolygonplacemark(creatpointname(i), kmlplademarkdescription, "polygonstyleshare", polygonHeightModecomboBox1.Text, coordsector);
+                                if (checkBox5基站重复.Checked)
+                                {
+                                    kmldata = kmldata + creatpolygonplacemark(creatpointname(i), kmlplademarkdescription, "polygonstyleshare", polygonHeightModecomboBox1.Text, coordsector1) + creatpolygonplacemark(creatpointname(i), kmlplademarkdescription, "polygonstyleshare", polygonHeightModecomboBox1.Text, coordsector2);
+                                }
                             }
                         }
                     }
