@@ -136,7 +136,7 @@ namespace EXCEL转KML高级模式通用版本改版
                         }
                        
 
-                        if (flag == 0)
+                        if (temp == this.LongitudeColumncomboBox1)
                         {
                             
                     myini.IniWriteValue("comboxcount", "count", temp.Items.Count.ToString());
@@ -220,11 +220,11 @@ namespace EXCEL转KML高级模式通用版本改版
 
 
             string[] a = myini.IniReadValue("normalicon", "tag").Split('\\', '/');
-            this.NormalIcon.BackgroundImage = Image.FromFile(Application.StartupPath + "\\图标\\" + a[a.Length - 2] + "\\" + a[a.Length - 1]);
+            this.NormalIcon.BackgroundImage = Image.FromFile(Path.Combine(Application.StartupPath, "图标", a[a.Length - 2], a[a.Length - 1]));
             string[] b = myini.IniReadValue("higlighticon", "tag").Split('\\', '/');
-            this.HiglightIcon.BackgroundImage = Image.FromFile(Application.StartupPath + "\\图标\\" + b[b.Length - 2] + "\\" + b[b.Length - 1]);
-            this.NormalIcon.BackgroundImage.Tag = (Application.StartupPath + "\\图标\\" + a[a.Length - 2] + "\\" + a[a.Length - 1]);
-            this.HiglightIcon.BackgroundImage.Tag = (Application.StartupPath + "\\图标\\" + b[b.Length - 2] + "\\" + b[b.Length - 1]);
+            this.HiglightIcon.BackgroundImage = Image.FromFile(Path.Combine(Application.StartupPath, "图标", b[b.Length - 2], b[b.Length - 1]));
+            this.NormalIcon.BackgroundImage.Tag = (Path.Combine(Application.StartupPath, "图标", a[a.Length - 2], a[a.Length - 1]));
+            this.HiglightIcon.BackgroundImage.Tag = (Path.Combine(Application.StartupPath, "图标", b[b.Length - 2], b[b.Length - 1]));
            
             columncount = Convert.ToInt32(myini.IniReadValue("datacolumncount", "count"));
         
@@ -260,7 +260,6 @@ namespace EXCEL转KML高级模式通用版本改版
 
                             if (temp.Name != "LineModecomboBox1" 
                                 && temp.Name != "polygonHeightModecomboBox1"
-                                && temp.Name != "comboBox1LineMode"
                                 && temp.Name != "comboBox2"
                                 )
                             {
@@ -287,6 +286,10 @@ namespace EXCEL转KML高级模式通用版本改版
                             if (myini.IniReadValue("combox", temp.Name) != "-1" && myini.IniReadValue("combox", temp.Name).Trim() != "")
                             {
                                 temp.SelectedIndex = Convert.ToInt32(myini.IniReadValue("combox", temp.Name));
+                            }
+                            else if (temp.Text != "")//-1 是保存时的"未选定"；Items.Clear() 后框里还留着旧的文字
+                            {
+                                temp.Text = "未选定";
                             }
                         }
                     }
