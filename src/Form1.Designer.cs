@@ -891,6 +891,7 @@ namespace EXCEL转KML高级模式通用版本改版
             this.label111.Text = "海拔列";
             this.AltcomBox.Location = new System.Drawing.Point(90, 66);
             this.AltcomBox.Name = "AltcomBox";
+            this.AltcomBox.Text = "未选定";
             this.AltcomBox.Size = new System.Drawing.Size(180, 20);
             this.AltcomBox.TabIndex = 2;
             this.label112.AutoSize = true;
@@ -2482,6 +2483,7 @@ namespace EXCEL转KML高级模式通用版本改版
             this.label83.Text = "分类字段";
             this.comboBox1kindtag.Location = new System.Drawing.Point(110, 10);
             this.comboBox1kindtag.Name = "comboBox1kindtag";
+            this.comboBox1kindtag.Text = "未选定";
             this.comboBox1kindtag.Size = new System.Drawing.Size(190, 20);
             this.tabPage24.Controls.Add(this.checkBoxXmlStyle);
             this.tabPage24.Controls.Add(this.label105);
