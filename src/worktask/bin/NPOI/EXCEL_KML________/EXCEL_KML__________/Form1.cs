@@ -17,7 +17,7 @@ namespace EXCEL转KML高级模式通用版本改版
 			this.picWH = "\"width=\"" + this.PicW_numericUpDown16.Value.ToString() + "\" height=\"" + this.PicH_numericUpDown17.Value.ToString();
 			this.ThumbnailMaxImageLength = (int)this.ThumbnailMaxImageLength_num.Value;
 			this.icons.Clear();
-			ZipFile kmlzfile = new ZipFile();
+			ZipFile kmlzfile = new ZipFile(Encoding.UTF8);
 			if (this.cantuse)
 			{
 				MessageBox.Show("使用的功能有限制,注册后才能使用更多功能，目前版本支持小数度的转换，支持更多请注册，点关于可以看到注册信息");
@@ -385,7 +385,7 @@ namespace EXCEL转KML高级模式通用版本改版
 								}
 								if (this.NormalIconHrefcomboBox5.Text == "未选定")
 								{
-									this.NormalIconHrefd = Path.GetFileName(this.NormalIcon.BackgroundImage.Tag.ToString());
+									this.NormalIconHrefd = "files/" + Path.GetFileName(this.NormalIcon.BackgroundImage.Tag.ToString());
 									if (!this.pics.Contains(this.NormalIcon.BackgroundImage.Tag.ToString()))
 									{
 										this.pics.Add(this.NormalIcon.BackgroundImage.Tag.ToString());
@@ -393,7 +393,7 @@ namespace EXCEL转KML高级模式通用版本改版
 								}
 								else if (this.dataGridView1[this.NormalIconHref, i4].Value.ToString().Trim() != "")
 								{
-									this.NormalIconHrefd = Path.GetFileName(this.dataGridView1[this.NormalIconHref, i4].Value.ToString());
+									this.NormalIconHrefd = "files/" + Path.GetFileName(this.dataGridView1[this.NormalIconHref, i4].Value.ToString());
 									if (!this.pics.Contains(this.dataGridView1[this.NormalIconHref, i4].Value.ToString()))
 									{
 										this.pics.Add(this.dataGridView1[this.NormalIconHref, i4].Value.ToString());
@@ -401,7 +401,7 @@ namespace EXCEL转KML高级模式通用版本改版
 								}
 								else
 								{
-									this.NormalIconHrefd = Path.GetFileName(this.NormalIcon.BackgroundImage.Tag.ToString());
+									this.NormalIconHrefd = "files/" + Path.GetFileName(this.NormalIcon.BackgroundImage.Tag.ToString());
 									if (!this.pics.Contains(this.NormalIcon.BackgroundImage.Tag.ToString()))
 									{
 										this.pics.Add(this.NormalIcon.BackgroundImage.Tag.ToString());
@@ -468,11 +468,12 @@ namespace EXCEL转KML高级模式通用版本改版
 									if (!this.icons.Contains(this.HiglightIcon.BackgroundImage.Tag.ToString()))
 									{
 										kmlzfile.AddFile(this.HiglightIcon.BackgroundImage.Tag.ToString(), "");
+										this.icons.Add(this.HiglightIcon.BackgroundImage.Tag.ToString());
 									}
 								}
 								else if (this.dataGridView1[this.HighlightIconHref, i4].Value.ToString().Trim() != "")
 								{
-									this.HighlightIconHrefd = Path.GetFileName(this.dataGridView1[this.HighlightIconHref, i4].Value.ToString());
+									this.HighlightIconHrefd = "files/" + Path.GetFileName(this.dataGridView1[this.HighlightIconHref, i4].Value.ToString());
 									if (!this.pics.Contains(this.dataGridView1[this.HighlightIconHref, i4].Value.ToString()))
 									{
 										this.pics.Add(this.dataGridView1[this.HighlightIconHref, i4].Value.ToString());
@@ -484,6 +485,7 @@ namespace EXCEL转KML高级模式通用版本改版
 									if (!this.icons.Contains(this.HiglightIcon.BackgroundImage.Tag.ToString()))
 									{
 										kmlzfile.AddFile(this.HiglightIcon.BackgroundImage.Tag.ToString(), "");
+										this.icons.Add(this.HiglightIcon.BackgroundImage.Tag.ToString());
 									}
 								}
 								if (this.HighlightLabelColorcomboBox11.Text == "未选定")
@@ -514,11 +516,11 @@ namespace EXCEL转KML高级模式通用版本改版
 								{
 									if (this.isHightlightMode)
 									{
-										this.IconSyle = this.cr.creatpointarraystyle("ABC", this.ToHexColor(this.NormalIconColorButton8.BackColor), this.NormalIconScale.Value.ToString(), this.NormalIcon.BackgroundImage.Tag.ToString(), this.ToHexColor(this.NormalLabelColorbutton8.BackColor), this.NormalLabelScale.Value.ToString(), this.ToHexColor(this.HiglightIconColorButton.BackColor), this.HiglightIconScal.Value.ToString(), this.HiglightIcon.BackgroundImage.Tag.ToString(), this.ToHexColor(this.HiglightLabelColorbutton.BackColor), this.HiglightLabelScal.Value.ToString());
+										this.IconSyle = this.cr.creatpointarraystyle("ABC", this.ToHexColor(this.NormalIconColorButton8.BackColor), this.NormalIconScale.Value.ToString(), this.NormalIconHrefd, this.ToHexColor(this.NormalLabelColorbutton8.BackColor), this.NormalLabelScale.Value.ToString(), this.ToHexColor(this.HiglightIconColorButton.BackColor), this.HiglightIconScal.Value.ToString(), this.HighlightIconHrefd, this.ToHexColor(this.HiglightLabelColorbutton.BackColor), this.HiglightLabelScal.Value.ToString());
 									}
 									else
 									{
-										this.IconSyle = this.cr.creatzdyplacemarkstyle("ABC", this.ToHexColor(this.NormalIconColorButton8.BackColor), this.NormalIconScale.Value.ToString(), this.NormalIcon.BackgroundImage.Tag.ToString(), this.ToHexColor(this.NormalLabelColorbutton8.BackColor), this.NormalLabelScale.Value.ToString());
+										this.IconSyle = this.cr.creatzdyplacemarkstyle("ABC", this.ToHexColor(this.NormalIconColorButton8.BackColor), this.NormalIconScale.Value.ToString(), this.NormalIconHrefd, this.ToHexColor(this.NormalLabelColorbutton8.BackColor), this.NormalLabelScale.Value.ToString());
 									}
 								}
 								else if (this.isHightlightMode)
@@ -779,7 +781,7 @@ namespace EXCEL转KML高级模式通用版本改版
 								}
 								if (this.NormalIconHrefcomboBox5.Text == "未选定")
 								{
-									this.NormalIconHrefd = "files\\" + Path.GetFileName(this.NormalIcon.BackgroundImage.Tag.ToString());
+									this.NormalIconHrefd = "files/" + Path.GetFileName(this.NormalIcon.BackgroundImage.Tag.ToString());
 									if (!this.pics.Contains(this.NormalIcon.BackgroundImage.Tag.ToString()))
 									{
 										this.pics.Add(this.NormalIcon.BackgroundImage.Tag.ToString());
@@ -787,11 +789,15 @@ namespace EXCEL转KML高级模式通用版本改版
 								}
 								else if (this.dataGridView1[this.NormalIconHref, i4].Value.ToString().Trim() != "")
 								{
-									this.NormalIconHrefd = this.dataGridView1[this.NormalIconHref, i4].Value.ToString();
+									this.NormalIconHrefd = "files/" + Path.GetFileName(this.dataGridView1[this.NormalIconHref, i4].Value.ToString());
+									if (!this.pics.Contains(this.dataGridView1[this.NormalIconHref, i4].Value.ToString()))
+									{
+										this.pics.Add(this.dataGridView1[this.NormalIconHref, i4].Value.ToString());
+									}
 								}
 								else
 								{
-									this.NormalIconHrefd = "files\\" + Path.GetFileName(this.NormalIcon.BackgroundImage.Tag.ToString());
+									this.NormalIconHrefd = "files/" + Path.GetFileName(this.NormalIcon.BackgroundImage.Tag.ToString());
 									if (!this.pics.Contains(this.NormalIcon.BackgroundImage.Tag.ToString()))
 									{
 										this.pics.Add(this.NormalIcon.BackgroundImage.Tag.ToString());
@@ -854,15 +860,29 @@ namespace EXCEL转KML高级模式通用版本改版
 								}
 								if (this.HighlightIconHrefcomboBox4.Text == "未选定")
 								{
-									this.HighlightIconHrefd = this.HiglightIcon.BackgroundImage.Tag.ToString();
+									this.HighlightIconHrefd = Path.GetFileName(this.HiglightIcon.BackgroundImage.Tag.ToString());
+									if (!this.icons.Contains(this.HiglightIcon.BackgroundImage.Tag.ToString()))
+									{
+										kmlzfile.AddFile(this.HiglightIcon.BackgroundImage.Tag.ToString(), "");
+										this.icons.Add(this.HiglightIcon.BackgroundImage.Tag.ToString());
+									}
 								}
 								else if (this.dataGridView1[this.HighlightIconHref, i4].Value.ToString().Trim() != "")
 								{
-									this.HighlightIconHrefd = this.dataGridView1[this.HighlightIconHref, i4].Value.ToString();
+									this.HighlightIconHrefd = "files/" + Path.GetFileName(this.dataGridView1[this.HighlightIconHref, i4].Value.ToString());
+									if (!this.pics.Contains(this.dataGridView1[this.HighlightIconHref, i4].Value.ToString()))
+									{
+										this.pics.Add(this.dataGridView1[this.HighlightIconHref, i4].Value.ToString());
+									}
 								}
 								else
 								{
-									this.HighlightIconHrefd = this.HiglightIcon.BackgroundImage.Tag.ToString();
+									this.HighlightIconHrefd = Path.GetFileName(this.HiglightIcon.BackgroundImage.Tag.ToString());
+									if (!this.icons.Contains(this.HiglightIcon.BackgroundImage.Tag.ToString()))
+									{
+										kmlzfile.AddFile(this.HiglightIcon.BackgroundImage.Tag.ToString(), "");
+										this.icons.Add(this.HiglightIcon.BackgroundImage.Tag.ToString());
+									}
 								}
 								if (this.HighlightLabelColorcomboBox11.Text == "未选定")
 								{
@@ -892,11 +912,11 @@ namespace EXCEL转KML高级模式通用版本改版
 								{
 									if (this.isHightlightMode)
 									{
-										this.IconSyle = this.cr.creatpointarraystyle("ABC", this.ToHexColor(this.NormalIconColorButton8.BackColor), this.NormalIconScale.Value.ToString(), this.NormalIcon.BackgroundImage.Tag.ToString(), this.ToHexColor(this.NormalLabelColorbutton8.BackColor), this.NormalLabelScale.Value.ToString(), this.ToHexColor(this.HiglightIconColorButton.BackColor), this.HiglightIconScal.Value.ToString(), this.HiglightIcon.BackgroundImage.Tag.ToString(), this.ToHexColor(this.HiglightLabelColorbutton.BackColor), this.HiglightLabelScal.Value.ToString());
+										this.IconSyle = this.cr.creatpointarraystyle("ABC", this.ToHexColor(this.NormalIconColorButton8.BackColor), this.NormalIconScale.Value.ToString(), this.NormalIconHrefd, this.ToHexColor(this.NormalLabelColorbutton8.BackColor), this.NormalLabelScale.Value.ToString(), this.ToHexColor(this.HiglightIconColorButton.BackColor), this.HiglightIconScal.Value.ToString(), this.HighlightIconHrefd, this.ToHexColor(this.HiglightLabelColorbutton.BackColor), this.HiglightLabelScal.Value.ToString());
 									}
 									else
 									{
-										this.IconSyle = this.cr.creatzdyplacemarkstyle("ABC", this.ToHexColor(this.NormalIconColorButton8.BackColor), this.NormalIconScale.Value.ToString(), this.NormalIcon.BackgroundImage.Tag.ToString(), this.ToHexColor(this.NormalLabelColorbutton8.BackColor), this.NormalLabelScale.Value.ToString());
+										this.IconSyle = this.cr.creatzdyplacemarkstyle("ABC", this.ToHexColor(this.NormalIconColorButton8.BackColor), this.NormalIconScale.Value.ToString(), this.NormalIconHrefd, this.ToHexColor(this.NormalLabelColorbutton8.BackColor), this.NormalLabelScale.Value.ToString());
 									}
 								}
 								else if (this.isHightlightMode)
@@ -957,10 +977,10 @@ namespace EXCEL转KML高级模式通用版本改版
 							formattedKmlFile += ".kml";
 						}
 						File.WriteAllText(formattedKmlFile, this.kmldata3, Encoding.UTF8);
-						this.pics.Add(formattedKmlFile);
+						kmlzfile.AddFile(formattedKmlFile, "");
 						this.pics = this.DedupStringList(this.pics);
 						IEnumerable<string> icoEm = this.pics.OfType<string>();
-						kmlzfile.AddFiles(icoEm, "");
+						kmlzfile.AddFiles(icoEm, "files");
 						kmlzfile.Save(Path.ChangeExtension(formattedKmlFile, ".kmz"));
 						File.Delete(formattedKmlFile);
 						this.unzip(Path.ChangeExtension(formattedKmlFile, ".kmz"), Path.GetDirectoryName(formattedKmlFile) + Path.DirectorySeparatorChar.ToString() + Path.GetFileNameWithoutExtension(formattedKmlFile));
@@ -1269,7 +1289,7 @@ namespace EXCEL转KML高级模式通用版本改版
 							}
 							else if (this.dataGridView1[this.NormalIconHref, i7].Value.ToString().Trim() != "" && !this.dataGridView1[this.NormalIconHref, i7].Value.ToString().StartsWith("http:"))
 							{
-								this.NormalIconHrefd = Path.GetFileName(this.dataGridView1[this.NormalIconHref, i7].Value.ToString());
+								this.NormalIconHrefd = "files/" + Path.GetFileName(this.dataGridView1[this.NormalIconHref, i7].Value.ToString());
 								if (!this.pics.Contains(this.dataGridView1[this.NormalIconHref, i7].Value.ToString()))
 								{
 									this.pics.Add(this.dataGridView1[this.NormalIconHref, i7].Value.ToString());
@@ -1352,7 +1372,7 @@ namespace EXCEL转KML高级模式通用版本改版
 							}
 							else if (this.dataGridView1[this.HighlightIconHref, i7].Value.ToString().Trim() != "" && !this.dataGridView1[this.HighlightIconHref, i7].Value.ToString().Trim().StartsWith("http:"))
 							{
-								this.HighlightIconHrefd = Path.GetFileName(this.dataGridView1[this.HighlightIconHref, i7].Value.ToString());
+								this.HighlightIconHrefd = "files/" + Path.GetFileName(this.dataGridView1[this.HighlightIconHref, i7].Value.ToString());
 								if (!this.pics.Contains(this.dataGridView1[this.HighlightIconHref, i7].Value.ToString()))
 								{
 									this.pics.Add(this.dataGridView1[this.HighlightIconHref, i7].Value.ToString());
