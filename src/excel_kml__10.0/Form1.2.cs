@@ -113,7 +113,7 @@ namespace EXCEL转KML高级模式通用版本改版
                 {
                     //有区分类型的
                     //首先确定当前数据表第一个"kindtag"的值
-                    temp1 = dataGridView1[kindtag, 1].Value.ToString();
+                    temp1 = dataGridView1[kindtag, 0].Value.ToString();
                     for (int i = LonLatStartRow - 1; i < dataGridView1.RowCount - 1; i++)
                     {
                         if (dataGridView1[kindtag, i].Value.ToString() == temp1)//如果kindtag的值相同
@@ -216,20 +216,20 @@ namespace EXCEL转KML高级模式通用版本改版
                                 }
                                 if (NormalIconHrefcomboBox5.Text == "未选定")
                                 {
-                                    NormalIconHrefd = Path.GetFileName(NormalIcon.BackgroundImage.Tag.ToString());
+                                    NormalIconHrefd = "files/" + Path.GetFileName(NormalIcon.BackgroundImage.Tag.ToString());
                                     if (!pics.Contains(NormalIcon.BackgroundImage.Tag.ToString())) { pics.Add(NormalIcon.BackgroundImage.Tag.ToString()); }
                                 }
                                 else
                                 {
                                     if (dataGridView1[NormalIconHref, i].Value.ToString().Trim() != "")
                                     {
-                                        NormalIconHrefd = Path.GetFileName(dataGridView1[NormalIconHref, i].Value.ToString());
+                                        NormalIconHrefd = "files/" + Path.GetFileName(dataGridView1[NormalIconHref, i].Value.ToString());
                                         if (!pics.Contains(dataGridView1[NormalIconHref, i].Value.ToString())) { pics.Add(dataGridView1[NormalIconHref, i].Value.ToString()); }
 
                                     }
                                     else
                                     {
-                                        NormalIconHrefd = Path.GetFileName(NormalIcon.BackgroundImage.Tag.ToString());
+                                        NormalIconHrefd = "files/" + Path.GetFileName(NormalIcon.BackgroundImage.Tag.ToString());
                                         if (!pics.Contains(NormalIcon.BackgroundImage.Tag.ToString())) { pics.Add(NormalIcon.BackgroundImage.Tag.ToString()); }
                                     }
                                 }
@@ -246,18 +246,18 @@ namespace EXCEL转KML高级模式通用版本改版
                                 else { if (dataGridView1[HighlightIconScale, i].Value.ToString().Trim() != "") { HighlightIconScaled = dataGridView1[HighlightIconScale, i].Value.ToString(); } else { HighlightIconScaled = HiglightIconScal.Value.ToString(); } }
                                 if (HighlightIconHrefcomboBox4.Text == "未选定")
                                 {
-                                    HighlightIconHrefd = Path.GetFileName(HiglightIcon.BackgroundImage.Tag.ToString());
+                                    HighlightIconHrefd = "files/" + Path.GetFileName(HiglightIcon.BackgroundImage.Tag.ToString());
                                     if (!pics.Contains(HiglightIcon.BackgroundImage.Tag.ToString())) { pics.Add(HiglightIcon.BackgroundImage.Tag.ToString()); }
                                 }
                                 else
                                 {
                                     if (dataGridView1[HighlightIconHref, i].Value.ToString().Trim() != "")
                                     {
-                                        HighlightIconHrefd = Path.GetFileName(dataGridView1[HighlightIconHref, i].Value.ToString());
+                                        HighlightIconHrefd = "files/" + Path.GetFileName(dataGridView1[HighlightIconHref, i].Value.ToString());
                                         if (!pics.Contains(dataGridView1[HighlightIconHref, i].Value.ToString())) { pics.Add(dataGridView1[HighlightIconHref, i].Value.ToString()); }
 
                                     }
-                                    else { HighlightIconHrefd = Path.GetFileName(HiglightIcon.BackgroundImage.Tag.ToString()); if (!pics.Contains(HiglightIcon.BackgroundImage.Tag.ToString())) { pics.Add(HiglightIcon.BackgroundImage.Tag.ToString()); } }
+                                    else { HighlightIconHrefd = "files/" + Path.GetFileName(HiglightIcon.BackgroundImage.Tag.ToString()); if (!pics.Contains(HiglightIcon.BackgroundImage.Tag.ToString())) { pics.Add(HiglightIcon.BackgroundImage.Tag.ToString()); } }
                                 }
                                 if (HighlightLabelColorcomboBox11.Text == "未选定")
                                 { HighlightLabelColord = ToHexColor(HiglightLabelColorbutton.BackColor); }
@@ -270,12 +270,12 @@ namespace EXCEL转KML高级模式通用版本改版
                                     if (isHightlightMode)
                                     {
                                         //如果是配对高亮模式并且共享图标模式勾选了，会按下行生成
-                                        IconSyle = cr.creatpointarraystyle("ABC", ToHexColor(NormalIconColorButton8.BackColor), NormalIconScale.Value.ToString(), NormalIcon.BackgroundImage.Tag.ToString(), ToHexColor(NormalLabelColorbutton8.BackColor), NormalLabelScale.Value.ToString(), ToHexColor(HiglightIconColorButton.BackColor), HiglightIconScal.Value.ToString(), HiglightIcon.BackgroundImage.Tag.ToString(), ToHexColor(HiglightLabelColorbutton.BackColor), HiglightLabelScal.Value.ToString());
+                                        IconSyle = cr.creatpointarraystyle("ABC", ToHexColor(NormalIconColorButton8.BackColor), NormalIconScale.Value.ToString(), NormalIconHrefd, ToHexColor(NormalLabelColorbutton8.BackColor), NormalLabelScale.Value.ToString(), ToHexColor(HiglightIconColorButton.BackColor), HiglightIconScal.Value.ToString(), HighlightIconHrefd, ToHexColor(HiglightLabelColorbutton.BackColor), HiglightLabelScal.Value.ToString());
                                     }
                                     else
                                     {
                                         //自定义名称模式并且共享图标模式勾选了，会按下行生成
-                                        IconSyle = cr.creatzdyplacemarkstyle("ABC", ToHexColor(NormalIconColorButton8.BackColor), NormalIconScale.Value.ToString(), NormalIcon.BackgroundImage.Tag.ToString(), ToHexColor(NormalLabelColorbutton8.BackColor), NormalLabelScale.Value.ToString());
+                                        IconSyle = cr.creatzdyplacemarkstyle("ABC", ToHexColor(NormalIconColorButton8.BackColor), NormalIconScale.Value.ToString(), NormalIconHrefd, ToHexColor(NormalLabelColorbutton8.BackColor), NormalLabelScale.Value.ToString());
                                     }
                                 }
                                 else
@@ -408,17 +408,17 @@ namespace EXCEL转KML高级模式通用版本改版
                                 }
                                 if (NormalIconHrefcomboBox5.Text == "未选定")
                                 {
-                                    NormalIconHrefd = @"files\" + Path.GetFileName(NormalIcon.BackgroundImage.Tag.ToString());
+                                    NormalIconHrefd = "files/" + Path.GetFileName(NormalIcon.BackgroundImage.Tag.ToString());
                                     if (!pics.Contains(NormalIcon.BackgroundImage.Tag.ToString())) { pics.Add(NormalIcon.BackgroundImage.Tag.ToString()); }
                                 }
                                 else
                                 {
                                     if (dataGridView1[NormalIconHref, i].Value.ToString().Trim() != "")
                                     {
-                                        NormalIconHrefd = dataGridView1[NormalIconHref, i].Value.ToString();
+                                        NormalIconHrefd = "files/" + Path.GetFileName(dataGridView1[NormalIconHref, i].Value.ToString()); if (!pics.Contains(dataGridView1[NormalIconHref, i].Value.ToString())) { pics.Add(dataGridView1[NormalIconHref, i].Value.ToString()); }
 
                                     }
-                                    else { NormalIconHrefd = @"files\" + Path.GetFileName(NormalIcon.BackgroundImage.Tag.ToString()); if (!pics.Contains(NormalIcon.BackgroundImage.Tag.ToString())) { pics.Add(NormalIcon.BackgroundImage.Tag.ToString()); } }
+                                    else { NormalIconHrefd = "files/" + Path.GetFileName(NormalIcon.BackgroundImage.Tag.ToString()); if (!pics.Contains(NormalIcon.BackgroundImage.Tag.ToString())) { pics.Add(NormalIcon.BackgroundImage.Tag.ToString()); } }
                                 }
                                 if (NormalLabelColorcomboBox1.Text == "未选定")
                                 { NormalLabelColord = ToHexColor(NormalLabelColorbutton8.BackColor); }
@@ -433,15 +433,15 @@ namespace EXCEL转KML高级模式通用版本改版
                                 else { if (dataGridView1[HighlightIconScale, i].Value.ToString().Trim() != "") { HighlightIconScaled = dataGridView1[HighlightIconScale, i].Value.ToString(); } else { HighlightIconScaled = HiglightIconScal.Value.ToString(); } }
                                 if (HighlightIconHrefcomboBox4.Text == "未选定")
                                 {
-                                    HighlightIconHrefd = HiglightIcon.BackgroundImage.Tag.ToString();
+                                    HighlightIconHrefd = "files/" + Path.GetFileName(HiglightIcon.BackgroundImage.Tag.ToString()); if (!pics.Contains(HiglightIcon.BackgroundImage.Tag.ToString())) { pics.Add(HiglightIcon.BackgroundImage.Tag.ToString()); }
                                 }
                                 else
                                 {
                                     if (dataGridView1[HighlightIconHref, i].Value.ToString().Trim() != "")
                                     {
-                                        HighlightIconHrefd = dataGridView1[HighlightIconHref, i].Value.ToString();
+                                        HighlightIconHrefd = "files/" + Path.GetFileName(dataGridView1[HighlightIconHref, i].Value.ToString()); if (!pics.Contains(dataGridView1[HighlightIconHref, i].Value.ToString())) { pics.Add(dataGridView1[HighlightIconHref, i].Value.ToString()); }
                                     }
-                                    else { HighlightIconHrefd = HiglightIcon.BackgroundImage.Tag.ToString(); }
+                                    else { HighlightIconHrefd = "files/" + Path.GetFileName(HiglightIcon.BackgroundImage.Tag.ToString()); if (!pics.Contains(HiglightIcon.BackgroundImage.Tag.ToString())) { pics.Add(HiglightIcon.BackgroundImage.Tag.ToString()); } }
                                 }
                                 if (HighlightLabelColorcomboBox11.Text == "未选定")
                                 { HighlightLabelColord = ToHexColor(HiglightLabelColorbutton.BackColor); }
@@ -454,12 +454,12 @@ namespace EXCEL转KML高级模式通用版本改版
                                     if (isHightlightMode)
                                     {
                                         //如果是配对高亮模式并且共享图标模式勾选了，会按下行生成
-                                        IconSyle = cr.creatpointarraystyle("ABC", ToHexColor(NormalIconColorButton8.BackColor), NormalIconScale.Value.ToString(), NormalIcon.BackgroundImage.Tag.ToString(), ToHexColor(NormalLabelColorbutton8.BackColor), NormalLabelScale.Value.ToString(), ToHexColor(HiglightIconColorButton.BackColor), HiglightIconScal.Value.ToString(), HiglightIcon.BackgroundImage.Tag.ToString(), ToHexColor(HiglightLabelColorbutton.BackColor), HiglightLabelScal.Value.ToString());
+                                        IconSyle = cr.creatpointarraystyle("ABC", ToHexColor(NormalIconColorButton8.BackColor), NormalIconScale.Value.ToString(), NormalIconHrefd, ToHexColor(NormalLabelColorbutton8.BackColor), NormalLabelScale.Value.ToString(), ToHexColor(HiglightIconColorButton.BackColor), HiglightIconScal.Value.ToString(), HighlightIconHrefd, ToHexColor(HiglightLabelColorbutton.BackColor), HiglightLabelScal.Value.ToString());
                                     }
                                     else
                                     {
                                         //自定义名称模式并且共享图标模式勾选了，会按下行生成
-                                        IconSyle = cr.creatzdyplacemarkstyle("ABC", ToHexColor(NormalIconColorButton8.BackColor), NormalIconScale.Value.ToString(), NormalIcon.BackgroundImage.Tag.ToString(), ToHexColor(NormalLabelColorbutton8.BackColor), NormalLabelScale.Value.ToString());
+                                        IconSyle = cr.creatzdyplacemarkstyle("ABC", ToHexColor(NormalIconColorButton8.BackColor), NormalIconScale.Value.ToString(), NormalIconHrefd, ToHexColor(NormalLabelColorbutton8.BackColor), NormalLabelScale.Value.ToString());
                                     }
                                 }
                                 else
@@ -499,11 +499,11 @@ namespace EXCEL转KML高级模式通用版本改版
                         string tempfilename = saveFileDialog1.FileName;
                         if (System.IO.Path.GetExtension(tempfilename) != ".kml") { tempfilename = tempfilename + ".kml"; }
                         File.WriteAllText(tempfilename, kmldata3, Encoding.UTF8);
-                        pics.Add(tempfilename);
-                        Ionic.Zip.ZipFile zipsave = new Ionic.Zip.ZipFile();
+                        Ionic.Zip.ZipFile zipsave = new Ionic.Zip.ZipFile(Encoding.UTF8);
                         pics = DedupStringList(pics);//去重，改成只打包第一个出现的，完成后把照片添加到kml压缩
                         IEnumerable<string> myenum = pics.OfType<string>();
-                        zipsave.AddFiles(myenum, "");
+                        zipsave.AddFiles(myenum, "files");
+                        zipsave.AddFile(tempfilename, "");
                         zipsave.Save(System.IO.Path.ChangeExtension(tempfilename, ".kmz"));
                         File.Delete(tempfilename);
                         //添加了加载网络链接图标的方法需要解压缩
@@ -681,20 +681,20 @@ namespace EXCEL转KML高级模式通用版本改版
                                 }
                                 if (NormalIconHrefcomboBox5.Text == "未选定")
                                 {
-                                    NormalIconHrefd = Path.GetFileName(NormalIcon.BackgroundImage.Tag.ToString());
+                                    NormalIconHrefd = "files/" + Path.GetFileName(NormalIcon.BackgroundImage.Tag.ToString());
                                     if (!pics.Contains(NormalIcon.BackgroundImage.Tag.ToString())) { pics.Add(NormalIcon.BackgroundImage.Tag.ToString()); }
                                 }
                                 else
                                 {
                                     if (dataGridView1[NormalIconHref, i].Value.ToString().Trim() != "" && !dataGridView1[NormalIconHref, i].Value.ToString().StartsWith("http:"))
                                     {
-                                        NormalIconHrefd = Path.GetFileName(dataGridView1[NormalIconHref, i].Value.ToString());
+                                        NormalIconHrefd = "files/" + Path.GetFileName(dataGridView1[NormalIconHref, i].Value.ToString());
                                         if (!pics.Contains(dataGridView1[NormalIconHref, i].Value.ToString())) { pics.Add(dataGridView1[NormalIconHref, i].Value.ToString()); }
 
                                     }
                                     else if (dataGridView1[NormalIconHref, i].Value.ToString().Trim() == "")
                                     {
-                                        NormalIconHrefd = Path.GetFileName(NormalIcon.BackgroundImage.Tag.ToString());
+                                        NormalIconHrefd = "files/" + Path.GetFileName(NormalIcon.BackgroundImage.Tag.ToString());
                                         if (!pics.Contains(NormalIcon.BackgroundImage.Tag.ToString())) { pics.Add(NormalIcon.BackgroundImage.Tag.ToString()); }
                                     }
                                     else { NormalIconHrefd = dataGridView1[NormalIconHref, i].Value.ToString(); }
@@ -712,17 +712,17 @@ namespace EXCEL转KML高级模式通用版本改版
                                 else { if (dataGridView1[HighlightIconScale, i].Value.ToString().Trim() != "") { HighlightIconScaled = dataGridView1[HighlightIconScale, i].Value.ToString(); } else { HighlightIconScaled = HiglightIconScal.Value.ToString(); } }
                                 if (HighlightIconHrefcomboBox4.Text == "未选定")
                                 {
-                                    HighlightIconHrefd = Path.GetFileName(HiglightIcon.BackgroundImage.Tag.ToString());
+                                    HighlightIconHrefd = "files/" + Path.GetFileName(HiglightIcon.BackgroundImage.Tag.ToString());
                                     if (!pics.Contains(HiglightIcon.BackgroundImage.Tag.ToString())) { pics.Add(HiglightIcon.BackgroundImage.Tag.ToString()); }
                                 }
                                 else
                                 {
                                     if (dataGridView1[HighlightIconHref, i].Value.ToString().Trim() != "" && !dataGridView1[HighlightIconHref, i].Value.ToString().Trim().StartsWith("http:"))
                                     {
-                                        HighlightIconHrefd = Path.GetFileName(dataGridView1[HighlightIconHref, i].Value.ToString());
+                                        HighlightIconHrefd = "files/" + Path.GetFileName(dataGridView1[HighlightIconHref, i].Value.ToString());
                                         if (!pics.Contains(dataGridView1[HighlightIconHref, i].Value.ToString())) { pics.Add(dataGridView1[HighlightIconHref, i].Value.ToString()); }
                                     }
-                                    else if (dataGridView1[HighlightIconHref, i].Value.ToString().Trim() == "") { HighlightIconHrefd = Path.GetFileName(HiglightIcon.BackgroundImage.Tag.ToString()); if (!pics.Contains(HiglightIcon.BackgroundImage.Tag.ToString())) { pics.Add(HiglightIcon.BackgroundImage.Tag.ToString()); } }
+                                    else if (dataGridView1[HighlightIconHref, i].Value.ToString().Trim() == "") { HighlightIconHrefd = "files/" + Path.GetFileName(HiglightIcon.BackgroundImage.Tag.ToString()); if (!pics.Contains(HiglightIcon.BackgroundImage.Tag.ToString())) { pics.Add(HiglightIcon.BackgroundImage.Tag.ToString()); } }
                                     else { HighlightIconHrefd = dataGridView1[HighlightIconHref, i].Value.ToString(); }
                                 }
                                 if (HighlightLabelColorcomboBox11.Text == "未选定")
@@ -779,11 +779,11 @@ namespace EXCEL转KML高级模式通用版本改版
                         if (System.IO.Path.GetExtension(tempfilename) != ".kml") { tempfilename = tempfilename + ".kml"; }
                         string tempfilename2 = Path.GetDirectoryName(tempfilename) + Path.DirectorySeparatorChar + MyPinYin.PinYinConverter.Get(Path.GetFileName(tempfilename));//再压缩成KMZ之前需要进行二次处理，把临时的KML名称改成拼音首字母，不然SHP等第三方专业做地图软件载入时出问题。
                         File.WriteAllText(tempfilename2, kmldata, Encoding.UTF8);
-                        pics.Add(tempfilename2);
-                        Ionic.Zip.ZipFile zipsave = new Ionic.Zip.ZipFile();
+                        Ionic.Zip.ZipFile zipsave = new Ionic.Zip.ZipFile(Encoding.UTF8);
                         pics = DedupStringList(pics);//去重，改成只打包第一个出现的，完成后把照片添加到kml压缩
                         IEnumerable<string> myenum = pics.OfType<string>();
-                        zipsave.AddFiles(myenum, "");
+                        zipsave.AddFiles(myenum, "files");
+                        zipsave.AddFile(tempfilename2, "");
                         zipsave.Save(System.IO.Path.ChangeExtension(tempfilename, ".kmz"));
                         File.Delete(tempfilename2);
                         pics.Clear();
