@@ -199,10 +199,6 @@ namespace EXCEL转KML高级模式通用版本改版
                 MessageBox.Show("限止使用此功能,注册后才能使用");
                 rbDMSLikeDStyle.Checked = false;
             }
-            else
-            {
-                rb_dfmne.Checked = !rb_dfmne.Checked;//为了防止选定rbDMSLikeDStyle后直接点导出按钮出现错误
-            }
        
         }
 
