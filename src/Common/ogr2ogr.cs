@@ -33,7 +33,7 @@ namespace KML处理专家
                 input = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".kml");
                 File.WriteAllText(input, Regex.Replace(File.ReadAllText(inKml), @"<Folder>\s*(<name>.*?</name>)?|</Folder>", ""));
             }
-            if (format == "MapInfo File")
+            if (format == "MapInfo File" || format == "ESRI Shapefile")
                 options = " -lco ENCODING=CP936";
             if (format == "GPX")
                 options = " --config OGR_SKIP LIBKML -skipfailures"; // 按几何类型分层：点为航点，线为航线；面不能存入 GPX
