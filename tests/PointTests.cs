@@ -1,0 +1,130 @@
+using System;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Windows.Forms;
+using System.Xml.Linq;
+using EXCEL转KML高级模式通用版本改版;
+using Ionic.Zip;
+using Xunit;
+
+namespace ExcelToKml.Tests
+{
+    public class PointTests
+    {
+        static readonly XNamespace K = "http://www.opengis.net/kml/2.2";
+
+        /// <summary>Writes a sheet (名称, 经度, 纬度, 照片, 表格, 类别, 图标) with real photos, an .xls table and an icon, and opens it with button2.</summary>
+        static Form1 Open(string dir, params string[] lonlat)
+        {
+            string table = Ui.Sheet(Path.Combine(dir, "设备Table.xls"), new[] { "设备", "数量" }, new[] { "变压器", "2" }, new[] { "开关柜", "5" });
+            string icon = Path.Combine(dir, "塔Icon.png");
+            using (var b = new Bitmap(32, 32)) b.Save(icon, ImageFormat.Png);
+            string[] names = { "北京站", "天津站", "上海站" }, kinds = { "甲类", "甲类", "乙类" };
+            var rows = new[] { new[] { "名称", "经度", "纬度", "照片", "表格", "类别", "图标" } }.Concat(Enumerable.Range(0, 3).Select(i =>
+            {
+                string photo = Path.Combine(dir, "现场Photo" + names[i] + ".jpg");
+                using (var b = new Bitmap(400, 300)) b.Save(photo, ImageFormat.Jpeg);
+                return new[] { names[i], lonlat[2 * i], lonlat[2 * i + 1], photo, table, kinds[i], icon };
+            })).ToArray();
+            var form = Ui.Start();
+            Ui.Run(() => Ui.Get<Button>(form, "button2").PerformClick(), Ui.Sheet(Path.Combine(dir, "站点List表.xls"), rows));
+            Ui.Get<CheckedListBox>(form, "IconNameColumns").SetItemChecked(0, true);
+            Ui.Get<CheckedListBox>(form, "IconInnerTextColumns").SetItemChecked(5, true);
+            Ui.Get<CheckedListBox>(form, "IconInnerImageColumns").SetItemChecked(3, true);
+            Ui.Get<CheckedListBox>(form, "checkedListBoxTable").SetItemChecked(4, true);
+            Ui.Get<ComboBox>(form, "LongitudeColumncomboBox1").SelectedIndex = 1;
+            Ui.Get<ComboBox>(form, "LatitudeColumncomboBox1").SelectedIndex = 2;
+            return form;
+        }
+
+        /// <summary>Reads the KML inside the KMZ; every icon href and photo src must name an entry of the KMZ.</summary>
+        static XDocument ReadKmz(string kmz)
+        {
+            using (var zip = ZipFile.Read(kmz))
+            {
+                var ms = new MemoryStream();
+                zip.First(e => e.FileName.EndsWith(".kml")).Extract(ms);
+                string text = new StreamReader(new MemoryStream(ms.ToArray())).ReadToEnd();
+                var doc = XDocument.Parse(text);
+                var refs = doc.Descendants(K + "href").Select(h => h.Value).Concat(Regex.Matches(text, "src=\"([^\"]*)\"").Cast<Match>().Select(m => m.Groups[1].Value)).ToList();
+                Assert.Equal(5, refs.Distinct().Count(r => r.EndsWith(".png") || r.EndsWith(".jpg")));
+                Assert.All(refs, r => Assert.Contains(r, zip.EntryFileNames));
+                return doc;
+            }
+        }
+
+        static string[] Placemarks(XDocument doc)
+        {
+            return doc.Descendants(K + "Placemark").Select(p => (string)p.Element(K + "name") + " " + (string)p.Descendants(K + "coordinates").Single()).ToArray();
+        }
+
+        static readonly string[] Decimal = { "116.427", "39.903", "117.2", "39.13", "121.47", "31.23" };
+        static readonly string[] Expected = { "北京站 116.427,39.903,0", "天津站 117.2,39.13,0", "上海站 121.47,31.23,0" };
+
+        [Fact]
+        public void MenuEntryWritesKmzAndGisExports()
+        {
+            string dir = Ui.TempDir("点位Menu");
+            var form = Open(dir, Decimal);
+            foreach (string c in new[] { "checkBox8", "checkBox9", "checkBox10", "checkBox11", "checkBox12" }) Ui.Get<CheckBox>(form, c).Checked = true;
+            string kml = Path.Combine(dir, "输出Points.kml");
+            Assert.Contains("已经生成点文件", Ui.Run(() => Ui.Get<ToolStripMenuItem>(form, "生成点ToolStripMenuItem").PerformClick(), kml));
+            var doc = ReadKmz(Path.ChangeExtension(kml, ".kmz"));
+            Assert.Equal(Expected, Placemarks(doc));
+            Assert.All(doc.Descendants(K + "description"), d => Assert.Contains("<td>变压器</td>", d.Value));
+            foreach (string ext in new[] { "Shp文件/ShuChuPoints.shp", "CAD文件/ShuChuPoints.dxf", "GML文件/ShuChuPoints.gml", "Gpx文件/ShuChuPoints.gpx", "Mapinfo文件/ShuChuPoints.tab" })
+                Assert.True(File.Exists(Path.Combine(dir, "输出Points" + ext)), ext);
+            form.Close();
+        }
+
+        [Fact]
+        public void Button3WritesKmzWithIconColumn()
+        {
+            string dir = Ui.TempDir("点位Button3");
+            var form = Open(dir, Decimal);
+            Ui.Get<CheckBox>(form, "ShareIconCheckedBox").Checked = false;
+            Ui.Get<ComboBox>(form, "NormalIconHrefcomboBox5").SelectedIndex = 6;
+            string kml = Path.Combine(dir, "输出Points.kml");
+            Ui.Run(() => Ui.Get<Button>(form, "button3").PerformClick(), kml);
+            var doc = ReadKmz(Path.ChangeExtension(kml, ".kmz"));
+            Assert.Equal(Expected, Placemarks(doc));
+            Assert.Contains("files/塔Icon.png", doc.Descendants(K + "href").Select(h => h.Value));
+            form.Close();
+        }
+
+        [Fact]
+        public void GroupedModeWritesOneFolderPerCategory()
+        {
+            string dir = Ui.TempDir("点位Group");
+            var form = Open(dir, Decimal);
+            Ui.Get<ComboBox>(form, "comboBox1kindtag").SelectedIndex = 5;
+            string kml = Path.Combine(dir, "分类Points.kml");
+            Ui.Run(() => Ui.Get<ToolStripMenuItem>(form, "生成点ToolStripMenuItem").PerformClick(), kml);
+            var folders = ReadKmz(Path.ChangeExtension(kml, ".kmz")).Descendants(K + "Folder").Where(f => f.Elements(K + "Placemark").Any());
+            Assert.Equal(new[] { "甲类:北京站,天津站", "乙类:上海站" }, folders.Select(f => (string)f.Element(K + "name") + ":" + string.Join(",", f.Elements(K + "Placemark").Select(p => (string)p.Element(K + "name")))));
+            form.Close();
+        }
+
+        [Theory]
+        [InlineData("rB_dmsStyle", "116°25′37.2″", "39°54′10.8″", "117°12′30.15″", "39°7′48.25″")]
+        [InlineData("rb_dfmne", "116:25:37.2E", "39:54:10.8N", "117:12:30.15E", "39:7:48.25N")]
+        [InlineData("rbDMSLikeDStyle", "116.253720", "39.541080", "117.123015", "39.074825")]
+        public void DegreeMinuteSecondColumnsAreConverted(string radio, string lon1, string lat1, string lon2, string lat2)
+        {
+            string dir = Ui.TempDir("点位DMS");
+            var form = Open(dir, lon1, lat1, lon2, lat2, lon1, lat1);
+            Ui.Get<RadioButton>(form, radio).PerformClick();
+            string kml = Path.Combine(dir, "度分秒Points.kml");
+            Ui.Run(() => Ui.Get<Button>(form, "button3").PerformClick(), kml);
+            var coords = ReadKmz(Path.ChangeExtension(kml, ".kmz")).Descendants(K + "coordinates").Select(c => c.Value.Split(',').Take(2).Select(double.Parse).ToArray()).ToList();
+            Assert.Equal(116.427, coords[0][0], 6);
+            Assert.Equal(39.903, coords[0][1], 6);
+            Assert.Equal(117 + 12 / 60.0 + 30.15 / 3600, coords[1][0], 6);
+            Assert.Equal(39 + 7 / 60.0 + 48.25 / 3600, coords[1][1], 6);
+            form.Close();
+        }
+    }
+}
