@@ -77,6 +77,7 @@ namespace ExcelToKml.Tests
             Assert.All(doc.Descendants(K + "description"), d => Assert.Contains("<td>变压器</td>", d.Value));
             foreach (string ext in new[] { "Shp文件/ShuChuPoints.shp", "CAD文件/ShuChuPoints.dxf", "GML文件/ShuChuPoints.gml", "Gpx文件/ShuChuPoints.gpx", "Mapinfo文件/ShuChuPoints.tab" })
                 Assert.True(File.Exists(Path.Combine(dir, "输出Points" + ext)), ext);
+            Assert.Contains("北京站", System.Text.Encoding.GetEncoding(936).GetString(File.ReadAllBytes(Path.Combine(dir, "输出PointsShp文件/ShuChuPoints.dbf"))));
             form.Close();
         }
 
