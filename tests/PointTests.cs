@@ -71,7 +71,11 @@ namespace ExcelToKml.Tests
             var form = Open(dir, Decimal);
             foreach (string c in new[] { "checkBox8", "checkBox9", "checkBox10", "checkBox11", "checkBox12" }) Ui.Get<CheckBox>(form, c).Checked = true;
             string kml = Path.Combine(dir, "输出Points.kml");
-            Assert.Contains("已经生成点文件", Ui.Run(() => Ui.Get<ToolStripMenuItem>(form, "生成点ToolStripMenuItem").PerformClick(), kml));
+            for (int run = 0; run < 2; run++) // 再次导出到同一处，导出的文件夹已在
+            {
+                File.Delete(kml); // 保存对话框不再询问是否覆盖
+                Assert.Contains("已经生成点文件", Ui.Run(() => Ui.Get<ToolStripMenuItem>(form, "生成点ToolStripMenuItem").PerformClick(), kml));
+            }
             var doc = ReadKmz(Path.ChangeExtension(kml, ".kmz"));
             Assert.Equal(Expected, Placemarks(doc));
             Assert.All(doc.Descendants(K + "description"), d => Assert.Contains("<td>变压器</td>", d.Value));
