@@ -94,20 +94,17 @@ namespace ExcelToKml.Tests
             C<ComboBox>("LongitudeColumncomboBox1").SelectedIndex = 1;
             C<ComboBox>("LatitudeColumncomboBox1").SelectedIndex = 2;
             C<CheckedListBox>("IconNameColumns").SetItemChecked(0, true);
-            // the sheet load leaves these without a choice; the point job compares their Text with 未选定
-            foreach (ComboBox c in Ui.Controls(form).OfType<ComboBox>().Where(x => x.SelectedIndex < 0 && x.Items.Contains("未选定")))
-                c.Text = "未选定";
             Assert.Contains("已经生成点文件", Ui.Call(form, "button3_Click", Path.Combine(dir, "站点Out.kml")));
 
             using (ZipFile zip = ZipFile.Read(Path.Combine(dir, "站点Out.kmz")))
             {
-                Assert.Contains("red-pushpin.png", zip.EntryFileNames);
-                Assert.Contains("ylw-pushpin.png", zip.EntryFileNames);
+                Assert.Contains("files/red-pushpin.png", zip.EntryFileNames);
+                Assert.Contains("files/ylw-pushpin.png", zip.EntryFileNames);
                 var ms = new MemoryStream();
                 zip.Entries.Single(e => e.FileName.EndsWith(".kml")).Extract(ms);
                 string kml = Encoding.UTF8.GetString(ms.ToArray());
-                Assert.Contains("<Style id=\"ABC正常\"><IconStyle><color>ffffffff</color><scale>1</scale><Icon><href>red-pushpin.png</href>", kml);
-                Assert.Contains("<Icon><href>ylw-pushpin.png</href></Icon>", kml.Substring(kml.IndexOf("ABC高亮")));
+                Assert.Contains("<Style id=\"ABC正常\"><IconStyle><color>ffffffff</color><scale>1</scale><Icon><href>files/red-pushpin.png</href>", kml);
+                Assert.Contains("<Icon><href>files/ylw-pushpin.png</href></Icon>", kml.Substring(kml.IndexOf("ABC高亮")));
             }
             form.Close();
         }
