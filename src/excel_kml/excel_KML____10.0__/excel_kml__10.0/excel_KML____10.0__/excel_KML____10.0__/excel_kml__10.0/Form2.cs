@@ -22,7 +22,7 @@ namespace EXCEL转KML高级模式通用版本改版
             ThumbnailMaxImageLength = (int)ThumbnailMaxImageLength_num.Value;
             icons.Clear();
 
-            Ionic.Zip.ZipFile zip = new Ionic.Zip.ZipFile();
+            Ionic.Zip.ZipFile zip = new Ionic.Zip.ZipFile(Encoding.UTF8);
             if (cantuse)
             {
                 MessageBox.Show("使用的功能有限制,注册后才能使用更多功能，目前版本支持小数度的转换，支持更多请注册，点关于可以看到注册信息");
@@ -422,6 +422,7 @@ namespace EXCEL转KML高级模式通用版本改版
                                     if (!icons.Contains(HiglightIcon.BackgroundImage.Tag.ToString()))
                                     {
                                         zip.AddFile(HiglightIcon.BackgroundImage.Tag.ToString(), "");
+                                        icons.Add(HiglightIcon.BackgroundImage.Tag.ToString());
                                     }
 
 
@@ -444,6 +445,7 @@ namespace EXCEL转KML高级模式通用版本改版
                                         if (!icons.Contains(HiglightIcon.BackgroundImage.Tag.ToString()))
                                         {
                                             zip.AddFile(HiglightIcon.BackgroundImage.Tag.ToString(), "");
+                                            icons.Add(HiglightIcon.BackgroundImage.Tag.ToString());
                                         }
                                     }
                                 }
