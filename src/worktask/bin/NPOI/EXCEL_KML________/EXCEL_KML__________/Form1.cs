@@ -1509,47 +1509,27 @@ namespace EXCEL转KML高级模式通用版本改版
 						if (this.checkBox8.Checked)
 						{
 							this.gisconvert.convertGisFile(this.gisconvert.GetEnumDescription(ogr2ogr.filetype.shp), Path.ChangeExtension(this.targetShpFolder + Path.DirectorySeparatorChar.ToString() + PinYinConverter.Get(Path.GetFileName(formattedKmlFile2)), ".shp"), this.gisTemp + Path.DirectorySeparatorChar.ToString() + PinYinConverter.Get(Path.GetFileName(formattedKmlFile2)));
-							if (Directory.Exists(Path.ChangeExtension(formattedKmlFile2, null) + "Shp文件"))
-							{
-								Directory.Delete(Path.ChangeExtension(formattedKmlFile2, null) + "Shp文件", true);
-							}
-							Directory.Move(this.targetShpFolder, Path.GetDirectoryName(formattedKmlFile2) + Path.DirectorySeparatorChar.ToString() + Path.GetFileNameWithoutExtension(formattedKmlFile2) + "Shp文件");
+							this.MoveGisFolder(this.targetShpFolder, Path.GetDirectoryName(formattedKmlFile2) + Path.DirectorySeparatorChar.ToString() + Path.GetFileNameWithoutExtension(formattedKmlFile2) + "Shp文件");
 						}
 						if (this.checkBox9.Checked)
 						{
 							this.gisconvert.convertGisFile(this.gisconvert.GetEnumDescription(ogr2ogr.filetype.dxf), Path.ChangeExtension(this.targetCadFolder + Path.DirectorySeparatorChar.ToString() + PinYinConverter.Get(Path.GetFileName(formattedKmlFile2)), ".dxf"), this.gisTemp + Path.DirectorySeparatorChar.ToString() + PinYinConverter.Get(Path.GetFileName(formattedKmlFile2)));
-							if (Directory.Exists(Path.ChangeExtension(formattedKmlFile2, null) + "CAD文件"))
-							{
-								Directory.Delete(Path.ChangeExtension(formattedKmlFile2, null) + "CAD文件", true);
-							}
-							Directory.Move(this.targetCadFolder, Path.GetDirectoryName(formattedKmlFile2) + Path.DirectorySeparatorChar.ToString() + Path.GetFileNameWithoutExtension(formattedKmlFile2) + "CAD文件");
+							this.MoveGisFolder(this.targetCadFolder, Path.GetDirectoryName(formattedKmlFile2) + Path.DirectorySeparatorChar.ToString() + Path.GetFileNameWithoutExtension(formattedKmlFile2) + "CAD文件");
 						}
 						if (this.checkBox10.Checked)
 						{
 							this.gisconvert.convertGisFile(this.gisconvert.GetEnumDescription(ogr2ogr.filetype.gml), Path.ChangeExtension(this.targetGmlFolder + Path.DirectorySeparatorChar.ToString() + PinYinConverter.Get(Path.GetFileName(formattedKmlFile2)), ".gml"), this.gisTemp + Path.DirectorySeparatorChar.ToString() + PinYinConverter.Get(Path.GetFileName(formattedKmlFile2)));
-							if (Directory.Exists(Path.ChangeExtension(formattedKmlFile2, null) + "GML文件"))
-							{
-								Directory.Delete(Path.ChangeExtension(formattedKmlFile2, null) + "GML文件", true);
-							}
-							Directory.Move(this.targetGmlFolder, Path.GetDirectoryName(formattedKmlFile2) + Path.DirectorySeparatorChar.ToString() + Path.GetFileNameWithoutExtension(formattedKmlFile2) + "GML文件");
+							this.MoveGisFolder(this.targetGmlFolder, Path.GetDirectoryName(formattedKmlFile2) + Path.DirectorySeparatorChar.ToString() + Path.GetFileNameWithoutExtension(formattedKmlFile2) + "GML文件");
 						}
 						if (this.checkBox11.Checked)
 						{
 							this.gisconvert.convertGisFile(this.gisconvert.GetEnumDescription(ogr2ogr.filetype.gpx), Path.ChangeExtension(this.targetGpxFolder + Path.DirectorySeparatorChar.ToString() + PinYinConverter.Get(Path.GetFileName(formattedKmlFile2)), ".gpx"), this.gisTemp + Path.DirectorySeparatorChar.ToString() + PinYinConverter.Get(Path.GetFileName(formattedKmlFile2)));
-							if (Directory.Exists(Path.ChangeExtension(formattedKmlFile2, null) + "Gpx文件"))
-							{
-								Directory.Delete(Path.ChangeExtension(formattedKmlFile2, null) + "Gpx文件", true);
-							}
-							Directory.Move(this.targetGpxFolder, Path.GetDirectoryName(formattedKmlFile2) + Path.DirectorySeparatorChar.ToString() + Path.GetFileNameWithoutExtension(formattedKmlFile2) + "Gpx文件");
+							this.MoveGisFolder(this.targetGpxFolder, Path.GetDirectoryName(formattedKmlFile2) + Path.DirectorySeparatorChar.ToString() + Path.GetFileNameWithoutExtension(formattedKmlFile2) + "Gpx文件");
 						}
 						if (this.checkBox12.Checked)
 						{
 							this.gisconvert.convertGisFile(this.gisconvert.GetEnumDescription(ogr2ogr.filetype.mapinfo), Path.ChangeExtension(this.targetMapinfoFolder + Path.DirectorySeparatorChar.ToString() + PinYinConverter.Get(Path.GetFileName(formattedKmlFile2)), ".tab"), this.gisTemp + Path.DirectorySeparatorChar.ToString() + PinYinConverter.Get(Path.GetFileName(formattedKmlFile2)));
-							if (Directory.Exists(Path.ChangeExtension(formattedKmlFile2, null) + "Mapinfo文件"))
-							{
-								Directory.Delete(Path.ChangeExtension(formattedKmlFile2, null) + "Mapinfo文件", true);
-							}
-							Directory.Move(this.targetMapinfoFolder, Path.GetDirectoryName(formattedKmlFile2) + Path.DirectorySeparatorChar.ToString() + Path.GetFileNameWithoutExtension(formattedKmlFile2) + "Mapinfo文件");
+							this.MoveGisFolder(this.targetMapinfoFolder, Path.GetDirectoryName(formattedKmlFile2) + Path.DirectorySeparatorChar.ToString() + Path.GetFileNameWithoutExtension(formattedKmlFile2) + "Mapinfo文件");
 						}
 						this.pics = this.DedupStringList(this.pics);
 						IEnumerable<string> kmlEm = this.pics.OfType<string>();
