@@ -1393,27 +1393,27 @@ namespace EXCEL转KML高级模式通用版本改版
                     if (checkBox8.Checked)
                     {
                         gisconvert.convertGisFile(gisconvert.GetEnumDescription(ogr2ogr.filetype.shp), Path.ChangeExtension(targetShpFolder + Path.DirectorySeparatorChar + pinyinShortName, ".shp"), gisTemp + Path.DirectorySeparatorChar + pinyinShortName);
-                        Directory.Move(targetShpFolder, Path.GetDirectoryName(savepath) + Path.DirectorySeparatorChar + Path.GetFileNameWithoutExtension(savepath) + "Shp文件");
+                        MoveGisFolder(targetShpFolder, Path.GetDirectoryName(savepath) + Path.DirectorySeparatorChar + Path.GetFileNameWithoutExtension(savepath) + "Shp文件");
                     }
                     if (checkBox9.Checked)
                     {
                         gisconvert.convertGisFile(gisconvert.GetEnumDescription(ogr2ogr.filetype.dxf), Path.ChangeExtension(targetCadFolder + Path.DirectorySeparatorChar + pinyinShortName, ".dxf"), gisTemp + Path.DirectorySeparatorChar + pinyinShortName);
-                        Directory.Move(targetCadFolder, Path.GetDirectoryName(savepath) + Path.DirectorySeparatorChar + Path.GetFileNameWithoutExtension(savepath) + "CAD文件");
+                        MoveGisFolder(targetCadFolder, Path.GetDirectoryName(savepath) + Path.DirectorySeparatorChar + Path.GetFileNameWithoutExtension(savepath) + "CAD文件");
                     }
                     if (checkBox10.Checked)
                     {
                         gisconvert.convertGisFile(gisconvert.GetEnumDescription(ogr2ogr.filetype.gml), Path.ChangeExtension(targetGmlFolder + Path.DirectorySeparatorChar + pinyinShortName, ".gml"), gisTemp + Path.DirectorySeparatorChar + pinyinShortName);
-                        Directory.Move(targetGmlFolder, Path.GetDirectoryName(savepath) + Path.DirectorySeparatorChar + Path.GetFileNameWithoutExtension(savepath) + "GML文件");
+                        MoveGisFolder(targetGmlFolder, Path.GetDirectoryName(savepath) + Path.DirectorySeparatorChar + Path.GetFileNameWithoutExtension(savepath) + "GML文件");
                     }
                     if (checkBox11.Checked)
                     {
                         gisconvert.convertGisFile(gisconvert.GetEnumDescription(ogr2ogr.filetype.gpx), Path.ChangeExtension(targetGpxFolder + Path.DirectorySeparatorChar + pinyinShortName, ".gpx"), gisTemp + Path.DirectorySeparatorChar + pinyinShortName);
-                        Directory.Move(targetGpxFolder, Path.GetDirectoryName(savepath) + Path.DirectorySeparatorChar + Path.GetFileNameWithoutExtension(savepath) + "Gpx文件");
+                        MoveGisFolder(targetGpxFolder, Path.GetDirectoryName(savepath) + Path.DirectorySeparatorChar + Path.GetFileNameWithoutExtension(savepath) + "Gpx文件");
                     }
                     if (checkBox12.Checked)
                     {
                         gisconvert.convertGisFile(gisconvert.GetEnumDescription(ogr2ogr.filetype.mapinfo), Path.ChangeExtension(targetMapinfoFolder + Path.DirectorySeparatorChar + pinyinShortName, ".tab"), gisTemp + Path.DirectorySeparatorChar + pinyinShortName);
-                        Directory.Move(targetMapinfoFolder, Path.GetDirectoryName(savepath) + Path.DirectorySeparatorChar + Path.GetFileNameWithoutExtension(savepath) + "Mapinfo文件");
+                        MoveGisFolder(targetMapinfoFolder, Path.GetDirectoryName(savepath) + Path.DirectorySeparatorChar + Path.GetFileNameWithoutExtension(savepath) + "Mapinfo文件");
                     }
 
 
