@@ -34,9 +34,8 @@ namespace ExcelToKml.Tests
 
         static XDocument Kml(string path)
         {
-            if (path.EndsWith(".kml")) return XDocument.Load(path);
-            using (var zip = Ionic.Zip.ZipFile.Read(path))
-            using (var s = zip.Entries.Single(e => e.FileName.EndsWith(".kml")).OpenReader()) return XDocument.Load(s);
+            string[] entries;
+            return path.EndsWith(".kml") ? XDocument.Load(path) : XDocument.Parse(Ui.KmlInKmz(path, out entries));
         }
 
         static string[] Coords(XDocument kml, string geometry)

@@ -18,13 +18,7 @@ namespace ExcelToKml.Tests
         /// <summary>Opens the rows with button2; longitude, latitude and name columns chosen.</summary>
         static Form1 Open(params string[][] rows)
         {
-            string path = Ui.Sheet(Path.Combine(Ui.TempDir("In"), "线路Data表.xls"), new[] { Head }.Concat(rows).ToArray());
-            var form = Ui.Start();
-            Ui.Run(() => Ui.Get<Button>(form, "button2").PerformClick(), path);
-            Ui.Get<ComboBox>(form, "LongitudeColumncomboBox1").SelectedIndex = 1;
-            Ui.Get<ComboBox>(form, "LatitudeColumncomboBox1").SelectedIndex = 2;
-            Ui.Get<CheckedListBox>(form, "IconNameColumns").SetItemChecked(0, true);
-            return form;
+            return Ui.Open(Ui.Sheet(Path.Combine(Ui.TempDir("In"), "线路Data表.xls"), new[] { Head }.Concat(rows).ToArray()));
         }
 
         static XElement[] Marks(string kml) => XDocument.Load(kml).Descendants(K + "Placemark").ToArray();

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using EXCEL转KML高级模式通用版本改版;
-using Ionic.Zip;
 using Xunit;
 
 namespace ExcelToKml.Tests
@@ -17,26 +16,13 @@ namespace ExcelToKml.Tests
         // 名称, 经度, 纬度, 模型, 方向角
         static Form1 Open(params string[][] rows)
         {
-            string path = Ui.Sheet(Path.Combine(Ui.TempDir("Model"), "杆塔Tower表.xls"),
-                new[] { new[] { "名称", "经度", "纬度", "模型", "方向角" } }.Concat(rows).ToArray());
-            var form = Ui.Start();
-            Ui.Run(() => Ui.Get<Button>(form, "button2").PerformClick(), path);
-            Ui.Get<ComboBox>(form, "LongitudeColumncomboBox1").SelectedIndex = 1;
-            Ui.Get<ComboBox>(form, "LatitudeColumncomboBox1").SelectedIndex = 2;
-            Ui.Get<CheckedListBox>(form, "IconNameColumns").SetItemChecked(0, true);
-            return form;
+            return Ui.Open(Ui.Sheet(Path.Combine(Ui.TempDir("Model"), "杆塔Tower表.xls"),
+                new[] { new[] { "名称", "经度", "纬度", "模型", "方向角" } }.Concat(rows).ToArray()));
         }
 
         static XDocument Kmz(string kmz, out string[] entries)
         {
-            using (var zip = ZipFile.Read(kmz))
-            {
-                entries = zip.Select(x => x.FileName).ToArray();
-                var ms = new MemoryStream();
-                zip.First(x => x.FileName.EndsWith(".kml")).Extract(ms);
-                ms.Position = 0;
-                return XDocument.Load(ms);
-            }
+            return XDocument.Parse(Ui.KmlInKmz(kmz, out entries));
         }
 
         [Fact]

@@ -7,7 +7,6 @@ using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using EXCEL转KML高级模式通用版本改版;
-using Ionic.Zip;
 using Xunit;
 
 namespace ExcelToKml.Tests
@@ -29,31 +28,23 @@ namespace ExcelToKml.Tests
                 using (var b = new Bitmap(400, 300)) b.Save(photo, ImageFormat.Jpeg);
                 return new[] { names[i], lonlat[2 * i], lonlat[2 * i + 1], photo, table, kinds[i], icon };
             })).ToArray();
-            var form = Ui.Start();
-            Ui.Run(() => Ui.Get<Button>(form, "button2").PerformClick(), Ui.Sheet(Path.Combine(dir, "站点List表.xls"), rows));
-            Ui.Get<CheckedListBox>(form, "IconNameColumns").SetItemChecked(0, true);
+            var form = Ui.Open(Ui.Sheet(Path.Combine(dir, "站点List表.xls"), rows));
             Ui.Get<CheckedListBox>(form, "IconInnerTextColumns").SetItemChecked(5, true);
             Ui.Get<CheckedListBox>(form, "IconInnerImageColumns").SetItemChecked(3, true);
             Ui.Get<CheckedListBox>(form, "checkedListBoxTable").SetItemChecked(4, true);
-            Ui.Get<ComboBox>(form, "LongitudeColumncomboBox1").SelectedIndex = 1;
-            Ui.Get<ComboBox>(form, "LatitudeColumncomboBox1").SelectedIndex = 2;
             return form;
         }
 
         /// <summary>Reads the KML inside the KMZ; every icon href and photo src must name an entry of the KMZ.</summary>
         static XDocument ReadKmz(string kmz)
         {
-            using (var zip = ZipFile.Read(kmz))
-            {
-                var ms = new MemoryStream();
-                zip.First(e => e.FileName.EndsWith(".kml")).Extract(ms);
-                string text = new StreamReader(new MemoryStream(ms.ToArray())).ReadToEnd();
-                var doc = XDocument.Parse(text);
-                var refs = doc.Descendants(K + "href").Select(h => h.Value).Concat(Regex.Matches(text, "src=\"([^\"]*)\"").Cast<Match>().Select(m => m.Groups[1].Value)).ToList();
-                Assert.Equal(5, refs.Distinct().Count(r => r.EndsWith(".png") || r.EndsWith(".jpg")));
-                Assert.All(refs, r => Assert.Contains(r, zip.EntryFileNames));
-                return doc;
-            }
+            string[] entries;
+            string text = Ui.KmlInKmz(kmz, out entries);
+            var doc = XDocument.Parse(text);
+            var refs = doc.Descendants(K + "href").Select(h => h.Value).Concat(Regex.Matches(text, "src=\"([^\"]*)\"").Cast<Match>().Select(m => m.Groups[1].Value)).ToList();
+            Assert.Equal(5, refs.Distinct().Count(r => r.EndsWith(".png") || r.EndsWith(".jpg")));
+            Assert.All(refs, r => Assert.Contains(r, entries));
+            return doc;
         }
 
         static string[] Placemarks(XDocument doc)

@@ -3,9 +3,7 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Text;
 using System.Windows.Forms;
-using Ionic.Zip;
 using Microsoft.Win32;
 using Xunit;
 
@@ -96,16 +94,12 @@ namespace ExcelToKml.Tests
             C<CheckedListBox>("IconNameColumns").SetItemChecked(0, true);
             Assert.Contains("已经生成点文件", Ui.Call(form, "button3_Click", Path.Combine(dir, "站点Out.kml")));
 
-            using (ZipFile zip = ZipFile.Read(Path.Combine(dir, "站点Out.kmz")))
-            {
-                Assert.Contains("files/red-pushpin.png", zip.EntryFileNames);
-                Assert.Contains("files/ylw-pushpin.png", zip.EntryFileNames);
-                var ms = new MemoryStream();
-                zip.Entries.Single(e => e.FileName.EndsWith(".kml")).Extract(ms);
-                string kml = Encoding.UTF8.GetString(ms.ToArray());
-                Assert.Contains("<Style id=\"ABC正常\"><IconStyle><color>ffffffff</color><scale>1</scale><Icon><href>files/red-pushpin.png</href>", kml);
-                Assert.Contains("<Icon><href>files/ylw-pushpin.png</href></Icon>", kml.Substring(kml.IndexOf("ABC高亮")));
-            }
+            string[] entries;
+            string kml = Ui.KmlInKmz(Path.Combine(dir, "站点Out.kmz"), out entries);
+            Assert.Contains("files/red-pushpin.png", entries);
+            Assert.Contains("files/ylw-pushpin.png", entries);
+            Assert.Contains("<Style id=\"ABC正常\"><IconStyle><color>ffffffff</color><scale>1</scale><Icon><href>files/red-pushpin.png</href>", kml);
+            Assert.Contains("<Icon><href>files/ylw-pushpin.png</href></Icon>", kml.Substring(kml.IndexOf("ABC高亮")));
             form.Close();
         }
 

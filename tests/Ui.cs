@@ -109,6 +109,29 @@ namespace ExcelToKml.Tests
             return form;
         }
 
+        /// <summary>Starts the window and opens the workbook with button2; longitude, latitude and name columns 1, 2 and 0.</summary>
+        public static Form1 Open(string path)
+        {
+            var form = Start();
+            Run(() => Get<Button>(form, "button2").PerformClick(), path);
+            Get<ComboBox>(form, "LongitudeColumncomboBox1").SelectedIndex = 1;
+            Get<ComboBox>(form, "LatitudeColumncomboBox1").SelectedIndex = 2;
+            Get<CheckedListBox>(form, "IconNameColumns").SetItemChecked(0, true);
+            return form;
+        }
+
+        /// <summary>The text of the KML inside a KMZ, and the names of all its entries.</summary>
+        public static string KmlInKmz(string kmz, out string[] entries)
+        {
+            using (var zip = Ionic.Zip.ZipFile.Read(kmz))
+            {
+                entries = zip.EntryFileNames.ToArray();
+                var ms = new MemoryStream();
+                zip.First(e => e.FileName.EndsWith(".kml")).Extract(ms);
+                return new StreamReader(new MemoryStream(ms.ToArray())).ReadToEnd();
+            }
+        }
+
         public static T Get<T>(Form1 form, string name)
         {
             return (T)typeof(Form1).GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
