@@ -137,18 +137,26 @@ namespace Microsoft.Office.Interop.Excel
 
         public Range Cells { get { return new Range(this, 1, 1, 65536, 256); } }
 
+        // first used column and one past the last, over all rows (the OleDb stand-in reads sheets with it too)
+        internal static void ColumnSpan(ISheet sheet, out int first, out int last)
+        {
+            first = int.MaxValue;
+            last = 0;
+            for (int r = sheet.FirstRowNum; r <= sheet.LastRowNum; r++)
+            {
+                IRow row = sheet.GetRow(r);
+                if (row == null || row.LastCellNum <= 0) continue;
+                first = Math.Min(first, row.FirstCellNum);
+                last = Math.Max(last, row.LastCellNum);
+            }
+        }
+
         public Range UsedRange
         {
             get
             {
-                int first = int.MaxValue, last = 0;
-                for (int r = sheet.FirstRowNum; r <= sheet.LastRowNum; r++)
-                {
-                    IRow row = sheet.GetRow(r);
-                    if (row == null || row.LastCellNum <= 0) continue;
-                    first = Math.Min(first, row.FirstCellNum);
-                    last = Math.Max(last, row.LastCellNum);
-                }
+                int first, last;
+                ColumnSpan(sheet, out first, out last);
                 if (first > last) return new Range(this, 1, 1, 1, 1);
                 return new Range(this, sheet.FirstRowNum + 1, first + 1, sheet.LastRowNum - sheet.FirstRowNum + 1, last - first);
             }

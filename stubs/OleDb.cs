@@ -153,14 +153,8 @@ namespace System.Data.OleDb
             if (sheet == null) throw new OleDbException("The Microsoft Access database engine could not find the object '" + name + "'.");
             DataFormatter formatter = new DataFormatter();
             IFormulaEvaluator evaluator = book.GetCreationHelper().CreateFormulaEvaluator();
-            int first = int.MaxValue, last = 0;
-            for (int r = sheet.FirstRowNum; r <= sheet.LastRowNum; r++)
-            {
-                IRow row = sheet.GetRow(r);
-                if (row == null || row.LastCellNum <= 0) continue;
-                first = Math.Min(first, row.FirstCellNum);
-                last = Math.Max(last, row.LastCellNum);
-            }
+            int first, last;
+            Microsoft.Office.Interop.Excel.Worksheet.ColumnSpan(sheet, out first, out last);
             List<string[]> rows = new List<string[]>();
             for (int r = sheet.FirstRowNum; r <= sheet.LastRowNum && first < last; r++)
             {
