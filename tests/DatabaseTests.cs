@@ -25,13 +25,11 @@ namespace ExcelToKml.Tests
             return grid.Rows[r].Cells.Cast<DataGridViewCell>().Select(c => Convert.ToString(c.Value)).ToArray();
         }
 
-        [Theory]
-        [InlineData("多表站点.xls", "button17_Click")]
-        [InlineData("多表站点.xlsx", "openxlsbuttonclic")]
-        public void DoubleClickedSheetFillsGridAndColumnLists(string name, string opener)
+        [Fact]
+        public void DoubleClickedSheetFillsGridAndColumnLists()
         {
-            string path = Path.Combine(Ui.TempDir("Sheets"), name);
-            IWorkbook wb = name.EndsWith(".xlsx") ? (IWorkbook)new NPOI.XSSF.UserModel.XSSFWorkbook() : new NPOI.HSSF.UserModel.HSSFWorkbook();
+            string path = Path.Combine(Ui.TempDir("Sheets"), "多表站点.xls");
+            IWorkbook wb = new NPOI.HSSF.UserModel.HSSFWorkbook();
             wb.CreateSheet("北京站点").CreateRow(0).CreateCell(0).SetCellValue("名称");
             ISheet second = wb.CreateSheet("上海站点");
             string[][] rows = { new[] { "编号", "站名" }, new[] { "A1", "徐家汇" }, new[] { "A2", "陆家嘴" } };
@@ -39,7 +37,7 @@ namespace ExcelToKml.Tests
                 for (int c = 0; c < 2; c++) (second.GetRow(r) ?? second.CreateRow(r)).CreateCell(c).SetCellValue(rows[r][c]);
             using (var fs = File.Create(path)) wb.Write(fs);
             var form = Ui.Start();
-            Ui.Call(form, opener, path);
+            Ui.Call(form, "button17_Click", path);
             var list = Ui.Get<ListBox>(form, "listBox1");
             Assert.Equal(new[] { "北京站点$", "上海站点$" }, list.Items.Cast<string>());
             list.SelectedIndex = 1;

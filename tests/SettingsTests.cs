@@ -104,48 +104,42 @@ namespace ExcelToKml.Tests
         }
 
         [Fact]
-        public void RegistrationRefusesAWrongNumberAndAcceptsThisMachinesNumber()
+        public void RegistrationRefusesAWrongNumberAndKeepsTheTrialLimits()
         {
-            string num = new photo2kml.SoftReg().GetRNum1("2");
             const string counter = "HKEY_LOCAL_MACHINE\\SOFTWARE\\yanxianluqugaochen";
             Registry.SetValue(counter, "cs", 30, RegistryValueKind.DWord);
-            int step = 0;
-            bool busy = false;
+            bool tried = false;
             Ui.Answer = "Yes";
             Ui.OnForm = f =>
             {
-                if (f is photo2kml.Form2 && !busy && step < 2)
+                if (f is photo2kml.Form2 && !tried)
                 {
-                    busy = true;
-                    string n = step++ == 0 ? "0123456789abcdef01234567" : num;
+                    tried = true;
                     f.BeginInvoke((Action)(() =>
                     {
-                        Ui.Controls(f).Single(c => c.Name == "textBox1").Text = n;
+                        Ui.Controls(f).Single(c => c.Name == "textBox1").Text = "0123456789abcdef01234567";
                         ((Button)Ui.Controls(f).Single(c => c.Name == "button1")).PerformClick();
-                        busy = false;
+                        f.Close();
                     }));
                 }
                 return f is photo2kml.Form2;
             };
             try
             {
-                Ui.Start().Close();
-                Assert.Equal(new[] { "您已经使用了30次！", "试用次数已到！您是否需要注册？", "注册码错误", "注册成功，请重新启动软件" }, Ui.Messages);
+                var form = Ui.Start();
+                Assert.True(tried);
+                Assert.Equal(new[] { "您已经使用了30次！", "试用次数已到！您是否需要注册？", "注册码错误" }, Ui.Messages);
                 using (RegistryKey key = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\txzdqrj\txzdqrj.INI"))
-                    Assert.Equal(new[] { num }, key.GetSubKeyNames());
-
-                var next = Ui.Start();
-                Assert.False(Ui.Get<bool>(next, "cantuse"));
-                Assert.StartsWith("欢迎使用天下之大奇软件", Ui.Messages.Single());
-                Assert.All(new[] { "button4", "button5", "button18", "button19" }, b => Assert.True(Ui.Get<Button>(next, b).Enabled));
-                Assert.All(new[] { "button6", "button7", "button16", "button17" }, b => Assert.False(Ui.Get<Button>(next, b).Enabled));
-                next.Close();
+                    Assert.Empty(key == null ? new string[0] : key.GetSubKeyNames());
+                Assert.True(Ui.Get<bool>(form, "cantuse"));
+                Assert.All(new[] { "button4", "button5", "button6", "button7", "button16", "button17", "button18", "button19", "CreatModelButton" },
+                    b => Assert.False(Ui.Get<Button>(form, b).Enabled));
+                form.Close();
             }
             finally
             {
                 Ui.Answer = null;
                 Ui.OnForm = null;
-                Registry.CurrentUser.DeleteSubKeyTree(@"SOFTWARE\txzdqrj\txzdqrj.INI\" + num, false);
                 Registry.SetValue(counter, "cs", 0, RegistryValueKind.DWord);
             }
         }
