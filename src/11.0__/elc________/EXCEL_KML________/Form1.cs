@@ -185,7 +185,8 @@ namespace EXCEL转KML高级模式通用版本
             }
             if (comboBox1kindtag.Text != "无")  //定义文件夹分类
             {
-                temp1 = dataGridView1[kindtag, 1].Value.ToString();
+                temp1 = dataGridView1[kindtag, LonLatStartRow - 1].Value.ToString();
+                string kmlfolders2 = "";
                 for (int row = LonLatStartRow - 1; row < dataGridView1.RowCount - 1; row++)
                 {
                     if (dataGridView1[kindtag, row].Value.ToString() == temp1)
@@ -466,9 +467,12 @@ namespace EXCEL转KML高级模式通用版本
                     {
 
                         kmldata = "<Folder><name>" + temp1 + "</name>" + kmldata + "</Folder>";
+                        kmlfolders2 += "<Folder><name>" + temp1 + "</name>" + kmldata2 + "</Folder>";
                         temp1 = dataGridView1[kindtag, row].Value.ToString();
                         pointcolect.Append(kmldata);
                         kmldata = null;
+                        kmldata2 = "";
+                        row--;
 
                     }
 
@@ -476,7 +480,7 @@ namespace EXCEL转KML高级模式通用版本
                 kmldata = "<Folder><name>" + temp1 + "</name>" + kmldata + "</Folder>";
                 pointcolect.Append(kmldata);
                 kmldata3 = kmlstartconname + Path.GetFileNameWithoutExtension(savefilename) + "</name>" + IconSyle + pointcolect.ToString() + "</Document></kml>";
-                kmldata2 = kmlstartconname + Path.GetFileNameWithoutExtension(savefilename) + "</name>" + IconSyle + pointcolect.ToString() + "</Document></kml>";
+                kmldata2 = kmlstartconname + Path.GetFileNameWithoutExtension(savefilename) + "</name>" + IconSyle + kmlfolders2 + "<Folder><name>" + temp1 + "</name>" + kmldata2 + "</Folder>" + "</Document></kml>";
 
                 if (Path.GetExtension(savefilename) != ".kml")
                 {
