@@ -251,6 +251,7 @@ namespace EXCEL转KML高级模式通用版本改版
                 listBox1.Items.Add(Tablename[i]);
 
             }
+            OleConn.Close();
             OleDbDataAdapter dataadapter = null;
             System.Data.DataTable dt = new System.Data.DataTable();
             string sql = "select * from [" + Tablename[0] + "]";
@@ -287,6 +288,7 @@ namespace EXCEL转KML高级模式通用版本改版
                 listBox1.Items.Add(Tablename[i]);
 
             }
+            OleConn.Close();
             OleDbDataAdapter dataadapter = null;
             System.Data.DataTable dt = new DataTable();
             string sql = "select * from [" + Tablename[0] + "]";
@@ -336,7 +338,7 @@ namespace EXCEL转KML高级模式通用版本改版
                 }
 
                 //提取表格名
-                string sql = "select * from [" + Tablename[0] + "]";
+                string sql = "select * from [" + Path.GetFileName(pCsvpath) + "]";
 
                 OleCmd.CommandText = sql;
 
@@ -404,7 +406,7 @@ namespace EXCEL转KML高级模式通用版本改版
 
         private void GetDataFromExcelWithAppointSheetName(string Path, int i)
         {
-            string strConn = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + Path + ";Extended Properties=Excel 8.0;";
+            string strConn = "Provider=Microsoft.Ace.OleDb.12.0;data source=" + Path + ";Extended Properties='Excel 12.0; HDR=YES; IMEX=1'";
             OleDbConnection OleConn = new OleDbConnection(strConn);//创建OleDbConnection对象
             OleConn.Open();
 
@@ -426,6 +428,7 @@ namespace EXCEL转KML高级模式通用版本改版
             dataadapter = new OleDbDataAdapter(sql, strConn);
             dt = new DataTable();
             dataadapter.Fill(dt);
+            OleConn.Close();
 
             dataGridView1.DataSource = dt;
         }
@@ -454,6 +457,7 @@ namespace EXCEL转KML高级模式通用版本改版
             dataadapter = new OleDbDataAdapter(sql, strConn);
             dt = new DataTable();
             dataadapter.Fill(dt);
+            OleConn.Close();
 
             return dt;
       
@@ -544,6 +548,8 @@ namespace EXCEL转KML高级模式通用版本改版
             comboBox3方向角.Items.Clear();
             comboBox4半功率角.Items.Clear();
             comboBox5倾角.Items.Clear();
+            checkedListBox2.Items.Clear();
+            DatagridViewHeadText.Clear();
             //dvg中所有的列组合到同一个下拉菜单
             for (int i = 0; i < dgv.Columns.Count; i++)
             {
@@ -766,7 +772,7 @@ namespace EXCEL转KML高级模式通用版本改版
 
             for (int i = 0; i < pointdescriptionarray.Count; i++)
             {
-                s = s + "<hr>" + System.Convert.ToString(this.dataGridView1[i, this.TablehasLonStart - 1].Value) + ":" +
+                s = s + "<hr>" + System.Convert.ToString(this.dataGridView1[System.Convert.ToInt32(pointdescriptionarray[i]), this.TablehasLonStart - 1].Value) + ":" +
                     this.dataGridView1[System.Convert.ToInt32(pointdescriptionarray[i]), hang].Value.ToString() + "</hr>";
             }
 
@@ -910,7 +916,7 @@ namespace EXCEL转KML高级模式通用版本改版
                     ddd = fff + mmm / 60 + ddd / 3600;
                 }
                 catch
-                { }
+                { return null; }
                 return ddd.ToString();
             }
 
