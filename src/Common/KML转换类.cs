@@ -12,7 +12,7 @@ namespace KML处理专家
             string[] p = lonlat.Split(',');
             return "<Placemark><name>" + name + "</name><Model><altitudeMode>relativeToGround</altitudeMode><Location><longitude>" + p[0].Trim()
                 + "</longitude><latitude>" + p[1].Trim() + "</latitude><altitude>0</altitude></Location><Orientation><heading>" + heading
-                + "</heading><tilt>0</tilt><roll>0</roll></Orientation><Scale><x>1</x><y>1</y><z>1</z></Scale><Link><href>" + modelHref
+                + "</heading><tilt>0</tilt><roll>0</roll></Orientation><Scale><x>1</x><y>1</y><z>1</z></Scale><Link><href>" + System.Security.SecurityElement.Escape(modelHref)
                 + "</href></Link></Model></Placemark>";
         }
     }
