@@ -222,7 +222,7 @@ namespace EXCEL转KML高级模式通用版本改版
                     temp2 = dataGridView1[1, 0].Value.ToString();
                     for (int i = LonLatStartRow - 1; i < dataGridView1.RowCount; i++)
                     {
-                        if (dataGridView1[LongitudeColumn, i].Value != null)
+                        if (Convert.ToString(dataGridView1[LongitudeColumn, i].Value) != "")
                         {
                             if (comboBox6PolorFillColor.Text == "未选定")
                             {
@@ -297,6 +297,12 @@ namespace EXCEL转KML高级模式通用版本改版
                                 }
                             }
                         }
+                    }
+                    if (polygoncoordnates != null)
+                    {
+                        kmldata = creatpolygonplacemark(temp1, kmlplademarkdescription, "polygonstyleshare", PolygonAltituded, polygoncoordnates + " \r\n");
+                        linecolcet += kmldata;
+                        kmldata = null;
                     }
                     linestyletxt = creatpolygonStyle("polygonstyleshare", PolygonOuterLineColord, PolygonOuterLineWidthd, PolygonFillColord);
                 }
