@@ -414,11 +414,11 @@ namespace EXCEL转KML高级模式通用版本
                 if (chkboxModelDefault.Checked == true)
                 {
                     savepathsplit = ShareModePathtextBox2.Text.Split(new char[1] { '\\' });
-                    modelist.Add(savepathsplit[savepathsplit.Length - 2] + "\\texture0.png");
-                    modelist.Add(savepathsplit[savepathsplit.Length - 2] + "\\texture1.png");
-                    modelist.Add(savepathsplit[savepathsplit.Length - 2] + "\\texture2.png");
-                    modelist.Add(savepathsplit[savepathsplit.Length - 2] + "\\texture3.png");
-                    modelist.Add(savepathsplit[savepathsplit.Length - 2] + "\\texture4.png");
+                    modelist.Add(Path.GetDirectoryName(ShareModePathtextBox2.Text) + "\\texture0.png");
+                    modelist.Add(Path.GetDirectoryName(ShareModePathtextBox2.Text) + "\\texture1.png");
+                    modelist.Add(Path.GetDirectoryName(ShareModePathtextBox2.Text) + "\\texture2.png");
+                    modelist.Add(Path.GetDirectoryName(ShareModePathtextBox2.Text) + "\\texture3.png");
+                    modelist.Add(Path.GetDirectoryName(ShareModePathtextBox2.Text) + "\\texture4.png");
                 }
                 Ionic.Zip.ZipFile zip1 = new Ionic.Zip.ZipFile();
                 IEnumerable<String> files = modelist.OfType<string>();
