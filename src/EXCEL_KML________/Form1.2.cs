@@ -118,7 +118,8 @@ namespace EXCEL转KML高级模式通用版本
 
             if (comboBox1kindtag.Text != "无")
             {
-                temp1 = dataGridView1[kindtag, 1].Value.ToString();
+                string pointcolect2 = "";
+                temp1 = dataGridView1[kindtag, LonLatStartRow - 1].Value.ToString();
                 for (int i = LonLatStartRow - 1; i < dataGridView1.RowCount - 1; i++)
                 {
                     if (dataGridView1[kindtag, i].Value.ToString() == temp1)
@@ -248,7 +249,6 @@ namespace EXCEL转KML高级模式通用版本
                             {
                                 if (dataGridView1[NormalIconScal, i].Value.ToString().Trim() != "")
                                 {
-                                    MessageBox.Show(dataGridView1[NormalIconScal, i].Value.ToString());
                                     if (checkBox6.Checked)
                                     {
                                         NormalIconScald = (NormalIconScale.Value + decimal.Parse(dataGridView1[NormalIconScal, i].Value.ToString()) / numericUpDown8.Value * numericUpDown6.Value).ToString();
@@ -324,7 +324,7 @@ namespace EXCEL转KML高级模式通用版本
                                 else
 
                                 {
-                                    NormalLabelScald = NormalLabelScale.Value.ToString();
+                                    NormalLabelScald = dataGridView1[NormalLabelScal, i].Value.ToString().Trim() != "" ? dataGridView1[NormalLabelScal, i].Value.ToString().Trim() : NormalLabelScale.Value.ToString();
                                 }
 
                             }
@@ -469,9 +469,12 @@ namespace EXCEL转KML高级模式通用版本
                     else
                     {
                         kmldata = "<Folder><name>" + temp1 + "</name>" + kmldata + "</Folder>";
+                        pointcolect2 += "<Folder><name>" + temp1 + "</name>" + kmldata2 + "</Folder>";
                         temp1 = dataGridView1[kindtag, i].Value.ToString();
                         pointcolect.Append(kmldata);
                         kmldata = null;//需要清空本轮kml的原始数据，否则会出现文件夹重复的情况
+                        kmldata2 = null;
+                        i--;
                     }
 
                 }
@@ -479,11 +482,12 @@ namespace EXCEL转KML高级模式通用版本
 
                 kmldata = "<Folder><name>" + temp1 + "</name>" + kmldata + "</Folder>";
                 pointcolect.Append(kmldata);
+                pointcolect2 += "<Folder><name>" + temp1 + "</name>" + kmldata2 + "</Folder>";
 
 
                 kmldata3 = kmlstartconname + Path.GetFileNameWithoutExtension(saveFileDialog1.FileName) + "</name>" + IconSyle + pointcolect.ToString() + "</Document></kml>";
 
-                kmldata2 = kmlstartconname + Path.GetFileNameWithoutExtension(saveFileDialog1.FileName) + "</name>" + IconSyle + pointcolect.ToString() + "</Document></kml>";
+                kmldata2 = kmlstartconname + Path.GetFileNameWithoutExtension(saveFileDialog1.FileName) + "</name>" + IconSyle + pointcolect2 + "</Document></kml>";
 
 
                 if (Path.GetExtension(savefilename) != ".kml")
@@ -705,7 +709,7 @@ namespace EXCEL转KML高级模式通用版本
                                 else
 
                                 {
-                                    NormalLabelScald = NormalLabelScale.Value.ToString();
+                                    NormalLabelScald = dataGridView1[NormalLabelScal, i].Value.ToString().Trim() != "" ? dataGridView1[NormalLabelScal, i].Value.ToString().Trim() : NormalLabelScale.Value.ToString();
                                 }
 
                             }
