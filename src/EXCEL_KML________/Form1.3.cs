@@ -132,9 +132,10 @@ namespace EXCEL转KML高级模式通用版本
                     {
                         if (dataGridView1[LonLatColumn, i].Value.ToString().Trim() != "")
                         {
+                            description = isreg ? "" : advertisement;
                             for (int k = 0; k < pointdescriptionarray.Count; k++)
                             {
-                                description = "<hr>" + dataGridView1.Columns[Convert.ToInt32(pointdescriptionarray[k])].HeaderCell.Value.ToString() + ":" + dataGridView1[Convert.ToInt32(pointdescriptionarray[k]), i].Value.ToString() + "</hr>";
+                                description += "<hr>" + dataGridView1.Columns[Convert.ToInt32(pointdescriptionarray[k])].HeaderCell.Value.ToString() + ":" + dataGridView1[Convert.ToInt32(pointdescriptionarray[k]), i].Value.ToString() + "</hr>";
                             }
 
 
@@ -425,9 +426,8 @@ namespace EXCEL转KML高级模式通用版本
             {
                 DataColumn column = new DataColumn(dgv.Columns[i].Name.ToString());
                 table.Columns.Add(column);
-                DataRow dr = table.NewRow();
-                dr[i] = dgv.Columns[i].Name.ToString();
-                table.Rows.Add(dr);
+                if (i == 0) table.Rows.Add(table.NewRow());
+                table.Rows[0][i] = dgv.Columns[i].Name.ToString();
             }
             for (int j = 0; j < dgv.Rows.Count; j++)
             {
@@ -455,26 +455,26 @@ namespace EXCEL转KML高级模式通用版本
             ACCESS连接类.ConnDbForAcccess acc = new ACCESS连接类.ConnDbForAcccess(datapath);
             dtdatabase = acc.SelectToDataTable("select * from [" + comboBox1database.Text.Trim() + "]");
             //在数据库中指定列名
-            for (int i = 0; i < dtdatabase.Columns.Count - 1; i++)
+            for (int i = 0; i < dtdatabase.Columns.Count; i++)
             {
                 DataColumn column4 = new DataColumn(datashema[i] + i.ToString(), System.Type.GetType("System.String"));
                 dt1.Columns.Add(column4);
             }
             
-            for (int i = 0; i < dtexcel.Columns.Count -1 ; i++)
+            for (int i = 0; i < dtexcel.Columns.Count - 1; i++)
             {
-                DataColumn column4 = new DataColumn(dtexcel.Rows[0][i].ToString() + (dtdatabase.Columns.Count - 1 + i).ToString(), System.Type.GetType("System.String"));
+                DataColumn column4 = new DataColumn(dtexcel.Rows[0][i].ToString() + (dtdatabase.Columns.Count + i).ToString(), System.Type.GetType("System.String"));
                 dt1.Columns.Add(column4);
             }
             //添加头一行
             drnew = dt1.NewRow();
-            for (int i = 0; i < dtdatabase.Columns.Count-1; i++)
+            for (int i = 0; i < dtdatabase.Columns.Count; i++)
             {
                 drnew[datashema[i].ToString() + i.ToString()] = dtdatabase.Rows[0][i].ToString();
             }
             for (int i = 0; i < dtexcel.Columns.Count - 1; i++)
             {
-                drnew[dtexcel.Rows[0][i].ToString() + (dtdatabase.Columns.Count - 1 + i).ToString()] = dtexcel.Rows[0][i].ToString();
+                drnew[dtexcel.Rows[0][i].ToString() + (dtdatabase.Columns.Count + i).ToString()] = dtexcel.Rows[0][i].ToString();
             }
 
             for (int i = 1; i < dtexcel.Rows.Count - 1; i++)
@@ -482,15 +482,17 @@ namespace EXCEL转KML高级模式通用版本
                 tempname = dtexcel.Rows[i][this.comboBox1.SelectedIndex].ToString();
                 if(tempname.Trim()!="")
                 {
-                dr = dtdatabase.Select(comboBox1name.Text + "='" + tempname.Replace("'", "''") + "'")[0];
+                DataRow[] found = dtdatabase.Select(comboBox1name.Text + "='" + tempname.Replace("'", "''") + "'");
+                if (found.Length == 0) continue;
+                dr = found[0];
                 drnew = dt1.NewRow();
-                for (int j = 0; j < dtdatabase.Columns.Count - 1; j++)
+                for (int j = 0; j < dtdatabase.Columns.Count; j++)
                 {
                     drnew[j] = dr[j];
                 }
                 for (int j = 0; j < dtexcel.Columns.Count - 1; j++)
                 {
-                    drnew[dtdatabase.Columns.Count - 1 + j] = dtexcel.Rows[i][j];
+                    drnew[dtdatabase.Columns.Count + j] = dtexcel.Rows[i][j];
                 }
                 dt1.Rows.Add(drnew);
                 }
