@@ -110,7 +110,7 @@ namespace EXCEL转KML高级模式通用版本
 						bool flag2 = j >= this.dataGridView1.RowCount - 1;
 						if (!flag2)
 						{
-							bool flag3 = this.dataGridView1[this.LongitudeColumn, j + 1].Value.ToString().Trim() != "" && this.dataGridView1[this.LatitudeColumn, j + 1].Value.ToString().Trim() != "";
+							bool flag3 = this.dataGridView1[this.LongitudeColumn, j + 1].Value != null && this.dataGridView1[this.LatitudeColumn, j + 1].Value != null && this.dataGridView1[this.LongitudeColumn, j + 1].Value.ToString().Trim() != "" && this.dataGridView1[this.LatitudeColumn, j + 1].Value.ToString().Trim() != "";
 							if (flag3)
 							{
 								this.linedistance = this.GetDistance(Convert.ToDouble(this.dmf2d(this.dataGridView1[this.LatitudeColumn, j].Value.ToString())), Convert.ToDouble(this.dmf2d(this.dataGridView1[this.LongitudeColumn, j].Value.ToString())), Convert.ToDouble(this.dmf2d(this.dataGridView1[this.LatitudeColumn, j + 1].Value.ToString())), Convert.ToDouble(this.dmf2d(this.dataGridView1[this.LongitudeColumn, j + 1].Value.ToString())));
@@ -126,7 +126,7 @@ namespace EXCEL转KML高级模式通用版本
 							bool flag4 = j >= this.dataGridView1.RowCount - 1;
 							if (!flag4)
 							{
-								bool flag5 = this.dataGridView1[this.LongitudeColumn, j + 1].Value.ToString().Trim() != "" && this.dataGridView1[this.LatitudeColumn, j + 1].Value.ToString().Trim() != "";
+								bool flag5 = this.dataGridView1[this.LongitudeColumn, j + 1].Value != null && this.dataGridView1[this.LatitudeColumn, j + 1].Value != null && this.dataGridView1[this.LongitudeColumn, j + 1].Value.ToString().Trim() != "" && this.dataGridView1[this.LatitudeColumn, j + 1].Value.ToString().Trim() != "";
 								if (flag5)
 								{
 									this.linedistance = this.GetDistance(Convert.ToDouble(this.PTKdmf2d(this.dataGridView1[this.LatitudeColumn, j].Value.ToString())), Convert.ToDouble(this.PTKdmf2d(this.dataGridView1[this.LongitudeColumn, j].Value.ToString())), Convert.ToDouble(this.PTKdmf2d(this.dataGridView1[this.LatitudeColumn, j + 1].Value.ToString())), Convert.ToDouble(this.PTKdmf2d(this.dataGridView1[this.LongitudeColumn, j + 1].Value.ToString())));
@@ -142,7 +142,7 @@ namespace EXCEL转KML高级模式通用版本
 								bool flag7 = j >= this.dataGridView1.RowCount - 1;
 								if (!flag7)
 								{
-									bool flag8 = this.dataGridView1[this.LongitudeColumn, j + 1].Value.ToString().Trim() != "" && this.dataGridView1[this.LatitudeColumn, j + 1].Value.ToString().Trim() != "";
+									bool flag8 = this.dataGridView1[this.LongitudeColumn, j + 1].Value != null && this.dataGridView1[this.LatitudeColumn, j + 1].Value != null && this.dataGridView1[this.LongitudeColumn, j + 1].Value.ToString().Trim() != "" && this.dataGridView1[this.LatitudeColumn, j + 1].Value.ToString().Trim() != "";
 									if (flag8)
 									{
 										this.linedistance = this.GetDistance(Convert.ToDouble(this.RTKdmf2d(this.dataGridView1[this.LatitudeColumn, j].Value.ToString())), Convert.ToDouble(this.RTKdmf2d(this.dataGridView1[this.LongitudeColumn, j].Value.ToString())), Convert.ToDouble(this.RTKdmf2d(this.dataGridView1[this.LatitudeColumn, j + 1].Value.ToString())), Convert.ToDouble(this.RTKdmf2d(this.dataGridView1[this.LongitudeColumn, j + 1].Value.ToString())));
@@ -155,7 +155,7 @@ namespace EXCEL转KML高级模式通用版本
 								bool flag9 = j >= this.dataGridView1.RowCount - 1;
 								if (!flag9)
 								{
-									bool flag10 = this.dataGridView1[this.LongitudeColumn, j + 1].Value.ToString().Trim() != "" && this.dataGridView1[this.LatitudeColumn, j + 1].Value.ToString().Trim() != "";
+									bool flag10 = this.dataGridView1[this.LongitudeColumn, j + 1].Value != null && this.dataGridView1[this.LatitudeColumn, j + 1].Value != null && this.dataGridView1[this.LongitudeColumn, j + 1].Value.ToString().Trim() != "" && this.dataGridView1[this.LatitudeColumn, j + 1].Value.ToString().Trim() != "";
 									if (flag10)
 									{
 										this.linedistance = this.GetDistance(Convert.ToDouble(this.dataGridView1[this.LatitudeColumn, j].Value.ToString()), Convert.ToDouble(this.dataGridView1[this.LongitudeColumn, j].Value.ToString()), Convert.ToDouble(this.dataGridView1[this.LatitudeColumn, j + 1].Value.ToString()), Convert.ToDouble(this.dataGridView1[this.LongitudeColumn, j + 1].Value.ToString()));
@@ -315,7 +315,6 @@ namespace EXCEL转KML高级模式通用版本
 								bool flag25 = this.dataGridView1[this.NormalIconScal, j].Value.ToString().Trim() != "";
 								if (flag25)
 								{
-									MessageBox.Show(this.dataGridView1[this.NormalIconScal, j].Value.ToString());
 									bool @checked = this.checkBox6.Checked;
 									if (@checked)
 									{
@@ -707,7 +706,6 @@ namespace EXCEL转KML高级模式通用版本
 								bool flag66 = this.dataGridView1[this.NormalIconScal, j].Value.ToString().Trim() != "";
 								if (flag66)
 								{
-									MessageBox.Show(this.dataGridView1[this.NormalIconScal, j].Value.ToString());
 									bool @checked = this.checkBox6.Checked;
 									if (@checked)
 									{
@@ -734,7 +732,7 @@ namespace EXCEL转KML高级模式通用版本
 							bool flag67 = this.NormalIconHrefcomboBox5.Text == "无";
 							if (flag67)
 							{
-								this.NormalIconHrefd = "files\\" + Path.GetFileName(this.NormalIcon.BackgroundImage.Tag.ToString());
+								this.NormalIconHrefd = Path.GetFileName(this.NormalIcon.BackgroundImage.Tag.ToString());
 								bool flag68 = !this.pics.Contains(this.NormalIcon.BackgroundImage.Tag.ToString());
 								if (flag68)
 								{
@@ -746,11 +744,16 @@ namespace EXCEL转KML高级模式通用版本
 								bool flag69 = this.dataGridView1[this.NormalIconHref, j].Value.ToString().Trim() != "";
 								if (flag69)
 								{
-									this.NormalIconHrefd = this.dataGridView1[this.NormalIconHref, j].Value.ToString();
+									this.NormalIconHrefd = Path.GetFileName(this.dataGridView1[this.NormalIconHref, j].Value.ToString());
+									bool flag69b = !this.pics.Contains(this.dataGridView1[this.NormalIconHref, j].Value.ToString());
+									if (flag69b)
+									{
+										this.pics.Add(this.dataGridView1[this.NormalIconHref, j].Value.ToString());
+									}
 								}
 								else
 								{
-									this.NormalIconHrefd = "files\\" + Path.GetFileName(this.NormalIcon.BackgroundImage.Tag.ToString());
+									this.NormalIconHrefd = Path.GetFileName(this.NormalIcon.BackgroundImage.Tag.ToString());
 									bool flag70 = !this.pics.Contains(this.NormalIcon.BackgroundImage.Tag.ToString());
 									if (flag70)
 									{
@@ -837,18 +840,33 @@ namespace EXCEL转KML高级模式通用版本
 							bool flag79 = this.HighlightIconHrefcomboBox4.Text == "无";
 							if (flag79)
 							{
-								this.HighlightIconHrefd = this.HiglightIcon.BackgroundImage.Tag.ToString();
+								this.HighlightIconHrefd = Path.GetFileName(this.HiglightIcon.BackgroundImage.Tag.ToString());
+								bool flag79b = !this.pics.Contains(this.HiglightIcon.BackgroundImage.Tag.ToString());
+								if (flag79b)
+								{
+									this.pics.Add(this.HiglightIcon.BackgroundImage.Tag.ToString());
+								}
 							}
 							else
 							{
 								bool flag80 = this.dataGridView1[this.HighlightIconHref, j].Value.ToString().Trim() != "";
 								if (flag80)
 								{
-									this.HighlightIconHrefd = this.dataGridView1[this.HighlightIconHref, j].Value.ToString();
+									this.HighlightIconHrefd = Path.GetFileName(this.dataGridView1[this.HighlightIconHref, j].Value.ToString());
+									bool flag80b = !this.pics.Contains(this.dataGridView1[this.HighlightIconHref, j].Value.ToString());
+									if (flag80b)
+									{
+										this.pics.Add(this.dataGridView1[this.HighlightIconHref, j].Value.ToString());
+									}
 								}
 								else
 								{
-									this.HighlightIconHrefd = this.HiglightIcon.BackgroundImage.Tag.ToString();
+									this.HighlightIconHrefd = Path.GetFileName(this.HiglightIcon.BackgroundImage.Tag.ToString());
+									bool flag80c = !this.pics.Contains(this.HiglightIcon.BackgroundImage.Tag.ToString());
+									if (flag80c)
+									{
+										this.pics.Add(this.HiglightIcon.BackgroundImage.Tag.ToString());
+									}
 								}
 							}
 							bool flag81 = this.HighlightLabelColorcomboBox11.Text == "无";
@@ -1027,7 +1045,7 @@ namespace EXCEL转KML高级模式通用版本
 								bool flag99 = j < this.dataGridView1.RowCount - 1;
 								if (flag99)
 								{
-									bool flag100 = this.dataGridView1[this.LongitudeColumn, j + 1].Value.ToString().Trim() != "" && this.dataGridView1[this.LatitudeColumn, j + 1].Value.ToString().Trim() != "";
+									bool flag100 = this.dataGridView1[this.LongitudeColumn, j + 1].Value != null && this.dataGridView1[this.LatitudeColumn, j + 1].Value != null && this.dataGridView1[this.LongitudeColumn, j + 1].Value.ToString().Trim() != "" && this.dataGridView1[this.LatitudeColumn, j + 1].Value.ToString().Trim() != "";
 									if (flag100)
 									{
 										this.linedistance = this.GetDistance(Convert.ToDouble(this.dmf2d(this.dataGridView1[this.LatitudeColumn, j].Value.ToString())), Convert.ToDouble(this.dmf2d(this.dataGridView1[this.LongitudeColumn, j].Value.ToString())), Convert.ToDouble(this.dmf2d(this.dataGridView1[this.LatitudeColumn, j + 1].Value.ToString())), Convert.ToDouble(this.dmf2d(this.dataGridView1[this.LongitudeColumn, j + 1].Value.ToString())));
@@ -1068,7 +1086,7 @@ namespace EXCEL转KML高级模式通用版本
 									bool flag102 = j < this.dataGridView1.RowCount - 1;
 									if (flag102)
 									{
-										bool flag103 = this.dataGridView1[this.LongitudeColumn, j + 1].Value.ToString().Trim() != "" && this.dataGridView1[this.LatitudeColumn, j + 1].Value.ToString().Trim() != "";
+										bool flag103 = this.dataGridView1[this.LongitudeColumn, j + 1].Value != null && this.dataGridView1[this.LatitudeColumn, j + 1].Value != null && this.dataGridView1[this.LongitudeColumn, j + 1].Value.ToString().Trim() != "" && this.dataGridView1[this.LatitudeColumn, j + 1].Value.ToString().Trim() != "";
 										if (flag103)
 										{
 											this.linedistance = this.GetDistance(Convert.ToDouble(this.PTKdmf2d(this.dataGridView1[this.LatitudeColumn, j].Value.ToString())), Convert.ToDouble(this.PTKdmf2d(this.dataGridView1[this.LongitudeColumn, j].Value.ToString())), Convert.ToDouble(this.PTKdmf2d(this.dataGridView1[this.LatitudeColumn, j + 1].Value.ToString())), Convert.ToDouble(this.PTKdmf2d(this.dataGridView1[this.LongitudeColumn, j + 1].Value.ToString())));
@@ -1109,7 +1127,7 @@ namespace EXCEL转KML高级模式通用版本
 										bool flag105 = j < this.dataGridView1.RowCount - 1;
 										if (flag105)
 										{
-											bool flag106 = this.dataGridView1[this.LongitudeColumn, j + 1].Value.ToString().Trim() != "" && this.dataGridView1[this.LatitudeColumn, j + 1].Value.ToString().Trim() != "";
+											bool flag106 = this.dataGridView1[this.LongitudeColumn, j + 1].Value != null && this.dataGridView1[this.LatitudeColumn, j + 1].Value != null && this.dataGridView1[this.LongitudeColumn, j + 1].Value.ToString().Trim() != "" && this.dataGridView1[this.LatitudeColumn, j + 1].Value.ToString().Trim() != "";
 											if (flag106)
 											{
 												this.linedistance = this.GetDistance(Convert.ToDouble(this.RTKdmf2d(this.dataGridView1[this.LatitudeColumn, j].Value.ToString())), Convert.ToDouble(this.RTKdmf2d(this.dataGridView1[this.LongitudeColumn, j].Value.ToString())), Convert.ToDouble(this.RTKdmf2d(this.dataGridView1[this.LatitudeColumn, j + 1].Value.ToString())), Convert.ToDouble(this.RTKdmf2d(this.dataGridView1[this.LongitudeColumn, j + 1].Value.ToString())));
@@ -1147,7 +1165,7 @@ namespace EXCEL转KML高级模式通用版本
 										bool flag107 = j < this.dataGridView1.RowCount - 1;
 										if (flag107)
 										{
-											bool flag108 = this.dataGridView1[this.LongitudeColumn, j + 1].Value.ToString().Trim() != "" && this.dataGridView1[this.LatitudeColumn, j + 1].Value.ToString().Trim() != "";
+											bool flag108 = this.dataGridView1[this.LongitudeColumn, j + 1].Value != null && this.dataGridView1[this.LatitudeColumn, j + 1].Value != null && this.dataGridView1[this.LongitudeColumn, j + 1].Value.ToString().Trim() != "" && this.dataGridView1[this.LatitudeColumn, j + 1].Value.ToString().Trim() != "";
 											if (flag108)
 											{
 												this.linedistance = this.GetDistance(Convert.ToDouble(this.dataGridView1[this.LatitudeColumn, j].Value.ToString()), Convert.ToDouble(this.dataGridView1[this.LongitudeColumn, j].Value.ToString()), Convert.ToDouble(this.dataGridView1[this.LatitudeColumn, j + 1].Value.ToString()), Convert.ToDouble(this.dataGridView1[this.LongitudeColumn, j + 1].Value.ToString()));
