@@ -581,6 +581,7 @@ namespace EXCEL转KML高级模式通用版本高尔夫
                 }
 
                 #endregion
+            }
                 #region IsSameRow
                 if (isSameRow)
                 {
@@ -614,7 +615,6 @@ namespace EXCEL转KML高级模式通用版本高尔夫
                     File.WriteAllText(abc, kmlstartconname + Path.GetFileNameWithoutExtension(saveFileDialog1.FileName) + "</name>" + linestyletxt + linecolcet + "</Document></kml>");
                 }
                 button4.Enabled = true;
-            }
 
         }
         #endregion
