@@ -50,7 +50,7 @@ namespace EXCEL转KML高级模式通用版本
                     int columns = wSheet.UsedRange.Columns.Count; //获取表格的列数
                     if (lines < 2 || columns < 2)
                     {
-                        break;
+                        continue;
                     }
                     sb.AppendLine("<table width=\"100%\" cellpadding=0 cellspacing=0 border=1 bordercolor=\"#888888\" style=\"border-collapse:collapse;padding:4px;\">");
                     for (int r = 0; r < lines; r++)
