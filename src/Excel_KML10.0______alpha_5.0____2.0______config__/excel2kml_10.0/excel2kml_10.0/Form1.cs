@@ -734,7 +734,7 @@ namespace EXCEL转KML高级模式通用版本
                         }
                         else
                         {
-                            NormalLabelScald = NormalLabelScale.Value.ToString();
+                            NormalLabelScald = dataGridView1[NormalLabelScal, i].Value.ToString();
                         }
 
 
