@@ -146,7 +146,7 @@ namespace EXCEL转KML高级模式通用版本改版
                             {
                                 if (rB_dmsStyle.Checked)
                                 {
-                                    if (am < dataGridView1.RowCount - 1 && dataGridView1[LongitudeColumn, am + 1].Value.ToString().Trim() != "" && dataGridView1[LatitudeColumn, am + 1].Value.ToString().Trim() != "")
+                                    if (am < dataGridView1.RowCount - 1 && System.Convert.ToString(dataGridView1[LongitudeColumn, am + 1].Value).Trim() != "" && System.Convert.ToString(dataGridView1[LatitudeColumn, am + 1].Value).Trim() != "")
                                     {
                                         linedistance = GetDistance(System.Convert.ToDouble(dmf2d(dataGridView1[LatitudeColumn, am].Value.ToString())), System.Convert.ToDouble(dmf2d(dataGridView1[LongitudeColumn, am].Value.ToString())),
                                             System.Convert.ToDouble(dmf2d(dataGridView1[LatitudeColumn, am + 1].Value.ToString())), System.Convert.ToDouble(dmf2d(dataGridView1[LongitudeColumn, am + 1].Value.ToString())));
@@ -155,7 +155,7 @@ namespace EXCEL转KML高级模式通用版本改版
                                 }
                                 else if (rb_dfmne.Checked)
                                 {
-                                    if (am < dataGridView1.RowCount - 1 && dataGridView1[LongitudeColumn, am + 1].Value.ToString().Trim() != "" && dataGridView1[LatitudeColumn, am + 1].Value.ToString().Trim() != "")
+                                    if (am < dataGridView1.RowCount - 1 && System.Convert.ToString(dataGridView1[LongitudeColumn, am + 1].Value).Trim() != "" && System.Convert.ToString(dataGridView1[LatitudeColumn, am + 1].Value).Trim() != "")
                                     {
                                         linedistance = GetDistance(System.Convert.ToDouble(PTKdmf2d(dataGridView1[LatitudeColumn, am].Value.ToString())), System.Convert.ToDouble(PTKdmf2d(dataGridView1[LongitudeColumn, am].Value.ToString())),
                                             System.Convert.ToDouble(PTKdmf2d(dataGridView1[LatitudeColumn, am + 1].Value.ToString())), System.Convert.ToDouble(PTKdmf2d(dataGridView1[LongitudeColumn, am + 1].Value.ToString())));
@@ -164,7 +164,7 @@ namespace EXCEL转KML高级模式通用版本改版
                                 }
                                 else if (rbDMSLikeDStyle.Checked)
                                 {
-                                    if (am < dataGridView1.RowCount - 1 && dataGridView1[LongitudeColumn, am + 1].Value.ToString().Trim() != "" && dataGridView1[LatitudeColumn, am + 1].Value.ToString().Trim() != "")
+                                    if (am < dataGridView1.RowCount - 1 && System.Convert.ToString(dataGridView1[LongitudeColumn, am + 1].Value).Trim() != "" && System.Convert.ToString(dataGridView1[LatitudeColumn, am + 1].Value).Trim() != "")
                                     {
                                         linedistance = GetDistance(System.Convert.ToDouble(RTKdmf2d(dataGridView1[LatitudeColumn, am].Value.ToString())), System.Convert.ToDouble(RTKdmf2d(dataGridView1[LongitudeColumn, am].Value.ToString())),
                                             System.Convert.ToDouble(RTKdmf2d(dataGridView1[LatitudeColumn, am + 1].Value.ToString())), System.Convert.ToDouble(RTKdmf2d(dataGridView1[LongitudeColumn, am + 1].Value.ToString())));
@@ -173,7 +173,7 @@ namespace EXCEL转KML高级模式通用版本改版
                                 }
                                 else
                                 {
-                                    if (am < dataGridView1.RowCount - 1 && dataGridView1[LongitudeColumn, am + 1].Value.ToString().Trim() != "" && dataGridView1[LatitudeColumn, am + 1].Value.ToString().Trim() != "")
+                                    if (am < dataGridView1.RowCount - 1 && System.Convert.ToString(dataGridView1[LongitudeColumn, am + 1].Value).Trim() != "" && System.Convert.ToString(dataGridView1[LatitudeColumn, am + 1].Value).Trim() != "")
                                     {
                                         linedistance = GetDistance(System.Convert.ToDouble(dataGridView1[LatitudeColumn, am].Value.ToString()), System.Convert.ToDouble(dataGridView1[LongitudeColumn, am].Value.ToString()),
                                             System.Convert.ToDouble(dataGridView1[LatitudeColumn, am + 1].Value.ToString()), System.Convert.ToDouble(dataGridView1[LongitudeColumn, am + 1].Value.ToString()));
@@ -318,8 +318,6 @@ namespace EXCEL转KML高级模式通用版本改版
                                     {
                                         if (dataGridView1[NormalIconScal, cx].Value.ToString().Trim() != "")
                                         {
-                                            MessageBox.Show(dataGridView1[NormalIconScal, cx].Value.ToString());
-
                                             if (checkBox6.Checked)
                                             {
                                                 NormalIconScald = System.Convert.ToString(NormalIconScale.Value + ((decimal.Parse(dataGridView1[NormalIconScal, cx].Value.ToString())) / numericUpDown8.Value) * (numericUpDown6.Value));
@@ -679,8 +677,6 @@ namespace EXCEL转KML高级模式通用版本改版
                                     {
                                         if (dataGridView1[NormalIconScal, cx].Value.ToString().Trim() != "")
                                         {
-                                            MessageBox.Show(dataGridView1[NormalIconScal, cx].Value.ToString());
-
                                             if (checkBox6.Checked)
                                             {
                                                 NormalIconScald = System.Convert.ToString(NormalIconScale.Value + ((decimal.Parse(dataGridView1[NormalIconScal, cx].Value.ToString())) / numericUpDown8.Value) * (numericUpDown6.Value));
@@ -705,7 +701,7 @@ namespace EXCEL转KML高级模式通用版本改版
 
                                     if (NormalIconHrefcomboBox5.Text == "未选定")
                                     {
-                                        NormalIconHrefd = "files\\" + System.IO.Path.GetFileName(NormalIcon.BackgroundImage.Tag.ToString());
+                                        NormalIconHrefd = System.IO.Path.GetFileName(NormalIcon.BackgroundImage.Tag.ToString());
                                         if (!pics.Contains(NormalIcon.BackgroundImage.Tag.ToString()))
                                         {
                                             pics.Add(NormalIcon.BackgroundImage.Tag.ToString());
@@ -715,11 +711,15 @@ namespace EXCEL转KML高级模式通用版本改版
                                     {
                                         if (dataGridView1[NormalIconHref, cx].Value.ToString().Trim() != "")
                                         {
-                                            NormalIconHrefd = dataGridView1[NormalIconHref, cx].Value.ToString();
+                                            NormalIconHrefd = System.IO.Path.GetFileName(dataGridView1[NormalIconHref, cx].Value.ToString());
+                                            if (!pics.Contains(dataGridView1[NormalIconHref, cx].Value.ToString()))
+                                            {
+                                                pics.Add(dataGridView1[NormalIconHref, cx].Value.ToString());
+                                            }
                                         }
                                         else
                                         {
-                                            NormalIconHrefd = "files\\" + System.IO.Path.GetFileName(NormalIcon.BackgroundImage.Tag.ToString());
+                                            NormalIconHrefd = System.IO.Path.GetFileName(NormalIcon.BackgroundImage.Tag.ToString());
                                             if (!pics.Contains(NormalIcon.BackgroundImage.Tag.ToString()))
                                             {
                                                 pics.Add(NormalIcon.BackgroundImage.Tag.ToString());
@@ -800,17 +800,29 @@ namespace EXCEL转KML高级模式通用版本改版
 
                                     if (HighlightIconHrefcomboBox4.Text == "未选定")
                                     {
-                                        HighlightIconHrefd = HiglightIcon.BackgroundImage.Tag.ToString();
+                                        HighlightIconHrefd = System.IO.Path.GetFileName(HiglightIcon.BackgroundImage.Tag.ToString());
+                                        if (!pics.Contains(HiglightIcon.BackgroundImage.Tag.ToString()))
+                                        {
+                                            pics.Add(HiglightIcon.BackgroundImage.Tag.ToString());
+                                        }
                                     }
                                     else
                                     {
                                         if (dataGridView1[HighlightIconHref, cx].Value.ToString().Trim() != "")
                                         {
-                                            HighlightIconHrefd = dataGridView1[HighlightIconHref, cx].Value.ToString();
+                                            HighlightIconHrefd = System.IO.Path.GetFileName(dataGridView1[HighlightIconHref, cx].Value.ToString());
+                                            if (!pics.Contains(dataGridView1[HighlightIconHref, cx].Value.ToString()))
+                                            {
+                                                pics.Add(dataGridView1[HighlightIconHref, cx].Value.ToString());
+                                            }
                                         }
                                         else
                                         {
-                                            HighlightIconHrefd = HiglightIcon.BackgroundImage.Tag.ToString();
+                                            HighlightIconHrefd = System.IO.Path.GetFileName(HiglightIcon.BackgroundImage.Tag.ToString());
+                                            if (!pics.Contains(HiglightIcon.BackgroundImage.Tag.ToString()))
+                                            {
+                                                pics.Add(HiglightIcon.BackgroundImage.Tag.ToString());
+                                            }
                                         }
                                     }
 
