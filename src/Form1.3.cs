@@ -192,7 +192,7 @@ namespace EXCEL转KML高级模式通用版本改版
                 temp2 = dataGridView1[1, 0].Value.ToString();
                 for (int j = LonLatStartRow - 1; j < dataGridView1.RowCount; j++)
                 {
-                    if (dataGridView1[LongitudeColumn, j].Value != null)
+                    if (Convert.ToString(dataGridView1[LongitudeColumn, j].Value) != "")
                     {
                         if (comboBox6PolorFillColor.Text == "未选定")
                         {
@@ -250,6 +250,10 @@ namespace EXCEL转KML高级模式通用版本改版
                         }
                     }
                 }
+                kmldata = creatpolygonplacemark(temp1, descridata, "polygonstyleshare", PolygonAltituded, polygoncoordnates + " \r\n");
+                linecolcet = linecolcet + kmldata;
+                descridata = null;
+                kmldata = null;
                 linestyletxt = creatpolygonStyle("polygonstyleshare", PolygonOuterLineColord, PolygonOuterLineWidthd, PolygonFillColord);
             }
             if (isinsamexls)
