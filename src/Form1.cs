@@ -352,7 +352,6 @@ namespace EXCEL转KML高级模式通用版本
                                     {
                                         if (dataGridView1[NormalIconScal, i3].Value.ToString().Trim() != "")
                                         {
-                                            MessageBox.Show(dataGridView1[NormalIconScal, i3].Value.ToString());
                                             if (checkBox6.Checked)
                                             {
                                                 NormalIconScald = (NormalIconScale.Value + decimal.Parse(dataGridView1[NormalIconScal, i3].Value.ToString()) / numericUpDown8.Value * numericUpDown6.Value).ToString();
@@ -749,7 +748,6 @@ namespace EXCEL转KML高级模式通用版本
                                     {
                                         if (dataGridView1[NormalIconScal, i3].Value.ToString().Trim() != "")
                                         {
-                                            MessageBox.Show(dataGridView1[NormalIconScal, i3].Value.ToString());
                                             if (checkBox6.Checked)
                                             {
                                                 NormalIconScald = (NormalIconScale.Value + decimal.Parse(dataGridView1[NormalIconScal, i3].Value.ToString()) / numericUpDown8.Value * numericUpDown6.Value).ToString();
@@ -774,7 +772,7 @@ namespace EXCEL转KML高级模式通用版本
 
                                     if (NormalIconHrefcomboBox5.Text == "无")
                                     {
-                                        NormalIconHrefd = "files\\" + Path.GetFileName(NormalIcon.BackgroundImage.Tag.ToString());
+                                        NormalIconHrefd = Path.GetFileName(NormalIcon.BackgroundImage.Tag.ToString());
                                         if (!pics.Contains(NormalIcon.BackgroundImage.Tag.ToString()))
                                         {
                                             pics.Add(NormalIcon.BackgroundImage.Tag.ToString());
@@ -785,11 +783,16 @@ namespace EXCEL转KML高级模式通用版本
                                     {
                                         if (dataGridView1[NormalIconHref, i3].Value.ToString().Trim() != "")
                                         {
-                                            NormalIconHrefd = dataGridView1[NormalIconHref, i3].Value.ToString();
+                                            NormalIconHrefd = Path.GetFileName(dataGridView1[NormalIconHref, i3].Value.ToString());
+                                            if (!pics.Contains(dataGridView1[NormalIconHref, i3].Value.ToString()))
+                                            {
+                                                pics.Add(dataGridView1[NormalIconHref, i3].Value.ToString());
+
+                                            }
                                         }
                                         else
                                         {
-                                            NormalIconHrefd = "files\\" + Path.GetFileName(NormalIcon.BackgroundImage.Tag.ToString());
+                                            NormalIconHrefd = Path.GetFileName(NormalIcon.BackgroundImage.Tag.ToString());
                                             if (!pics.Contains(NormalIcon.BackgroundImage.Tag.ToString()))
                                             {
                                                 pics.Add(NormalIcon.BackgroundImage.Tag.ToString());
@@ -879,18 +882,33 @@ namespace EXCEL转KML高级模式通用版本
 
                                     if (HighlightIconHrefcomboBox4.Text == "无")
                                     {
-                                        HighlightIconHrefd = HiglightIcon.BackgroundImage.Tag.ToString();
+                                        HighlightIconHrefd = Path.GetFileName(HiglightIcon.BackgroundImage.Tag.ToString());
+                                        if (!pics.Contains(HiglightIcon.BackgroundImage.Tag.ToString()))
+                                        {
+                                            pics.Add(HiglightIcon.BackgroundImage.Tag.ToString());
+
+                                        }
                                     }
                                     else
                                     {
 
                                         if (dataGridView1[HighlightIconHref, i3].Value.ToString().Trim() != "")
                                         {
-                                            HighlightIconHrefd = dataGridView1[HighlightIconHref, i3].Value.ToString();
+                                            HighlightIconHrefd = Path.GetFileName(dataGridView1[HighlightIconHref, i3].Value.ToString());
+                                            if (!pics.Contains(dataGridView1[HighlightIconHref, i3].Value.ToString()))
+                                            {
+                                                pics.Add(dataGridView1[HighlightIconHref, i3].Value.ToString());
+
+                                            }
                                         }
                                         else
                                         {
-                                            HighlightIconHrefd = HiglightIcon.BackgroundImage.Tag.ToString();
+                                            HighlightIconHrefd = Path.GetFileName(HiglightIcon.BackgroundImage.Tag.ToString());
+                                            if (!pics.Contains(HiglightIcon.BackgroundImage.Tag.ToString()))
+                                            {
+                                                pics.Add(HiglightIcon.BackgroundImage.Tag.ToString());
+
+                                            }
                                         }
                                     }
 
