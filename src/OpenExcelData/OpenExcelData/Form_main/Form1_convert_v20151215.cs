@@ -312,7 +312,6 @@ namespace EXCEL转KML高级模式通用版本
                                     if (dataGridView1[NormalIconScal, i2].Value.ToString().Trim() != "")//如果对应的单元格有数值
                                     {
 
-                                        MessageBox.Show(dataGridView1[NormalIconScal, i2].Value.ToString());
                                         if (checkBox6.Checked == true)
                                         {
                                             NormalIconScald = (NormalIconScale.Value + decimal.Parse(dataGridView1[NormalIconScal, i2].Value.ToString()) / numericUpDown8.Value * numericUpDown6.Value).ToString();//按照表格里面的设定生成对应比例
@@ -707,7 +706,6 @@ namespace EXCEL转KML高级模式通用版本
                                     if (dataGridView1[NormalIconScal, i2].Value.ToString().Trim() != "")//如果对应的单元格有数值
                                     {
 
-                                        MessageBox.Show(dataGridView1[NormalIconScal, i2].Value.ToString());
                                         if (checkBox6.Checked == true)
                                         {
                                             NormalIconScald = (NormalIconScale.Value + decimal.Parse(dataGridView1[NormalIconScal, i2].Value.ToString()) / numericUpDown8.Value * numericUpDown6.Value).ToString();//按照表格里面的设定生成对应比例
@@ -742,7 +740,7 @@ namespace EXCEL转KML高级模式通用版本
                                 if (NormalIconHrefcomboBox5.Text == "无")//如果图标地址选择无
                                 {
 
-                                    NormalIconHrefd = "files\\" + Path.GetFileName(NormalIcon.BackgroundImage.Tag.ToString());
+                                    NormalIconHrefd = Path.GetFileName(NormalIcon.BackgroundImage.Tag.ToString());
                                     if (!pics.Contains(NormalIcon.BackgroundImage.Tag.ToString()))//如果图片不存在于列表
                                     {
                                         pics.Add(NormalIcon.BackgroundImage.Tag.ToString());
@@ -752,11 +750,15 @@ namespace EXCEL转KML高级模式通用版本
                                 {
                                     if (dataGridView1[NormalIconHref, i2].Value.ToString().Trim() != "")
                                     {
-                                        NormalIconHrefd = dataGridView1[NormalIconHref, i2].Value.ToString();
+                                        NormalIconHrefd = Path.GetFileName(dataGridView1[NormalIconHref, i2].Value.ToString());
+                                        if (!pics.Contains(dataGridView1[NormalIconHref, i2].Value.ToString()))//如果图片不存在于列表
+                                        {
+                                            pics.Add(dataGridView1[NormalIconHref, i2].Value.ToString());
+                                        }
                                     }
                                     else
                                     {
-                                        NormalIconHrefd = "files\\" + Path.GetFileName(NormalIcon.BackgroundImage.Tag.ToString());
+                                        NormalIconHrefd = Path.GetFileName(NormalIcon.BackgroundImage.Tag.ToString());
                                         if (!pics.Contains(NormalIcon.BackgroundImage.Tag.ToString()))//如果图片不存在于列表
                                         {
                                             pics.Add(NormalIcon.BackgroundImage.Tag.ToString());
@@ -851,18 +853,30 @@ namespace EXCEL转KML高级模式通用版本
                                 }
                                 if (HighlightIconHrefcomboBox4.Text == "无")//如果高亮图标地址选择无
                                 {
-                                    HighlightIconHrefd = HiglightIcon.BackgroundImage.Tag.ToString();
+                                    HighlightIconHrefd = Path.GetFileName(HiglightIcon.BackgroundImage.Tag.ToString());
+                                    if (!pics.Contains(HiglightIcon.BackgroundImage.Tag.ToString()))//如果图片不存在于列表
+                                    {
+                                        pics.Add(HiglightIcon.BackgroundImage.Tag.ToString());
+                                    }
                                 }
                                 else
                                 {
                                     if (dataGridView1[HighlightIconHref, i2].Value.ToString().Trim() != "")
                                     {
 
-                                        HighlightIconHrefd = dataGridView1[HighlightIconHref, i2].Value.ToString();
+                                        HighlightIconHrefd = Path.GetFileName(dataGridView1[HighlightIconHref, i2].Value.ToString());
+                                        if (!pics.Contains(dataGridView1[HighlightIconHref, i2].Value.ToString()))//如果图片不存在于列表
+                                        {
+                                            pics.Add(dataGridView1[HighlightIconHref, i2].Value.ToString());
+                                        }
                                     }
                                     else
                                     {
-                                        HighlightIconHrefd = HiglightIcon.BackgroundImage.Tag.ToString();
+                                        HighlightIconHrefd = Path.GetFileName(HiglightIcon.BackgroundImage.Tag.ToString());
+                                        if (!pics.Contains(HiglightIcon.BackgroundImage.Tag.ToString()))//如果图片不存在于列表
+                                        {
+                                            pics.Add(HiglightIcon.BackgroundImage.Tag.ToString());
+                                        }
                                     }
                                 }
 
