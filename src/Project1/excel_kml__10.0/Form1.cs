@@ -37,11 +37,13 @@ namespace EXCEL转KML高级模式通用版本改版
 
             {
                 MessageBox.Show("开什么完笑，地球这么大，经度都没有怎么定位,请设置经度及纬度所在列，其它可根据需要转换的情况设置！");
+                return "";
             }
             if (LatitudeColumncomboBox1.Text == "未选定") //当一个都不选定的
 
             {
                 MessageBox.Show("开什么完笑，地球这么大，经纬度都没有怎么定位,请设置经度及纬度所在列，其它可根据需要转换的情况设置！");
+                return "";
             }
             LongitudeColumn = LongitudeColumncomboBox1.SelectedIndex;
             LatitudeColumn = LatitudeColumncomboBox1.SelectedIndex;
@@ -304,7 +306,6 @@ namespace EXCEL转KML高级模式通用版本改版
                                 if (dataGridView1[NormalIconScal, i].Value.ToString().Trim() != "")
                                 {
 
-                                    MessageBox.Show(dataGridView1[NormalIconScal, i].Value.ToString());
                                     //全自动模式的放大倍数计算
                                     if (checkBox6.Checked) //如果自动判断
                                     {
@@ -670,7 +671,6 @@ namespace EXCEL转KML高级模式通用版本改版
                                 if (dataGridView1[NormalIconScal, i].Value.ToString().Trim() != "")
                                 {
 
-                                    MessageBox.Show(dataGridView1[NormalIconScal, i].Value.ToString());
                                     //全自动模式的放大倍数计算
                                     if (checkBox6.Checked) //如果自动判断
                                     {
@@ -699,7 +699,7 @@ namespace EXCEL转KML高级模式通用版本改版
                             //IconNormalImage
                             if (NormalIconHrefcomboBox5.Text == "未选定")
                             {
-                                NormalIconHrefd = "files\\" + Path.GetFileName(NormalIcon.BackgroundImage.Tag.ToString());
+                                NormalIconHrefd = Path.GetFileName(NormalIcon.BackgroundImage.Tag.ToString());
                                 if (!pics.Contains(NormalIcon.BackgroundImage.Tag.ToString()))
                                 {
                                     pics.Add(NormalIcon.BackgroundImage.Tag.ToString());
@@ -710,11 +710,15 @@ namespace EXCEL转KML高级模式通用版本改版
                             {
                                 if (dataGridView1[NormalIconHref, i].Value.ToString().Trim() != "")
                                 {
-                                    NormalIconHrefd = dataGridView1[NormalIconHref, i].Value.ToString();
+                                    NormalIconHrefd = Path.GetFileName(dataGridView1[NormalIconHref, i].Value.ToString());
+                                    if (!pics.Contains(dataGridView1[NormalIconHref, i].Value.ToString()))
+                                    {
+                                        pics.Add(dataGridView1[NormalIconHref, i].Value.ToString());
+                                    }
                                 }
                                 else
                                 {
-                                    NormalIconHrefd = "files\\" + Path.GetFileName(NormalIcon.BackgroundImage.Tag.ToString());
+                                    NormalIconHrefd = Path.GetFileName(NormalIcon.BackgroundImage.Tag.ToString());
                                     if (!pics.Contains(NormalIcon.BackgroundImage.Tag.ToString()))
                                     {
                                         pics.Add(NormalIcon.BackgroundImage.Tag.ToString());
@@ -797,19 +801,29 @@ namespace EXCEL转KML高级模式通用版本改版
 
                             if (HighlightIconHrefcomboBox4.Text == "未选定")
                             {
-                                HighlightIconHrefd = HiglightIcon.BackgroundImage.Tag.ToString();
-
+                                HighlightIconHrefd = Path.GetFileName(HiglightIcon.BackgroundImage.Tag.ToString());
+                                if (!pics.Contains(HiglightIcon.BackgroundImage.Tag.ToString()))
+                                {
+                                    pics.Add(HiglightIcon.BackgroundImage.Tag.ToString());
+                                }
                             }
                             else
                             {
                                 if (dataGridView1[HighlightIconHref, i].Value.ToString().Trim() != "")
                                 {
-                                    HighlightIconHrefd = dataGridView1[HighlightIconHref, i].Value.ToString();
+                                    HighlightIconHrefd = Path.GetFileName(dataGridView1[HighlightIconHref, i].Value.ToString());
+                                    if (!pics.Contains(dataGridView1[HighlightIconHref, i].Value.ToString()))
+                                    {
+                                        pics.Add(dataGridView1[HighlightIconHref, i].Value.ToString());
+                                    }
                                 }
                                 else
                                 {
-                                    HighlightIconHrefd = HiglightIcon.BackgroundImage.Tag.ToString();
-
+                                    HighlightIconHrefd = Path.GetFileName(HiglightIcon.BackgroundImage.Tag.ToString());
+                                    if (!pics.Contains(HiglightIcon.BackgroundImage.Tag.ToString()))
+                                    {
+                                        pics.Add(HiglightIcon.BackgroundImage.Tag.ToString());
+                                    }
                                 }
                             }
                             if (HighlightLabelColorcomboBox11.Text == "未选定")
@@ -1161,9 +1175,9 @@ namespace EXCEL转KML高级模式通用版本改版
                         }
                         else
                         {
-                            if (dataGridView1[NormalIconHref, i].Value.ToString().Trim() != ""&&!dataGridView1[NormalIconHref, i].Value.ToString().StartsWith("http:"))
+                            if (dataGridView1[NormalIconHref, i].Value.ToString().Trim() != ""&&!dataGridView1[NormalIconHref, i].Value.ToString().StartsWith("http:")&&!dataGridView1[NormalIconHref, i].Value.ToString().StartsWith("https:"))
                                 {
-                                NormalIconHrefd = Path.GetFileName(dataGridView1[NormalIconHref, i].Value.ToString());
+                                NormalIconHrefd = "files/" + Path.GetFileName(dataGridView1[NormalIconHref, i].Value.ToString());
                                     if (!pics.Contains(dataGridView1[NormalIconHref, i].Value.ToString()))
                                     {
                                         pics.Add(dataGridView1[NormalIconHref, i].Value.ToString());
@@ -1266,9 +1280,9 @@ namespace EXCEL转KML高级模式通用版本改版
                         }
                         else
                         {
-                            if (dataGridView1[HighlightIconHref, i].Value.ToString().Trim() != "" && !dataGridView1[HighlightIconHref, i].Value.ToString().Trim().StartsWith("http:"))
+                            if (dataGridView1[HighlightIconHref, i].Value.ToString().Trim() != "" && !dataGridView1[HighlightIconHref, i].Value.ToString().Trim().StartsWith("http:") && !dataGridView1[HighlightIconHref, i].Value.ToString().Trim().StartsWith("https:"))
                                 {
-                                    HighlightIconHrefd = Path.GetFileName(dataGridView1[HighlightIconHref, i].Value.ToString());
+                                    HighlightIconHrefd = "files/" + Path.GetFileName(dataGridView1[HighlightIconHref, i].Value.ToString());
                                     if (!pics.Contains(dataGridView1[HighlightIconHref, i].Value.ToString()))
                                     {
                                         pics.Add(dataGridView1[HighlightIconHref, i].Value.ToString());
