@@ -136,6 +136,7 @@ button4.Enabled = false;
 
                  description = "";
              }
+        }
 
 
              if (isSameRow)// 按行
@@ -160,7 +161,6 @@ button4.Enabled = false;
              }
 
             
-        }
 
         if (isSameColumn || isSameRow)
         {
