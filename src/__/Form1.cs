@@ -282,7 +282,6 @@ namespace EXCEL转KML高级模式通用版本
                                 {
                                     if (dataGridView1[NormalIconScal, i].Value.ToString().Trim() != "")
                                     {
-                                        MessageBox.Show(dataGridView1[NormalIconScal, i].Value.ToString());
                                         if (this.checkBox6.Checked)
                                         {
                                             NormalIconScald = (NormalIconScale.Value + decimal.Parse(dataGridView1[NormalIconScal, i].Value.ToString()) / numericUpDown8.Value * numericUpDown6.Value).ToString();
@@ -647,7 +646,6 @@ namespace EXCEL转KML高级模式通用版本
                                 {
                                     if (dataGridView1[NormalIconScal, i].Value.ToString().Trim() != "")
                                     {
-                                        MessageBox.Show(dataGridView1[NormalIconScal, i].Value.ToString());
                                         if (this.checkBox6.Checked)
                                         {
                                             NormalIconScald = (NormalIconScale.Value + decimal.Parse(dataGridView1[NormalIconScal, i].Value.ToString()) / numericUpDown8.Value * numericUpDown6.Value).ToString();
@@ -675,7 +673,7 @@ namespace EXCEL转KML高级模式通用版本
 
                                 if (NormalIconHrefcomboBox5.Text == "无")
                                 {
-                                    NormalIconHrefd = "files\\" + Path.GetFileName(NormalIcon.BackgroundImage.Tag.ToString());
+                                    NormalIconHrefd = Path.GetFileName(NormalIcon.BackgroundImage.Tag.ToString());
                                     if (!pics.Contains(NormalIcon.BackgroundImage.Tag.ToString()))
                                     {
                                         pics.Add(NormalIcon.BackgroundImage.Tag.ToString());
@@ -685,11 +683,15 @@ namespace EXCEL转KML高级模式通用版本
                                 {
                                     if (dataGridView1[NormalIconHref, i].Value.ToString().Trim() != "")
                                     {
-                                        NormalIconHrefd = dataGridView1[NormalIconHref, i].Value.ToString();
+                                        NormalIconHrefd = Path.GetFileName(dataGridView1[NormalIconHref, i].Value.ToString());
+                                        if (!pics.Contains(dataGridView1[NormalIconHref, i].Value.ToString()))
+                                        {
+                                            pics.Add(dataGridView1[NormalIconHref, i].Value.ToString());
+                                        }
                                     }
                                     else
                                     {
-                                        NormalIconHrefd = "files\\" + Path.GetFileName(NormalIcon.BackgroundImage.Tag.ToString());
+                                        NormalIconHrefd = Path.GetFileName(NormalIcon.BackgroundImage.Tag.ToString());
                                         if (!pics.Contains(NormalIcon.BackgroundImage.Tag.ToString()))
                                         {
                                             pics.Add(NormalIcon.BackgroundImage.Tag.ToString());
@@ -774,17 +776,29 @@ namespace EXCEL转KML高级模式通用版本
 
                                 if (HighlightIconHrefcomboBox4.Text == "无")
                                 {
-                                    HighlightIconHrefd = HiglightIcon.BackgroundImage.Tag.ToString();
+                                    HighlightIconHrefd = Path.GetFileName(HiglightIcon.BackgroundImage.Tag.ToString());
+                                    if (!pics.Contains(HiglightIcon.BackgroundImage.Tag.ToString()))
+                                    {
+                                        pics.Add(HiglightIcon.BackgroundImage.Tag.ToString());
+                                    }
                                 }
                                 else
                                 {
                                     if (dataGridView1[HighlightIconHref, i].Value.ToString().Trim() != "")
                                     {
-                                        HighlightIconHrefd = dataGridView1[HighlightIconHref, i].Value.ToString();
+                                        HighlightIconHrefd = Path.GetFileName(dataGridView1[HighlightIconHref, i].Value.ToString());
+                                        if (!pics.Contains(dataGridView1[HighlightIconHref, i].Value.ToString()))
+                                        {
+                                            pics.Add(dataGridView1[HighlightIconHref, i].Value.ToString());
+                                        }
                                     }
                                     else
                                     {
-                                        HighlightIconHrefd = HiglightIcon.BackgroundImage.Tag.ToString();
+                                        HighlightIconHrefd = Path.GetFileName(HiglightIcon.BackgroundImage.Tag.ToString());
+                                        if (!pics.Contains(HiglightIcon.BackgroundImage.Tag.ToString()))
+                                        {
+                                            pics.Add(HiglightIcon.BackgroundImage.Tag.ToString());
+                                        }
                                     }
                                 }
 
