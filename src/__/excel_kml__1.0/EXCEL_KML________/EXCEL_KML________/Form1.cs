@@ -304,7 +304,7 @@ namespace EXCEL转KML高级模式通用版本
                         }
                         kmldata = kmldata + cadathead + creatpointinnerpicture(i) + description + cadatend + yyfg + yyyy;
                         kmldata = kmldata + dataGridView1[LongitudeColumn, i].Value.ToString() + "," + dataGridView1[LatitudeColumn, i].Value.ToString() + qjzbsj;
-                        description = advertisement;
+                        description = "";
                         if (IsShareIconMode == false)
                         {
                             if (isHightlightMode)
@@ -531,6 +531,7 @@ namespace EXCEL转KML高级模式通用版本
                     {
                         if (dataGridView1[LonLatColumn, i].Value.ToString().Trim() != "")
                         {
+                            description = isreg ? "" : advertisement;
                             for (int p = 0; p < pointdescriptionarray.Count; p++)
                             {
                                 description = description + "<hr>" + dataGridView1.Columns[System.Convert.ToInt32(pointdescriptionarray[p])].HeaderCell.Value.ToString() + ":" + dataGridView1[System.Convert.ToInt32(pointdescriptionarray[p]), i].Value.ToString() + "</hr>";
@@ -613,15 +614,15 @@ namespace EXCEL转KML高级模式通用版本
                             }
                             else if (this.PTKcheckBox5.Checked == true)
                             {
-                                kmldata = conplacemarkname + creatpointname(i) + condescriptiontxt + description + desctiptionconid + linestyleurl + conattiduemode + PTKdmf2d(LineHightModed) + linemodend + PTKdmf2d(dataGridView1[LonLatColumn, i].Value.ToString()) + lineplaceend;
+                                kmldata = conplacemarkname + creatpointname(i) + condescriptiontxt + description + desctiptionconid + linestyleurl + conattiduemode + LineHightModed + linemodend + PTKdmf2d(dataGridView1[LonLatColumn, i].Value.ToString()) + lineplaceend;
                             }
                             else if (this.RTKcheckBox5.Checked == true)
                             {
-                                kmldata = conplacemarkname + creatpointname(i) + condescriptiontxt + description + desctiptionconid + linestyleurl + conattiduemode + RTKdmf2d(LineHightModed) + linemodend + RTKdmf2d(dataGridView1[LonLatColumn, i].Value.ToString()) + lineplaceend;
+                                kmldata = conplacemarkname + creatpointname(i) + condescriptiontxt + description + desctiptionconid + linestyleurl + conattiduemode + LineHightModed + linemodend + RTKdmf2d(dataGridView1[LonLatColumn, i].Value.ToString()) + lineplaceend;
                             }
                             else
                             {
-                                kmldata = conplacemarkname + creatpointname(i) + condescriptiontxt + description + desctiptionconid + linestyleurl + conattiduemode + dmf2d(LineHightModed) + linemodend + dmf2d(dataGridView1[LonLatColumn, i].Value.ToString()) + lineplaceend;
+                                kmldata = conplacemarkname + creatpointname(i) + condescriptiontxt + description + desctiptionconid + linestyleurl + conattiduemode + LineHightModed + linemodend + dmf2d(dataGridView1[LonLatColumn, i].Value.ToString()) + lineplaceend;
                             }
 
                             kmldata = kmldata.Replace(",0", "," + LineHightd);
