@@ -7,6 +7,7 @@ using System;
 using System.Collections;
 using System.Data.OleDb;
 using System.IO;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using 大奇地图;
 using 读取EXCEL;
@@ -177,6 +178,7 @@ namespace EXCEL转KML高级模式通用版本
                             else if (PTKcheckBox5.Checked)
                             {
                                 lbnames = "这条线大概长约:" + Math.Round(GetDistance(Convert.ToDouble(PTKdmf2d(dataGridView1[LatitudeColumn, r].Value.ToString())), Convert.ToDouble(PTKdmf2d(dataGridView1[LongitudeColumn, r].Value.ToString())), Convert.ToDouble(PTKdmf2d(dataGridView1[LatitudeColumn, r + 1].Value.ToString())), Convert.ToDouble(PTKdmf2d(dataGridView1[LongitudeColumn, r + 1].Value.ToString()))), 2).ToString() + "米" + F;
+                                dgv[ci, r].Value = Math.Round(GetDistance(Convert.ToDouble(PTKdmf2d(dataGridView1[LatitudeColumn, r].Value.ToString())), Convert.ToDouble(PTKdmf2d(dataGridView1[LongitudeColumn, r].Value.ToString())), Convert.ToDouble(PTKdmf2d(dataGridView1[LatitudeColumn, r + 1].Value.ToString())), Convert.ToDouble(PTKdmf2d(dataGridView1[LongitudeColumn, r + 1].Value.ToString()))), 2).ToString();
                                
                                 lbnames = cadathead + creatpointinnerpicture(r) + lbnames + "]]>";
                                 kmldata = conplacemarkname + creatpointname(r) + "到" + creatpointname(r + 1) + condescriptiontxt + lbnames + "</description><styleUrl>#lineshare</styleUrl><LineString><tessellate>1</tessellate><altitudeMode>" + LineModecomboBox1.Text + linemodend + PTKdmf2d(dataGridView1[LongitudeColumn, r].Value.ToString()) + "," + PTKdmf2d(dataGridView1[LatitudeColumn, r].Value.ToString()) + "," + LineHightd + " " + PTKdmf2d(dataGridView1[LongitudeColumn, r + 1].Value.ToString()) + "," + PTKdmf2d(dataGridView1[LatitudeColumn, r + 1].Value.ToString()) + "," + LineHightd1 + lineplaceend; 
@@ -214,7 +216,7 @@ namespace EXCEL转KML高级模式通用版本
                             F = "";
                             for (int i = 0; i < pointdescriptionarray.Count; i++)
                             {
-                                F = F + "<tr><td>" + dataGridView1.Columns[Convert.ToInt32(pointdescriptionarray[i])].HeaderCell.Value.ToString() + "</td><td>" + dataGridView1[Convert.ToInt32(pointdescriptionarray[i]), aa].Value.ToString() + "</td></tr>";
+                                F = F + "<tr><td>" + dataGridView1.Columns[Convert.ToInt32(pointdescriptionarray[i])].HeaderCell.Value.ToString() + "</td><td>" + dataGridView1[Convert.ToInt32(pointdescriptionarray[i]), r].Value.ToString() + "</td></tr>";
                             }
                             F = "<table border=\"1\">" + F + "</table>";
                             if (NormalLineColorcomboBox13.Text == "无")//如果默认线条颜色选无则用默认颜色选择器选择的
@@ -264,14 +266,15 @@ namespace EXCEL转KML高级模式通用版本
                                 if (!linestyletxt.Contains(dataGridView1[comboBoxHightligtStyle.SelectedIndex, r].Value.ToString())) { linestyletxt = linestyletxt + dataGridView1[comboBoxHightligtStyle.SelectedIndex, r].Value.ToString(); }
                             }
                             if(!checkBox5DMS.Checked )
-                            kmldata = conplacemarkname + creatpointname(r) + condescriptiontxt + F + desctiptionconid + linestyleurl + conattiduemode + LineHightModed + linemodend + dataGridView1[LonLatColumn, r].Value.ToString() + lineplaceend;
+                            kmldata = conplacemarkname + creatpointname(r) + condescriptiontxt + cadathead + F + "]]>" + desctiptionconid + linestyleurl + conattiduemode + LineHightModed + linemodend + dataGridView1[LonLatColumn, r].Value.ToString() + lineplaceend;
                             else if (PTKcheckBox5.Checked )
-                                kmldata = conplacemarkname + creatpointname(r) + condescriptiontxt + F + desctiptionconid + linestyleurl + conattiduemode + PTKdmf2d(LineHightModed) + linemodend + PTKdmf2d(dataGridView1[LonLatColumn, r].Value.ToString()) + lineplaceend;
+                                kmldata = conplacemarkname + creatpointname(r) + condescriptiontxt + cadathead + F + "]]>" + desctiptionconid + linestyleurl + conattiduemode + PTKdmf2d(LineHightModed) + linemodend + PTKdmf2d(dataGridView1[LonLatColumn, r].Value.ToString()) + lineplaceend;
                             else if (RTKcheckBox5.Checked)
-                                kmldata = conplacemarkname + creatpointname(r) + condescriptiontxt + F + desctiptionconid + linestyleurl + conattiduemode + RTKdmf2d(LineHightModed) + linemodend + RTKdmf2d(dataGridView1[LonLatColumn, r].Value.ToString()) + lineplaceend;
+                                kmldata = conplacemarkname + creatpointname(r) + condescriptiontxt + cadathead + F + "]]>" + desctiptionconid + linestyleurl + conattiduemode + RTKdmf2d(LineHightModed) + linemodend + RTKdmf2d(dataGridView1[LonLatColumn, r].Value.ToString()) + lineplaceend;
                             else
-                                    kmldata = conplacemarkname + creatpointname(r) + condescriptiontxt + F + desctiptionconid + linestyleurl + conattiduemode +dmf2d(LineHightModed) + linemodend + dmf2d(dataGridView1[LonLatColumn, r].Value.ToString()) + lineplaceend;
-                            kmldata = kmldata.Replace(",0", "," + LineHightd);//替换文本
+                                    kmldata = conplacemarkname + creatpointname(r) + condescriptiontxt + cadathead + F + "]]>" + desctiptionconid + linestyleurl + conattiduemode +dmf2d(LineHightModed) + linemodend + dmf2d(dataGridView1[LonLatColumn, r].Value.ToString()) + lineplaceend;
+                            int coordstart = kmldata.LastIndexOf(linemodend);
+                            kmldata = kmldata.Substring(0, coordstart) + Regex.Replace(kmldata.Substring(coordstart), ",0(?=\\s|<)", "," + LineHightd);//替换文本
                             linecolcet = linecolcet + kmldata;
                         }
                     }
@@ -328,7 +331,7 @@ namespace EXCEL转KML高级模式通用版本
                             else { LineHightModed = dataGridView1[LineHightMode, r].Value.ToString(); }
 
                             linestyletxt = linestyletxt + cr.creatlinearraystyle("linestyle" + r.ToString(), NormalLineColord, NormalLineScaled, HighlightLineColord, HighlightLineScaled);
-                                if (!checkBox5DMS.Checked)
+                                if (!checkBox5DMS.Checked && !RTKcheckBox5.Checked && !PTKcheckBox5.Checked)
                                     kmldata = conplacemarkname + creatpointname(r) + condescriptiontxt + F + "</description><styleUrl>#linestyle" + r.ToString() + conattiduemode + LineHightModed + linemodend + dataGridView1[LongitudeColumn, r].Value.ToString() + "," + dataGridView1[LatitudeColumn, r].Value.ToString() + "," + LineHightd + " " + dataGridView1[endLongitudeColumn, r].Value.ToString() + "," + dataGridView1[endLatitudeColumn, r].Value.ToString() + "," + LineHightd + lineplaceend;
                                 else if (RTKcheckBox5.Checked)
                                     kmldata = conplacemarkname + creatpointname(r) + condescriptiontxt + F + "</description><styleUrl>#linestyle" + r.ToString() + conattiduemode + LineHightModed + linemodend + RTKdmf2d(dataGridView1[LongitudeColumn, r].Value.ToString()) + "," + RTKdmf2d(dataGridView1[LatitudeColumn, r].Value.ToString()) + "," + LineHightd + " " + RTKdmf2d(dataGridView1[endLongitudeColumn, r].Value.ToString()) + "," + RTKdmf2d(dataGridView1[endLatitudeColumn, r].Value.ToString()) + "," + LineHightd + lineplaceend;
