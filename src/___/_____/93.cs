@@ -19,6 +19,8 @@ namespace EXCEL转KML高级模式通用版本改版
             //年份设计方案二,该方案应该对预留的扩展字串没有冲突，那就把扩展字串放在最后面吧
 
             this.button3.Enabled = false;//生成按钮暂时设计为是不可用
+            try
+            {
             TablehasLonStart = Convert.ToInt32(this.textBox1.Text);//获取起点经纬度基础信息的起始行
             LonLatStartRow = Convert.ToInt32(this.textBox6.Text) - 1;//这里可以避免不同数组的保存方式下出现的起始行的差别
             //错误输入提醒
@@ -63,6 +65,7 @@ namespace EXCEL转KML高级模式通用版本改版
                 yyfg = "";//年月日要置空
                 kmldata = "";//全局数据后面还要使用，先置空
                 kmldata2 = "";//全局数据后面还要使用，先置空
+                pointcolect.Clear();//文件夹数据置空
                 IconSyle = "";//样式置空
                 plackname = "";//名称置空
                 distanceList.Clear();//距离值数组
@@ -647,7 +650,7 @@ namespace EXCEL转KML高级模式通用版本改版
                                 //normalicon链接
                                 if (NormalIconHrefcomboBox5.Text == "未选定")
                                 {
-                                    NormalIconHrefd = "files\\" + System.IO.Path.GetFileName(NormalIcon.BackgroundImage.Tag.ToString());
+                                    NormalIconHrefd = System.IO.Path.GetFileName(NormalIcon.BackgroundImage.Tag.ToString());
                                     if (!pics.Contains(NormalIcon.BackgroundImage.Tag.ToString()))
                                     {
                                         pics.Add(NormalIcon.BackgroundImage.Tag.ToString());
@@ -657,11 +660,15 @@ namespace EXCEL转KML高级模式通用版本改版
                                 {
                                     if (dataGridView1[NormalIconHref, i].Value.ToString().Trim() != "")
                                     {
-                                        NormalIconHrefd = dataGridView1[NormalIconHref, i].Value.ToString();
+                                        NormalIconHrefd = Path.GetFileName(dataGridView1[NormalIconHref, i].Value.ToString());//使用了一个相对路径的方法
+                                        if (!pics.Contains(dataGridView1[NormalIconHref, i].Value.ToString()))//避免加入已经存在的文件名
+                                        {
+                                            pics.Add(dataGridView1[NormalIconHref, i].Value.ToString());
+                                        }
                                     }
                                     else
                                     {
-                                        NormalIconHrefd = "files\\" + System.IO.Path.GetFileName(NormalIcon.BackgroundImage.Tag.ToString());
+                                        NormalIconHrefd = System.IO.Path.GetFileName(NormalIcon.BackgroundImage.Tag.ToString());
                                         if (!pics.Contains(NormalIcon.BackgroundImage.Tag.ToString()))
                                         {
                                             pics.Add(NormalIcon.BackgroundImage.Tag.ToString());
@@ -743,17 +750,29 @@ namespace EXCEL转KML高级模式通用版本改版
                                 //highlticon链接地址
                                 if (HighlightIconHrefcomboBox4.Text == "未选定")
                                 {
-                                    HighlightIconHrefd = HiglightIcon.BackgroundImage.Tag.ToString();
+                                    HighlightIconHrefd = System.IO.Path.GetFileName(HiglightIcon.BackgroundImage.Tag.ToString());
+                                    if (!pics.Contains(HiglightIcon.BackgroundImage.Tag.ToString()))
+                                    {
+                                        pics.Add(HiglightIcon.BackgroundImage.Tag.ToString());
+                                    }
                                 }
                                 else
                                 {
                                     if (dataGridView1[HighlightIconHref, i].Value.ToString().Trim() != "")
                                     {
-                                        HighlightIconHrefd = dataGridView1[HighlightIconHref, i].Value.ToString();
+                                        HighlightIconHrefd = Path.GetFileName(dataGridView1[HighlightIconHref, i].Value.ToString());
+                                        if (!pics.Contains(dataGridView1[HighlightIconHref, i].Value.ToString()))//避免加入已经存在的文件名
+                                        {
+                                            pics.Add(dataGridView1[HighlightIconHref, i].Value.ToString());
+                                        }
                                     }
                                     else
                                     {
-                                        HighlightIconHrefd = HiglightIcon.BackgroundImage.Tag.ToString();
+                                        HighlightIconHrefd = Path.GetFileName(HiglightIcon.BackgroundImage.Tag.ToString());
+                                        if (!pics.Contains(HiglightIcon.BackgroundImage.Tag.ToString()))
+                                        {
+                                            pics.Add(HiglightIcon.BackgroundImage.Tag.ToString());
+                                        }
                                     }
                                 }
                                 //highlighticonlabel颜色
@@ -1316,6 +1335,11 @@ namespace EXCEL转KML高级模式通用版本改版
 
                 }
                 #endregion
+            }
+            }
+            finally
+            {
+                this.button3.Enabled = true;//恢复生成按钮
             }
         }
 
