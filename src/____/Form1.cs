@@ -111,7 +111,7 @@ namespace EXCEL转KML高级模式通用版本改版
                                 {
                                     if (rB_dmsStyle.Checked)
                                     {
-                                        if (i < dataGridView1.RowCount - 1 && dataGridView1[LongitudeColumn, i + 1].Value.ToString().Trim() != "" && dataGridView1[LatitudeColumn, i + 1].Value.ToString().Trim() != "")
+                                        if (i < dataGridView1.RowCount - 1 && dataGridView1[LongitudeColumn, i + 1].Value != null && dataGridView1[LongitudeColumn, i + 1].Value.ToString().Trim() != "" && dataGridView1[LatitudeColumn, i + 1].Value.ToString().Trim() != "")
                                         {
                                             linedistance = GetDistance(Convert.ToDouble(dmf2d(dataGridView1[LatitudeColumn, i].Value.ToString())), Convert.ToDouble(dmf2d(dataGridView1[LongitudeColumn, i].Value.ToString())), Convert.ToDouble(dmf2d(dataGridView1[LatitudeColumn, i + 1].Value.ToString())), Convert.ToDouble(dmf2d(dataGridView1[LongitudeColumn, i + 1].Value.ToString())));
                                             starttoenddistance += linedistance;
@@ -120,7 +120,7 @@ namespace EXCEL转KML高级模式通用版本改版
                                     else
                                         if (rb_dfmne.Checked)
                                         {
-                                            if (i < dataGridView1.RowCount - 1 && dataGridView1[LongitudeColumn, i + 1].Value.ToString().Trim() != "" && dataGridView1[LatitudeColumn, i + 1].Value.ToString().Trim() != "")
+                                            if (i < dataGridView1.RowCount - 1 && dataGridView1[LongitudeColumn, i + 1].Value != null && dataGridView1[LongitudeColumn, i + 1].Value.ToString().Trim() != "" && dataGridView1[LatitudeColumn, i + 1].Value.ToString().Trim() != "")
                                             {
                                                 linedistance = GetDistance(Convert.ToDouble(PTKdmf2d(dataGridView1[LatitudeColumn, i].Value.ToString())), Convert.ToDouble(PTKdmf2d(dataGridView1[LongitudeColumn, i].Value.ToString())), Convert.ToDouble(PTKdmf2d(dataGridView1[LatitudeColumn, i + 1].Value.ToString())), Convert.ToDouble(PTKdmf2d(dataGridView1[LongitudeColumn, i + 1].Value.ToString())));
                                                 starttoenddistance += linedistance;
@@ -129,7 +129,7 @@ namespace EXCEL转KML高级模式通用版本改版
                                         else
                                             if (rbDMSLikeDStyle.Checked)
                                             {
-                                                if (i < dataGridView1.RowCount - 1 && dataGridView1[LongitudeColumn, i + 1].Value.ToString().Trim() != "" && dataGridView1[LatitudeColumn, i + 1].Value.ToString().Trim() != "")
+                                                if (i < dataGridView1.RowCount - 1 && dataGridView1[LongitudeColumn, i + 1].Value != null && dataGridView1[LongitudeColumn, i + 1].Value.ToString().Trim() != "" && dataGridView1[LatitudeColumn, i + 1].Value.ToString().Trim() != "")
                                                 {
                                                     linedistance = GetDistance(Convert.ToDouble(RTKdmf2d(dataGridView1[LatitudeColumn, i].Value.ToString())), Convert.ToDouble(RTKdmf2d(dataGridView1[LongitudeColumn, i].Value.ToString())), Convert.ToDouble(RTKdmf2d(dataGridView1[LatitudeColumn, i + 1].Value.ToString())), Convert.ToDouble(RTKdmf2d(dataGridView1[LongitudeColumn, i + 1].Value.ToString())));
                                                     starttoenddistance += linedistance;
@@ -137,7 +137,7 @@ namespace EXCEL转KML高级模式通用版本改版
                                             }
                                             else
                                             {
-                                                if (i < dataGridView1.RowCount - 1 && dataGridView1[LongitudeColumn, i + 1].Value.ToString().Trim() != "" && dataGridView1[LatitudeColumn, i + 1].Value.ToString().Trim() != "")
+                                                if (i < dataGridView1.RowCount - 1 && dataGridView1[LongitudeColumn, i + 1].Value != null && dataGridView1[LongitudeColumn, i + 1].Value.ToString().Trim() != "" && dataGridView1[LatitudeColumn, i + 1].Value.ToString().Trim() != "")
                                                 {
                                                     linedistance = GetDistance(Convert.ToDouble(dataGridView1[LatitudeColumn, i].Value.ToString()), Convert.ToDouble(dataGridView1[LongitudeColumn, i].Value.ToString()), Convert.ToDouble(dataGridView1[LatitudeColumn, i + 1].Value.ToString()), Convert.ToDouble(dataGridView1[LongitudeColumn, i + 1].Value.ToString()));
                                                     starttoenddistance += linedistance;
@@ -152,7 +152,7 @@ namespace EXCEL转KML高级模式通用版本改版
                     }
                     if (comboBox1kindtag.Text != "未选定")
                     {
-                        temp1 = dataGridView1[kindtag, 1].Value.ToString();
+                        temp1 = dataGridView1[kindtag, LonLatStartRow - 1].Value.ToString();
                         for (int i = LonLatStartRow - 1; i < dataGridView1.RowCount - 1; i++)
                         {
                             if (dataGridView1[kindtag, i].Value.ToString() == temp1)
@@ -260,7 +260,6 @@ namespace EXCEL转KML高级模式通用版本改版
                                     {
                                         if (dataGridView1[NormalIconScal, i].Value.ToString().Trim() != "")
                                         {
-                                            MessageBox.Show(dataGridView1[NormalIconScal, i].Value.ToString());
                                             if (checkBox6.Checked)
                                             {
                                                 NormalIconScald = (NormalIconScale.Value + decimal.Parse(dataGridView1[NormalIconScal, i].Value.ToString()) / numericUpDown8.Value * numericUpDown6.Value).ToString();
@@ -583,7 +582,6 @@ namespace EXCEL转KML高级模式通用版本改版
                                     {
                                         if (dataGridView1[NormalIconScal, i].Value.ToString().Trim() != "")
                                         {
-                                            MessageBox.Show(dataGridView1[NormalIconScal, i].Value.ToString());
                                             if (checkBox6.Checked)
                                             {
                                                 NormalIconScald = (NormalIconScale.Value + decimal.Parse(dataGridView1[NormalIconScal, i].Value.ToString()) / numericUpDown8.Value * numericUpDown6.Value).ToString();
@@ -607,7 +605,7 @@ namespace EXCEL转KML高级模式通用版本改版
                                     }
                                     if (NormalIconHrefcomboBox5.Text == "未选定")
                                     {
-                                        NormalIconHrefd = "files\\" + Path.GetFileName(NormalIcon.BackgroundImage.Tag.ToString());
+                                        NormalIconHrefd = Path.GetFileName(NormalIcon.BackgroundImage.Tag.ToString());
                                         if (!pics.Contains(NormalIcon.BackgroundImage.Tag.ToString()))
                                         {
                                             pics.Add(NormalIcon.BackgroundImage.Tag.ToString());
@@ -617,11 +615,15 @@ namespace EXCEL转KML高级模式通用版本改版
                                     {
                                         if (dataGridView1[NormalIconHref, i].Value.ToString().Trim() != "")
                                         {
-                                            NormalIconHrefd = dataGridView1[NormalIconHref, i].Value.ToString();
+                                            NormalIconHrefd = Path.GetFileName(dataGridView1[NormalIconHref, i].Value.ToString());
+                                            if (!pics.Contains(dataGridView1[NormalIconHref, i].Value.ToString()))
+                                            {
+                                                pics.Add(dataGridView1[NormalIconHref, i].Value.ToString());
+                                            }
                                         }
                                         else
                                         {
-                                            NormalIconHrefd = "files\\" + Path.GetFileName(NormalIcon.BackgroundImage.Tag.ToString());
+                                            NormalIconHrefd = Path.GetFileName(NormalIcon.BackgroundImage.Tag.ToString());
                                             if (!pics.Contains(NormalIcon.BackgroundImage.Tag.ToString()))
                                             {
                                                 pics.Add(NormalIcon.BackgroundImage.Tag.ToString());
@@ -697,17 +699,29 @@ namespace EXCEL转KML高级模式通用版本改版
                                     }
                                     if (HighlightIconHrefcomboBox4.Text == "未选定")
                                     {
-                                        HighlightIconHrefd = HiglightIcon.BackgroundImage.Tag.ToString();
+                                        HighlightIconHrefd = Path.GetFileName(HiglightIcon.BackgroundImage.Tag.ToString());
+                                        if (!pics.Contains(HiglightIcon.BackgroundImage.Tag.ToString()))
+                                        {
+                                            pics.Add(HiglightIcon.BackgroundImage.Tag.ToString());
+                                        }
                                     }
                                     else
                                     {
                                         if (dataGridView1[HighlightIconHref, i].Value.ToString().Trim() != "")
                                         {
-                                            HighlightIconHrefd = dataGridView1[HighlightIconHref, i].Value.ToString();
+                                            HighlightIconHrefd = Path.GetFileName(dataGridView1[HighlightIconHref, i].Value.ToString());
+                                            if (!pics.Contains(dataGridView1[HighlightIconHref, i].Value.ToString()))
+                                            {
+                                                pics.Add(dataGridView1[HighlightIconHref, i].Value.ToString());
+                                            }
                                         }
                                         else
                                         {
-                                            HighlightIconHrefd = HiglightIcon.BackgroundImage.Tag.ToString();
+                                            HighlightIconHrefd = Path.GetFileName(HiglightIcon.BackgroundImage.Tag.ToString());
+                                            if (!pics.Contains(HiglightIcon.BackgroundImage.Tag.ToString()))
+                                            {
+                                                pics.Add(HiglightIcon.BackgroundImage.Tag.ToString());
+                                            }
                                         }
                                     }
                                     if (HighlightLabelColorcomboBox11.Text == "未选定")
@@ -868,7 +882,7 @@ namespace EXCEL转KML高级模式通用版本改版
                                     }
                                     if (rB_dmsStyle.Checked)
                                     {
-                                        if (i < dataGridView1.RowCount - 1 && dataGridView1[LongitudeColumn, i + 1].Value.ToString().Trim() != "" && dataGridView1[LatitudeColumn, i + 1].Value.ToString().Trim() != "")
+                                        if (i < dataGridView1.RowCount - 1 && dataGridView1[LongitudeColumn, i + 1].Value != null && dataGridView1[LongitudeColumn, i + 1].Value.ToString().Trim() != "" && dataGridView1[LatitudeColumn, i + 1].Value.ToString().Trim() != "")
                                         {
                                             linedistance = GetDistance(Convert.ToDouble(dmf2d(dataGridView1[LatitudeColumn, i].Value.ToString())), Convert.ToDouble(dmf2d(dataGridView1[LongitudeColumn, i].Value.ToString())), Convert.ToDouble(dmf2d(dataGridView1[LatitudeColumn, i + 1].Value.ToString())), Convert.ToDouble(dmf2d(dataGridView1[LongitudeColumn, i + 1].Value.ToString())));
                                             distanceList.Add(linedistance);
@@ -887,7 +901,7 @@ namespace EXCEL转KML高级模式通用版本改版
                                     else
                                         if (rb_dfmne.Checked)
                                         {
-                                            if (i < dataGridView1.RowCount - 1 && dataGridView1[LongitudeColumn, i + 1].Value.ToString().Trim() != "" && dataGridView1[LatitudeColumn, i + 1].Value.ToString().Trim() != "")
+                                            if (i < dataGridView1.RowCount - 1 && dataGridView1[LongitudeColumn, i + 1].Value != null && dataGridView1[LongitudeColumn, i + 1].Value.ToString().Trim() != "" && dataGridView1[LatitudeColumn, i + 1].Value.ToString().Trim() != "")
                                             {
                                                 linedistance = GetDistance(Convert.ToDouble(PTKdmf2d(dataGridView1[LatitudeColumn, i].Value.ToString())), Convert.ToDouble(PTKdmf2d(dataGridView1[LongitudeColumn, i].Value.ToString())), Convert.ToDouble(PTKdmf2d(dataGridView1[LatitudeColumn, i + 1].Value.ToString())), Convert.ToDouble(PTKdmf2d(dataGridView1[LongitudeColumn, i + 1].Value.ToString())));
                                                 distanceList.Add(linedistance);
@@ -906,7 +920,7 @@ namespace EXCEL转KML高级模式通用版本改版
                                         else
                                             if (rbDMSLikeDStyle.Checked)
                                             {
-                                                if (i < dataGridView1.RowCount - 1 && dataGridView1[LongitudeColumn, i + 1].Value.ToString().Trim() != "" && dataGridView1[LatitudeColumn, i + 1].Value.ToString().Trim() != "")
+                                                if (i < dataGridView1.RowCount - 1 && dataGridView1[LongitudeColumn, i + 1].Value != null && dataGridView1[LongitudeColumn, i + 1].Value.ToString().Trim() != "" && dataGridView1[LatitudeColumn, i + 1].Value.ToString().Trim() != "")
                                                 {
                                                     linedistance = GetDistance(Convert.ToDouble(RTKdmf2d(dataGridView1[LatitudeColumn, i].Value.ToString())), Convert.ToDouble(RTKdmf2d(dataGridView1[LongitudeColumn, i].Value.ToString())), Convert.ToDouble(RTKdmf2d(dataGridView1[LatitudeColumn, i + 1].Value.ToString())), Convert.ToDouble(RTKdmf2d(dataGridView1[LongitudeColumn, i + 1].Value.ToString())));
                                                     distanceList.Add(linedistance);
@@ -924,7 +938,7 @@ namespace EXCEL转KML高级模式通用版本改版
                                             }
                                             else
                                             {
-                                                if (i < dataGridView1.RowCount - 1 && dataGridView1[LongitudeColumn, i + 1].Value.ToString().Trim() != "" && dataGridView1[LatitudeColumn, i + 1].Value.ToString().Trim() != "")
+                                                if (i < dataGridView1.RowCount - 1 && dataGridView1[LongitudeColumn, i + 1].Value != null && dataGridView1[LongitudeColumn, i + 1].Value.ToString().Trim() != "" && dataGridView1[LatitudeColumn, i + 1].Value.ToString().Trim() != "")
                                                 {
                                                     linedistance = GetDistance(Convert.ToDouble(dataGridView1[LatitudeColumn, i].Value.ToString()), Convert.ToDouble(dataGridView1[LongitudeColumn, i].Value.ToString()), Convert.ToDouble(dataGridView1[LatitudeColumn, i + 1].Value.ToString()), Convert.ToDouble(dataGridView1[LongitudeColumn, i + 1].Value.ToString()));
                                                     distanceList.Add(linedistance);
