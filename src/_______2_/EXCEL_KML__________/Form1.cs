@@ -324,9 +324,10 @@ namespace EXCEL转KML高级模式通用版本改版
                          if (this.dataGridView1[LonLatColumn, i].Value.ToString().Trim() != "")
                          {
                              //点描述个性化处理开始
+                             descriptiont = "";
                              for (int j = 0; j < pointdescriptionarray.Count; j++)
                              {
-                                 descriptiont = descriptiont + "<tr><td>" + dataGridView1.Columns[Convert.ToInt32((string)pointdescriptionarray[j])].HeaderCell.Value.ToString() + "</td><td>" + dataGridView1[Convert.ToInt32((string)pointdescriptionarray[j]), aa].Value.ToString() + "</td></tr>";
+                                 descriptiont = descriptiont + "<tr><td>" + dataGridView1.Columns[Convert.ToInt32((string)pointdescriptionarray[j])].HeaderCell.Value.ToString() + "</td><td>" + dataGridView1[Convert.ToInt32((string)pointdescriptionarray[j]), i].Value.ToString() + "</td></tr>";
                              }
                              descriptiont = "<table border=\"1\">" + descriptiont + "</table>";
                              //点描述个性化处理结束
@@ -420,16 +421,16 @@ namespace EXCEL转KML高级模式通用版本改版
 
                              else if (rb_dfmne.Checked)
                              {
-                                 kmldata = conplacemarkname + creatpointname(i) + condescriptiontxt + descriptiont + desctiptionconid + linestyleurl + conattiduemode + PTKdmf2d(LineHightModed) + linemodend + PTKdmf2d(dataGridView1[LonLatColumn, i].Value.ToString()) + lineplaceend;
+                                 kmldata = conplacemarkname + creatpointname(i) + condescriptiontxt + descriptiont + desctiptionconid + linestyleurl + conattiduemode + LineHightModed + linemodend + PTKdmf2d(dataGridView1[LonLatColumn, i].Value.ToString()) + lineplaceend;
                              }
                              else if (rbDMSLikeDStyle.Checked)
                              {
-                                 kmldata = conplacemarkname + creatpointname(i) + condescriptiontxt + descriptiont + desctiptionconid + linestyleurl + conattiduemode + RTKdmf2d(LineHightModed) + linemodend + RTKdmf2d(dataGridView1[LonLatColumn, i].Value.ToString()) + lineplaceend;
+                                 kmldata = conplacemarkname + creatpointname(i) + condescriptiontxt + descriptiont + desctiptionconid + linestyleurl + conattiduemode + LineHightModed + linemodend + RTKdmf2d(dataGridView1[LonLatColumn, i].Value.ToString()) + lineplaceend;
                              }
 
                              else
                              {
-                                 kmldata = conplacemarkname + creatpointname(i) + condescriptiontxt + descriptiont + desctiptionconid + linestyleurl + conattiduemode + dmf2d(LineHightModed) + linemodend + dmf2d(dataGridView1[LonLatColumn, i].Value.ToString()) + lineplaceend;
+                                 kmldata = conplacemarkname + creatpointname(i) + condescriptiontxt + descriptiont + desctiptionconid + linestyleurl + conattiduemode + LineHightModed + linemodend + dmf2d(dataGridView1[LonLatColumn, i].Value.ToString()) + lineplaceend;
 
                              }
                              kmldata = kmldata.Replace(",0", "," + LineHightd);
@@ -510,7 +511,7 @@ namespace EXCEL转KML高级模式通用版本改版
 
                              //地点字符拼接
 
-                             if (!rB_dmsStyle.Checked)
+                             if (!rB_dmsStyle.Checked && !rb_dfmne.Checked && !rbDMSLikeDStyle.Checked)
                              {
                                  kmldata = conplacemarkname + creatpointname(i) + condescriptiontxt + descriptiont + "</description><styleUrl>#linestyle" + i.ToString() + conattiduemode + LineHightModed + linemodend + dataGridView1[LongitudeColumn, i].Value.ToString() + "," + dataGridView1[LatitudeColumn, i].Value.ToString() + "," + LineHightd + " " + dataGridView1[endLongitudeColumn, i].Value.ToString() + "," + dataGridView1[endLatitudeColumn, i].Value.ToString() + "," + LineHightd + lineplaceend;
 
