@@ -456,9 +456,10 @@ namespace EXCEL转KML高级模式通用版本高尔夫
                     {
                         if (dataGridView1[LonLatColumn, i].Value.ToString().Trim() != "")
                         {
+                            temptxt = isreg ? "" : advertisement;
                             for (int j = 0; j < pointdescriptionarray.Count; j++)
                             {
-                                temptxt = "<hr>" + dataGridView1.Columns[Convert.ToInt32(pointdescriptionarray[j])].HeaderCell.Value.ToString() + ":" + dataGridView1[Convert.ToInt32(pointdescriptionarray[j]), i].Value.ToString() + "</hr>";
+                                temptxt += "<hr>" + dataGridView1.Columns[Convert.ToInt32(pointdescriptionarray[j])].HeaderCell.Value.ToString() + ":" + dataGridView1[Convert.ToInt32(pointdescriptionarray[j]), i].Value.ToString() + "</hr>";
                             }
                             linestyletxt += cr.creatlinearraystyle("linestyle" + i.ToString(), dataGridView1[NormalLineColor, i].Value.ToString(), dataGridView1[NormalLineScale, i].Value.ToString(),
                              dataGridView1[HighlightLineColor, i].Value.ToString(), dataGridView1[HighlightLineScale, i].Value.ToString());
