@@ -159,7 +159,8 @@ namespace EXCEL转KML高级模式通用版本改版
                 }
                 if (comboBox1kindtag.Text != "未选定")
                 {
-                    temp1 = dataGridView1[kindtag, 1].Value.ToString();
+                    temp1 = dataGridView1[kindtag, LonLatStartRow - 1].Value.ToString();
+                    StringBuilder pointcolect2 = new StringBuilder();
                     for (int i = LonLatStartRow - 1; i < dataGridView1.RowCount - 1; i++)
                     {
                         if (dataGridView1[kindtag, i].Value.ToString() == temp1)
@@ -431,15 +432,21 @@ namespace EXCEL转KML高级模式通用版本改版
                         else
                         {
                             kmldata =  "<Folder><name>" + temp1 + "</name>" + kmldata + "</Folder>";
+                            kmldata2 = "<Folder><name>" + temp1 + "</name>" + kmldata2 + "</Folder>";
                             temp1 = dataGridView1[kindtag, i].Value.ToString();
                             pointcolect.Append(kmldata);
+                            pointcolect2.Append(kmldata2);
                             kmldata = null;
+                            kmldata2 = null;
+                            i--;
                         }
                     }
                     kmldata = "<Folder><name>" + temp1 + "</name>" + kmldata + "</Folder>";
                     pointcolect.Append(kmldata);
+                    kmldata2 = "<Folder><name>" + temp1 + "</name>" + kmldata2 + "</Folder>";
+                    pointcolect2.Append(kmldata2);
                     kmldata3 = kmlstartconname + Path.GetFileNameWithoutExtension(savefile) + "</name>" + IconSyle + pointcolect.ToString() + "</Document></kml>";
-                    kmldata2 = kmlstartconname + Path.GetFileNameWithoutExtension(savefile) + "</name>" + IconSyle + pointcolect.ToString() + "</Document></kml>";
+                    kmldata2 = kmlstartconname + Path.GetFileNameWithoutExtension(savefile) + "</name>" + IconSyle + pointcolect2.ToString() + "</Document></kml>";
                     if (Path.GetExtension(savefile) != ".kml")
                     {
                         savefile = savefile + ".kml";
