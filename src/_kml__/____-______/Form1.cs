@@ -189,7 +189,7 @@ namespace EXCEL转KML高级模式通用版本改版
                     for (int m = this.LonLatStartRow - 1; m < dataGridView1.RowCount; m++)
                     {
                         
-                        if (dataGridView1[LongitudeColumn, m].Value != null)
+                        if (Convert.ToString(dataGridView1[LongitudeColumn, m].Value) != "")
                         {
                             if (comboBox6PolorFillColor.Text == "未选定")
                             {
@@ -265,6 +265,9 @@ namespace EXCEL转KML高级模式通用版本改版
                             }
                         }
                     }
+                    kmldata = creatpolygonplacemark(temp1, description, "polygonstyleshare", PolygonAltituded, polygoncoordnates + " \r\n");
+                    linecolcet += kmldata;
+                    kmldata = null;
                     linestyletxt = creatpolygonStyle("polygonstyleshare", PolygonOuterLineColord, PolygonOuterLineWidthd, PolygonFillColord);
                 }
                 if (isinsamexls)
