@@ -60,6 +60,7 @@ namespace EXCEL转KML高级模式通用版本改版
                     kmldata = "";
                     kmldata2 = "";
                     IconSyle = "";
+                    pointcolect.Clear();
                     plackname = "";
                     distanceList.Clear();
                     linedistance = 0;
@@ -342,7 +343,7 @@ namespace EXCEL转KML高级模式通用版本改版
                                         }
                                         else
                                         {
-                                            NormalLabelScald = NormalLabelScale.Value.ToString();
+                                            NormalLabelScald = dataGridView1[NormalLabelScal, i].Value.ToString().Trim() != "" ? dataGridView1[NormalLabelScal, i].Value.ToString().Trim() : NormalLabelScale.Value.ToString();
                                         }
                                     }
                                     if (HighlightIconColorcomboBox9.Text == "未选定")
@@ -664,7 +665,7 @@ namespace EXCEL转KML高级模式通用版本改版
                                         }
                                         else
                                         {
-                                            NormalLabelScald = NormalLabelScale.Value.ToString();
+                                            NormalLabelScald = dataGridView1[NormalLabelScal, i].Value.ToString().Trim() != "" ? dataGridView1[NormalLabelScal, i].Value.ToString().Trim() : NormalLabelScale.Value.ToString();
                                         }
                                     }
                                     if (HighlightIconColorcomboBox9.Text == "未选定")
@@ -1076,7 +1077,7 @@ namespace EXCEL转KML高级模式通用版本改版
                                     }
                                     else
                                     {
-                                        NormalLabelScald = NormalLabelScale.Value.ToString();
+                                        NormalLabelScald = dataGridView1[NormalLabelScal, i].Value.ToString().Trim() != "" ? dataGridView1[NormalLabelScal, i].Value.ToString().Trim() : NormalLabelScale.Value.ToString();
                                     }
                                 }
                                 if (HighlightIconColorcomboBox9.Text == "未选定")

@@ -20,6 +20,8 @@ namespace EXCEL转KML高级模式通用版本改版
         {
             if (cantuse) { MessageBox.Show("使用的功能有限制,注册后才能使用更多功能，目前版本支持小数度的转换，支持更多请注册，点关于可以看到注册信息"); }
             button3.Enabled = false;
+            try
+            {
             TablehasLonStart = Convert.ToInt32(textBox1.Text);
             LonLatStartRow = Convert.ToInt32(textBox6.Text) - 1;
 
@@ -52,7 +54,7 @@ namespace EXCEL转KML高级模式通用版本改版
                 pointpicturearray.Clear();
                 targetexcellist.Clear();
                 htmltablelist.Clear();
-                description = ""; yyfg = ""; kmldata = ""; kmldata2 = ""; IconSyle = ""; plackname = "";
+                description = ""; yyfg = ""; kmldata = ""; kmldata2 = ""; IconSyle = ""; plackname = ""; pointcolect.Clear();
                 distanceList.Clear(); linedistance = 0.0; starttoenddistance = 0.0;
 
                 for (int i = 0; i < IconNameColumns.Items.Count; i++)//提取名称点
@@ -74,7 +76,7 @@ namespace EXCEL转KML高级模式通用版本改版
                         if (dataGridView1[LongitudeColumn, i].Value.ToString().Trim() != "" && dataGridView1[LatitudeColumn, i].Value.ToString().Trim() != "")
                             if (rB_dmsStyle.Checked)
                             {
-                                if (i < dataGridView1.RowCount - 1 && dataGridView1[LongitudeColumn, i + 1].Value.ToString().Trim() != "" && dataGridView1[LatitudeColumn, i + 1].Value.ToString().Trim() != "")
+                                if (i < dataGridView1.RowCount - 1 && Convert.ToString(dataGridView1[LongitudeColumn, i + 1].Value).Trim() != "" && Convert.ToString(dataGridView1[LatitudeColumn, i + 1].Value).Trim() != "")
                                 {
                                     linedistance = GetDistance(Convert.ToDouble(dmf2d(dataGridView1[LatitudeColumn, i].Value.ToString())), Convert.ToDouble(dmf2d(dataGridView1[LongitudeColumn, i].Value.ToString())), Convert.ToDouble(dmf2d(dataGridView1[LatitudeColumn, i + 1].Value.ToString())), Convert.ToDouble(dmf2d(dataGridView1[LongitudeColumn, i + 1].Value.ToString())));
                                     starttoenddistance = starttoenddistance + linedistance;
@@ -82,7 +84,7 @@ namespace EXCEL转KML高级模式通用版本改版
                             }
                             else if (rb_dfmne.Checked)
                             {
-                                if (i < dataGridView1.RowCount - 1 && dataGridView1[LongitudeColumn, i + 1].Value.ToString().Trim() != "" && dataGridView1[LatitudeColumn, i + 1].Value.ToString().Trim() != "")
+                                if (i < dataGridView1.RowCount - 1 && Convert.ToString(dataGridView1[LongitudeColumn, i + 1].Value).Trim() != "" && Convert.ToString(dataGridView1[LatitudeColumn, i + 1].Value).Trim() != "")
                                 {
                                     linedistance = GetDistance(Convert.ToDouble(PTKdmf2d(dataGridView1[LatitudeColumn, i].Value.ToString())), Convert.ToDouble(PTKdmf2d(dataGridView1[LongitudeColumn, i].Value.ToString())), Convert.ToDouble(PTKdmf2d(dataGridView1[LatitudeColumn, i + 1].Value.ToString())), Convert.ToDouble(PTKdmf2d(dataGridView1[LongitudeColumn, i + 1].Value.ToString())));
                                     starttoenddistance = starttoenddistance + linedistance;
@@ -90,7 +92,7 @@ namespace EXCEL转KML高级模式通用版本改版
                             }
                             else if (rbDMSLikeDStyle.Checked)
                             {
-                                if (i < dataGridView1.RowCount - 1 && dataGridView1[LongitudeColumn, i + 1].Value.ToString().Trim() != "" && dataGridView1[LatitudeColumn, i + 1].Value.ToString().Trim() != "")
+                                if (i < dataGridView1.RowCount - 1 && Convert.ToString(dataGridView1[LongitudeColumn, i + 1].Value).Trim() != "" && Convert.ToString(dataGridView1[LatitudeColumn, i + 1].Value).Trim() != "")
                                 {
                                     linedistance = GetDistance(Convert.ToDouble(RTKdmf2d(dataGridView1[LatitudeColumn, i].Value.ToString())), Convert.ToDouble(RTKdmf2d(dataGridView1[LongitudeColumn, i].Value.ToString())), Convert.ToDouble(RTKdmf2d(dataGridView1[LatitudeColumn, i + 1].Value.ToString())), Convert.ToDouble(RTKdmf2d(dataGridView1[LongitudeColumn, i + 1].Value.ToString())));
                                     starttoenddistance = starttoenddistance + linedistance;
@@ -98,7 +100,7 @@ namespace EXCEL转KML高级模式通用版本改版
                             }
                             else
                             {
-                                if (i < dataGridView1.RowCount - 1 && dataGridView1[LongitudeColumn, i + 1].Value.ToString().Trim() != "" && dataGridView1[LatitudeColumn, i + 1].Value.ToString().Trim() != "")
+                                if (i < dataGridView1.RowCount - 1 && Convert.ToString(dataGridView1[LongitudeColumn, i + 1].Value).Trim() != "" && Convert.ToString(dataGridView1[LatitudeColumn, i + 1].Value).Trim() != "")
                                 {
                                     linedistance = GetDistance(Convert.ToDouble(dataGridView1[LatitudeColumn, i].Value.ToString()), Convert.ToDouble(dataGridView1[LongitudeColumn, i].Value.ToString()), Convert.ToDouble(dataGridView1[LatitudeColumn, i + 1].Value.ToString()), Convert.ToDouble(dataGridView1[LongitudeColumn, i + 1].Value.ToString()));
                                     starttoenddistance = starttoenddistance + linedistance;
@@ -113,7 +115,7 @@ namespace EXCEL转KML高级模式通用版本改版
                 {
                     //有区分类型的
                     //首先确定当前数据表第一个"kindtag"的值
-                    temp1 = dataGridView1[kindtag, 0].Value.ToString();
+                    temp1 = dataGridView1[kindtag, LonLatStartRow - 1].Value.ToString();
                     for (int i = LonLatStartRow - 1; i < dataGridView1.RowCount - 1; i++)
                     {
                         if (dataGridView1[kindtag, i].Value.ToString() == temp1)//如果kindtag的值相同
@@ -205,7 +207,6 @@ namespace EXCEL转KML高级模式通用版本改版
                                 {
                                     if (dataGridView1[NormalIconScal, i].Value.ToString().Trim() != "")
                                     {
-                                        MessageBox.Show(dataGridView1[NormalIconScal, i].Value.ToString());
                                         if (checkBox6.Checked)
                                         {
                                             NormalIconScald = (NormalIconScale.Value + (decimal.Parse(dataGridView1[NormalIconScal, i].Value.ToString()) / numericUpDown8.Value) * numericUpDown6.Value).ToString();
@@ -237,7 +238,7 @@ namespace EXCEL转KML高级模式通用版本改版
                                 { NormalLabelColord = ToHexColor(NormalLabelColorbutton8.BackColor); }
                                 else { if (dataGridView1[NormalLabelColor, i].Value.ToString().Trim() != "") { NormalLabelColord = dataGridView1[NormalLabelColor, i].Value.ToString(); } else { NormalLabelColord = ToHexColor(NormalLabelColorbutton8.BackColor); } }
                                 if (NormalLabelScalcomboBox3.Text == "未选定") { NormalLabelScald = NormalLabelScale.Value.ToString(); }
-                                else { if (checkBox6.Checked) { if (dataGridView1[NormalLabelScal, i].Value.ToString().Trim() != "") { NormalLabelScald = NormalLabelScale.Value.ToString(); } else { NormalLabelScald = "0.0"; } } else { NormalLabelScald = NormalLabelScale.Value.ToString(); } }
+                                else { if (checkBox6.Checked) { if (dataGridView1[NormalLabelScal, i].Value.ToString().Trim() != "") { NormalLabelScald = NormalLabelScale.Value.ToString(); } else { NormalLabelScald = "0.0"; } } else { NormalLabelScald = dataGridView1[NormalLabelScal, i].Value.ToString().Trim() != "" ? dataGridView1[NormalLabelScal, i].Value.ToString().Trim() : NormalLabelScale.Value.ToString(); } }
                                 if (HighlightIconColorcomboBox9.Text == "未选定")
                                 { HighlightIconColord = ToHexColor(HiglightIconColorButton.BackColor); }
                                 else { if (dataGridView1[HighlightIconColor, i].Value.ToString().Trim() != "") { HighlightIconColord = dataGridView1[HighlightIconColor, i].Value.ToString(); } else { HighlightIconColord = ToHexColor(HiglightIconColorButton.BackColor); } }
@@ -397,7 +398,6 @@ namespace EXCEL转KML高级模式通用版本改版
                                 {
                                     if (dataGridView1[NormalIconScal, i].Value.ToString().Trim() != "")
                                     {
-                                        MessageBox.Show(dataGridView1[NormalIconScal, i].Value.ToString());
                                         if (checkBox6.Checked)
                                         {
                                             NormalIconScald = (NormalIconScale.Value + (decimal.Parse(dataGridView1[NormalIconScal, i].Value.ToString()) / numericUpDown8.Value) * numericUpDown6.Value).ToString();
@@ -424,7 +424,7 @@ namespace EXCEL转KML高级模式通用版本改版
                                 { NormalLabelColord = ToHexColor(NormalLabelColorbutton8.BackColor); }
                                 else { if (dataGridView1[NormalLabelColor, i].Value.ToString().Trim() != "") { NormalLabelColord = dataGridView1[NormalLabelColor, i].Value.ToString(); } else { NormalLabelColord = ToHexColor(NormalLabelColorbutton8.BackColor); } }
                                 if (NormalLabelScalcomboBox3.Text == "未选定") { NormalLabelScald = NormalLabelScale.Value.ToString(); }
-                                else { if (checkBox6.Checked) { if (dataGridView1[NormalLabelScal, i].Value.ToString().Trim() != "") { NormalLabelScald = NormalLabelScale.Value.ToString(); } else { NormalLabelScald = "0.0"; } } else { NormalLabelScald = NormalLabelScale.Value.ToString(); } }
+                                else { if (checkBox6.Checked) { if (dataGridView1[NormalLabelScal, i].Value.ToString().Trim() != "") { NormalLabelScald = NormalLabelScale.Value.ToString(); } else { NormalLabelScald = "0.0"; } } else { NormalLabelScald = dataGridView1[NormalLabelScal, i].Value.ToString().Trim() != "" ? dataGridView1[NormalLabelScal, i].Value.ToString().Trim() : NormalLabelScale.Value.ToString(); } }
                                 if (HighlightIconColorcomboBox9.Text == "未选定")
                                 { HighlightIconColord = ToHexColor(HiglightIconColorButton.BackColor); }
                                 else { if (dataGridView1[HighlightIconColor, i].Value.ToString().Trim() != "") { HighlightIconColord = dataGridView1[HighlightIconColor, i].Value.ToString(); } else { HighlightIconColord = ToHexColor(HiglightIconColorButton.BackColor); } }
@@ -567,7 +567,7 @@ namespace EXCEL转KML高级模式通用版本改版
                                 if (rB_dmsStyle.Checked)
                                 {
                                     /////////计算点间距离START
-                                    if (i < dataGridView1.RowCount - 1 && dataGridView1[LongitudeColumn, i + 1].Value.ToString().Trim() != "" && dataGridView1[LatitudeColumn, i + 1].Value.ToString().Trim() != "")
+                                    if (i < dataGridView1.RowCount - 1 && Convert.ToString(dataGridView1[LongitudeColumn, i + 1].Value).Trim() != "" && Convert.ToString(dataGridView1[LatitudeColumn, i + 1].Value).Trim() != "")
                                     {
                                         linedistance = GetDistance(Convert.ToDouble(dmf2d(dataGridView1[LatitudeColumn, i].Value.ToString())), Convert.ToDouble(dmf2d(dataGridView1[LongitudeColumn, i].Value.ToString())), Convert.ToDouble(dmf2d(dataGridView1[LatitudeColumn, i + 1].Value.ToString())), Convert.ToDouble(dmf2d(dataGridView1[LongitudeColumn, i + 1].Value.ToString())));
                                         distanceList.Add(linedistance);
@@ -587,7 +587,7 @@ namespace EXCEL转KML高级模式通用版本改版
                                 else if (rb_dfmne.Checked)
                                 {
                                     /////////计算点间距离START
-                                    if (i < dataGridView1.RowCount - 1 && dataGridView1[LongitudeColumn, i + 1].Value.ToString().Trim() != "" && dataGridView1[LatitudeColumn, i + 1].Value.ToString().Trim() != "")
+                                    if (i < dataGridView1.RowCount - 1 && Convert.ToString(dataGridView1[LongitudeColumn, i + 1].Value).Trim() != "" && Convert.ToString(dataGridView1[LatitudeColumn, i + 1].Value).Trim() != "")
                                     {
                                         linedistance = GetDistance(Convert.ToDouble(PTKdmf2d(dataGridView1[LatitudeColumn, i].Value.ToString())), Convert.ToDouble(PTKdmf2d(dataGridView1[LongitudeColumn, i].Value.ToString())), Convert.ToDouble(PTKdmf2d(dataGridView1[LatitudeColumn, i + 1].Value.ToString())), Convert.ToDouble(PTKdmf2d(dataGridView1[LongitudeColumn, i + 1].Value.ToString())));
                                         distanceList.Add(linedistance);
@@ -607,7 +607,7 @@ namespace EXCEL转KML高级模式通用版本改版
                                 else if (rbDMSLikeDStyle.Checked)
                                 {
                                     /////////计算点间距离START
-                                    if (i < dataGridView1.RowCount - 1 && dataGridView1[LongitudeColumn, i + 1].Value.ToString().Trim() != "" && dataGridView1[LatitudeColumn, i + 1].Value.ToString().Trim() != "")
+                                    if (i < dataGridView1.RowCount - 1 && Convert.ToString(dataGridView1[LongitudeColumn, i + 1].Value).Trim() != "" && Convert.ToString(dataGridView1[LatitudeColumn, i + 1].Value).Trim() != "")
                                     {
                                         linedistance = GetDistance(Convert.ToDouble(RTKdmf2d(dataGridView1[LatitudeColumn, i].Value.ToString())), Convert.ToDouble(RTKdmf2d(dataGridView1[LongitudeColumn, i].Value.ToString())), Convert.ToDouble(RTKdmf2d(dataGridView1[LatitudeColumn, i + 1].Value.ToString())), Convert.ToDouble(RTKdmf2d(dataGridView1[LongitudeColumn, i + 1].Value.ToString())));
                                         distanceList.Add(linedistance);
@@ -627,7 +627,7 @@ namespace EXCEL转KML高级模式通用版本改版
                                 else
                                 {
                                     /////////计算点间距离
-                                    if (i < dataGridView1.RowCount - 1 && dataGridView1[LongitudeColumn, i + 1].Value.ToString().Trim() != "" && dataGridView1[LatitudeColumn, i + 1].Value.ToString().Trim() != "")
+                                    if (i < dataGridView1.RowCount - 1 && Convert.ToString(dataGridView1[LongitudeColumn, i + 1].Value).Trim() != "" && Convert.ToString(dataGridView1[LatitudeColumn, i + 1].Value).Trim() != "")
                                     {
                                         linedistance = GetDistance(Convert.ToDouble(dataGridView1[LatitudeColumn, i].Value.ToString()), Convert.ToDouble(dataGridView1[LongitudeColumn, i].Value.ToString()), Convert.ToDouble(dataGridView1[LatitudeColumn, i + 1].Value.ToString()), Convert.ToDouble(dataGridView1[LongitudeColumn, i + 1].Value.ToString()));
                                         distanceList.Add(linedistance);
@@ -686,7 +686,7 @@ namespace EXCEL转KML高级模式通用版本改版
                                 }
                                 else
                                 {
-                                    if (dataGridView1[NormalIconHref, i].Value.ToString().Trim() != "" && !dataGridView1[NormalIconHref, i].Value.ToString().StartsWith("http:"))
+                                    if (dataGridView1[NormalIconHref, i].Value.ToString().Trim() != "" && !dataGridView1[NormalIconHref, i].Value.ToString().StartsWith("http:") && !dataGridView1[NormalIconHref, i].Value.ToString().StartsWith("https:"))
                                     {
                                         NormalIconHrefd = "files/" + Path.GetFileName(dataGridView1[NormalIconHref, i].Value.ToString());
                                         if (!pics.Contains(dataGridView1[NormalIconHref, i].Value.ToString())) { pics.Add(dataGridView1[NormalIconHref, i].Value.ToString()); }
@@ -703,7 +703,7 @@ namespace EXCEL转KML高级模式通用版本改版
                                 { NormalLabelColord = ToHexColor(NormalLabelColorbutton8.BackColor); }
                                 else { if (dataGridView1[NormalLabelColor, i].Value.ToString().Trim() != "") { NormalLabelColord = dataGridView1[NormalLabelColor, i].Value.ToString(); } else { NormalLabelColord = ToHexColor(NormalLabelColorbutton8.BackColor); } }
                                 if (NormalLabelScalcomboBox3.Text == "未选定") { NormalLabelScald = NormalLabelScale.Value.ToString(); }
-                                else { if (checkBox6.Checked) { if (dataGridView1[NormalLabelScal, i].Value.ToString().Trim() != "") { NormalLabelScald = NormalLabelScale.Value.ToString(); } else { NormalLabelScald = "0.0"; } } else { NormalLabelScald = NormalLabelScale.Value.ToString(); } }
+                                else { if (checkBox6.Checked) { if (dataGridView1[NormalLabelScal, i].Value.ToString().Trim() != "") { NormalLabelScald = NormalLabelScale.Value.ToString(); } else { NormalLabelScald = "0.0"; } } else { NormalLabelScald = dataGridView1[NormalLabelScal, i].Value.ToString().Trim() != "" ? dataGridView1[NormalLabelScal, i].Value.ToString().Trim() : NormalLabelScale.Value.ToString(); } }
                                 if (HighlightIconColorcomboBox9.Text == "未选定")
                                 { HighlightIconColord = ToHexColor(HiglightIconColorButton.BackColor); }
                                 else { if (dataGridView1[HighlightIconColor, i].Value.ToString().Trim() != "") { HighlightIconColord = dataGridView1[HighlightIconColor, i].Value.ToString(); } else { HighlightIconColord = ToHexColor(HiglightIconColorButton.BackColor); } }
@@ -717,7 +717,7 @@ namespace EXCEL转KML高级模式通用版本改版
                                 }
                                 else
                                 {
-                                    if (dataGridView1[HighlightIconHref, i].Value.ToString().Trim() != "" && !dataGridView1[HighlightIconHref, i].Value.ToString().Trim().StartsWith("http:"))
+                                    if (dataGridView1[HighlightIconHref, i].Value.ToString().Trim() != "" && !dataGridView1[HighlightIconHref, i].Value.ToString().Trim().StartsWith("http:") && !dataGridView1[HighlightIconHref, i].Value.ToString().Trim().StartsWith("https:"))
                                     {
                                         HighlightIconHrefd = "files/" + Path.GetFileName(dataGridView1[HighlightIconHref, i].Value.ToString());
                                         if (!pics.Contains(dataGridView1[HighlightIconHref, i].Value.ToString())) { pics.Add(dataGridView1[HighlightIconHref, i].Value.ToString()); }
@@ -793,6 +793,11 @@ namespace EXCEL转KML高级模式通用版本改版
 
                 MessageBox.Show("已经生成点文件");
                 button3.Enabled = true;
+            }
+            }
+            finally
+            {
+                button3.Enabled = true;//恢复生成按钮
             }
         }
 

@@ -73,6 +73,7 @@ namespace EXCEL转KML高级模式通用版本改版
             kmldata = "";
             kmldata2 = "";
             IconSyle = "";
+            pointcolect.Clear();
             plackname = "";
             distanceList.Clear();
             linedistance = 0;
@@ -134,7 +135,7 @@ namespace EXCEL转KML高级模式通用版本改版
                     {
                         if (rB_dmsStyle.Checked)
                         {
-                            if ((i < dataGridView1.RowCount - 1) && ((dataGridView1[LongitudeColumn, i + 1].Value.ToString().Trim() != "") && (dataGridView1[LatitudeColumn, i + 1].Value.ToString().Trim() != "")))
+                            if ((i < dataGridView1.RowCount - 1) && ((Convert.ToString(dataGridView1[LongitudeColumn, i + 1].Value).Trim() != "") && (Convert.ToString(dataGridView1[LatitudeColumn, i + 1].Value).Trim() != "")))
                             {
                                 linedistance = GetDistance(Convert.ToDouble(dmf2d(dataGridView1[LatitudeColumn, i].Value.ToString())), Convert.ToDouble(dmf2d(dataGridView1[LongitudeColumn, i].Value.ToString())), Convert.ToDouble(dmf2d(dataGridView1[LatitudeColumn, i + 1].Value.ToString())), Convert.ToDouble(dmf2d(dataGridView1[LongitudeColumn, i + 1].Value.ToString())));
                                 starttoenddistance += linedistance;
@@ -142,7 +143,7 @@ namespace EXCEL转KML高级模式通用版本改版
                         }
                         else if (rb_dfmne.Checked)
                         {
-                            if ((i < dataGridView1.RowCount - 1) && ((dataGridView1[LongitudeColumn, i + 1].Value.ToString().Trim() != "") && (dataGridView1[LatitudeColumn, i + 1].Value.ToString().Trim() != "")))
+                            if ((i < dataGridView1.RowCount - 1) && ((Convert.ToString(dataGridView1[LongitudeColumn, i + 1].Value).Trim() != "") && (Convert.ToString(dataGridView1[LatitudeColumn, i + 1].Value).Trim() != "")))
                             {
                                 linedistance = GetDistance(Convert.ToDouble(PTKdmf2d(dataGridView1[LatitudeColumn, i].Value.ToString())), Convert.ToDouble(PTKdmf2d(dataGridView1[LongitudeColumn, i].Value.ToString())), Convert.ToDouble(PTKdmf2d(dataGridView1[LatitudeColumn, i + 1].Value.ToString())), Convert.ToDouble(PTKdmf2d(dataGridView1[LongitudeColumn, i + 1].Value.ToString())));
                                 starttoenddistance += linedistance;
@@ -151,7 +152,7 @@ namespace EXCEL转KML高级模式通用版本改版
                         else if (rbDMSLikeDStyle.Checked)
                         {
 
-                            if ((i < dataGridView1.RowCount - 1) && (dataGridView1[LongitudeColumn, i + 1].Value.ToString().Trim() != "") && (dataGridView1[LatitudeColumn, i + 1].Value.ToString().Trim() != ""))
+                            if ((i < dataGridView1.RowCount - 1) && (Convert.ToString(dataGridView1[LongitudeColumn, i + 1].Value).Trim() != "") && (Convert.ToString(dataGridView1[LatitudeColumn, i + 1].Value).Trim() != ""))
                             {
                                 linedistance = GetDistance(Convert.ToDouble(RTKdmf2d(dataGridView1[LatitudeColumn, i].Value.ToString())), Convert.ToDouble(RTKdmf2d(dataGridView1[LongitudeColumn, i].Value.ToString())), Convert.ToDouble(RTKdmf2d(dataGridView1[LatitudeColumn, i + 1].Value.ToString())), Convert.ToDouble(RTKdmf2d(dataGridView1[LongitudeColumn, i + 1].Value.ToString())));
                                 starttoenddistance += linedistance;
@@ -160,7 +161,7 @@ namespace EXCEL转KML高级模式通用版本改版
                         else
                         {
 
-                            if ((i < dataGridView1.RowCount - 1) && (dataGridView1[LongitudeColumn, i + 1].Value.ToString().Trim() != "") && (dataGridView1[LatitudeColumn, i + 1].Value.ToString().Trim() != ""))
+                            if ((i < dataGridView1.RowCount - 1) && (Convert.ToString(dataGridView1[LongitudeColumn, i + 1].Value).Trim() != "") && (Convert.ToString(dataGridView1[LatitudeColumn, i + 1].Value).Trim() != ""))
                             {
                                 linedistance = GetDistance(Convert.ToDouble(dataGridView1[LatitudeColumn, i].Value.ToString()), Convert.ToDouble(dataGridView1[LongitudeColumn, i].Value.ToString()), Convert.ToDouble(dataGridView1[LatitudeColumn, i + 1].Value.ToString()), Convert.ToDouble(dataGridView1[LongitudeColumn, i + 1].Value.ToString()));
                                 starttoenddistance += linedistance;
@@ -178,7 +179,7 @@ namespace EXCEL转KML高级模式通用版本改版
 
             if (comboBox1kindtag.Text != "未选定") //分类生成
             {
-                temp1 = dataGridView1[kindtag, 1].Value.ToString();
+                temp1 = dataGridView1[kindtag, LonLatStartRow - 1].Value.ToString();
 
             for (int i = LonLatStartRow - 1; i < dataGridView1.RowCount - 1; i++)
             {
@@ -396,7 +397,7 @@ namespace EXCEL转KML高级模式通用版本改版
                                 }
                                 else
                                 {
-                                    NormalLabelScald = NormalLabelScale.Value.ToString();
+                                    NormalLabelScald = dataGridView1[NormalLabelScal, i].Value.ToString().Trim() != "" ? dataGridView1[NormalLabelScal, i].Value.ToString().Trim() : NormalLabelScale.Value.ToString();
 
                                 }
 
@@ -761,7 +762,7 @@ namespace EXCEL转KML高级模式通用版本改版
                                 }
                                 else
                                 {
-                                    NormalLabelScald = NormalLabelScale.Value.ToString();
+                                    NormalLabelScald = dataGridView1[NormalLabelScal, i].Value.ToString().Trim() != "" ? dataGridView1[NormalLabelScal, i].Value.ToString().Trim() : NormalLabelScale.Value.ToString();
 
                                 }
 
@@ -1013,7 +1014,7 @@ namespace EXCEL转KML高级模式通用版本改版
                             //默认图标
                             if (rB_dmsStyle.Checked)
                             {
-                                if ((i < dataGridView1.RowCount - 1) && (dataGridView1[LongitudeColumn, i + 1].Value.ToString().Trim() != "") && (dataGridView1[LatitudeColumn, i + 1].Value.ToString().Trim() != ""))
+                                if ((i < dataGridView1.RowCount - 1) && (Convert.ToString(dataGridView1[LongitudeColumn, i + 1].Value).Trim() != "") && (Convert.ToString(dataGridView1[LatitudeColumn, i + 1].Value).Trim() != ""))
                                 {
                                     linedistance = GetDistance(Convert.ToDouble(dmf2d(dataGridView1[LatitudeColumn, i].Value.ToString())), Convert.ToDouble(dmf2d(dataGridView1[LongitudeColumn, i].Value.ToString())), Convert.ToDouble(dmf2d(dataGridView1[LatitudeColumn, i + 1].Value.ToString())), Convert.ToDouble(dmf2d(dataGridView1[LongitudeColumn, i + 1].Value.ToString())));
                                     distanceList.Add(linedistance);
@@ -1035,7 +1036,7 @@ namespace EXCEL转KML高级模式通用版本改版
                             else if (rb_dfmne.Checked)
                             {
                                 //添加距离
-                                if ((i < dataGridView1.RowCount - 1) && (dataGridView1[LongitudeColumn, i + 1].Value.ToString().Trim() != "") && (dataGridView1[LatitudeColumn, i + 1].Value.ToString().Trim() != ""))
+                                if ((i < dataGridView1.RowCount - 1) && (Convert.ToString(dataGridView1[LongitudeColumn, i + 1].Value).Trim() != "") && (Convert.ToString(dataGridView1[LatitudeColumn, i + 1].Value).Trim() != ""))
                                 {
                                     linedistance = GetDistance(Convert.ToDouble(PTKdmf2d(dataGridView1[LatitudeColumn, i].Value.ToString())), Convert.ToDouble(PTKdmf2d(dataGridView1[LongitudeColumn, i].Value.ToString())), Convert.ToDouble(PTKdmf2d(dataGridView1[LatitudeColumn, i + 1].Value.ToString())), Convert.ToDouble(PTKdmf2d(dataGridView1[LongitudeColumn, i + 1].Value.ToString())));
                                     distanceList.Add(linedistance);
@@ -1058,7 +1059,7 @@ namespace EXCEL转KML高级模式通用版本改版
                             else if (rbDMSLikeDStyle.Checked)
                             {
                                 //添加距离
-                                if ((i < dataGridView1.RowCount - 1) && (dataGridView1[LongitudeColumn, i + 1].Value.ToString().Trim() != "") && (dataGridView1[LatitudeColumn, i + 1].Value.ToString().Trim() != ""))
+                                if ((i < dataGridView1.RowCount - 1) && (Convert.ToString(dataGridView1[LongitudeColumn, i + 1].Value).Trim() != "") && (Convert.ToString(dataGridView1[LatitudeColumn, i + 1].Value).Trim() != ""))
                                 {
                                     linedistance = GetDistance(Convert.ToDouble(RTKdmf2d(dataGridView1[LatitudeColumn, i].Value.ToString())), Convert.ToDouble(RTKdmf2d(dataGridView1[LongitudeColumn, i].Value.ToString())), Convert.ToDouble(RTKdmf2d(dataGridView1[LatitudeColumn, i + 1].Value.ToString())), Convert.ToDouble(RTKdmf2d(dataGridView1[LongitudeColumn, i + 1].Value.ToString())));
                                     distanceList.Add(linedistance);
@@ -1080,7 +1081,7 @@ namespace EXCEL转KML高级模式通用版本改版
                             else
                             {
                                 //添加距离
-                                if ((i < dataGridView1.RowCount - 1) && (dataGridView1[LongitudeColumn, i + 1].Value.ToString().Trim() != "") && (dataGridView1[LatitudeColumn, i + 1].Value.ToString().Trim() != ""))
+                                if ((i < dataGridView1.RowCount - 1) && (Convert.ToString(dataGridView1[LongitudeColumn, i + 1].Value).Trim() != "") && (Convert.ToString(dataGridView1[LatitudeColumn, i + 1].Value).Trim() != ""))
                                 {
                                     linedistance = GetDistance(Convert.ToDouble(dataGridView1[LatitudeColumn, i].Value.ToString()), Convert.ToDouble(dataGridView1[LongitudeColumn, i].Value.ToString()), Convert.ToDouble(dataGridView1[LatitudeColumn, i + 1].Value.ToString()), Convert.ToDouble(dataGridView1[LongitudeColumn, i + 1].Value.ToString()));
                                     distanceList.Add(linedistance);
@@ -1232,7 +1233,7 @@ namespace EXCEL转KML高级模式通用版本改版
                             }
                             else
                             {
-                                NormalLabelScald = NormalLabelScale.Value.ToString();
+                                NormalLabelScald = dataGridView1[NormalLabelScal, i].Value.ToString().Trim() != "" ? dataGridView1[NormalLabelScal, i].Value.ToString().Trim() : NormalLabelScale.Value.ToString();
 
                             }
                         }

@@ -23,6 +23,8 @@ namespace EXCEL转KML高级模式通用版本改版
 				MessageBox.Show("使用的功能有限制,注册后才能使用更多功能，目前版本支持小数度的转换，支持更多请注册，点关于可以看到注册信息");
 			}
 			this.button3.Enabled = false;
+			try
+			{
 			this.TablehasLonStart = Convert.ToInt32(this.textBox1.Text);
 			this.LonLatStartRow = Convert.ToInt32(this.textBox6.Text) - 1;
 			if (this.LongitudeColumncomboBox1.Text == "未选定")
@@ -65,6 +67,7 @@ namespace EXCEL转KML高级模式通用版本改版
 				this.kmldata = "";
 				this.kmldata2 = "";
 				this.IconSyle = "";
+				this.pointcolect.Clear();
 				this.plackname = "";
 				this.distanceList.Clear();
 				this.linedistance = 0.0;
@@ -116,7 +119,7 @@ namespace EXCEL转KML高级模式通用版本改版
 						}
 						if (this.rB_dmsStyle.Checked)
 						{
-							if (!(i3 < this.dataGridView1.RowCount - 1) || !(this.dataGridView1[this.LongitudeColumn, i3 + 1].Value.ToString().Trim() != "") || !(this.dataGridView1[this.LatitudeColumn, i3 + 1].Value.ToString().Trim() != ""))
+							if (!(i3 < this.dataGridView1.RowCount - 1) || !(Convert.ToString(this.dataGridView1[this.LongitudeColumn, i3 + 1].Value).Trim() != "") || !(Convert.ToString(this.dataGridView1[this.LatitudeColumn, i3 + 1].Value).Trim() != ""))
 							{
 								continue;
 							}
@@ -125,7 +128,7 @@ namespace EXCEL转KML高级模式通用版本改版
 						}
 						else if (this.rb_dfmne.Checked)
 						{
-							if (!(i3 < this.dataGridView1.RowCount - 1) || !(this.dataGridView1[this.LongitudeColumn, i3 + 1].Value.ToString().Trim() != "") || !(this.dataGridView1[this.LatitudeColumn, i3 + 1].Value.ToString().Trim() != ""))
+							if (!(i3 < this.dataGridView1.RowCount - 1) || !(Convert.ToString(this.dataGridView1[this.LongitudeColumn, i3 + 1].Value).Trim() != "") || !(Convert.ToString(this.dataGridView1[this.LatitudeColumn, i3 + 1].Value).Trim() != ""))
 							{
 								continue;
 							}
@@ -134,7 +137,7 @@ namespace EXCEL转KML高级模式通用版本改版
 						}
 						else if (this.rbDMSLikeDStyle.Checked)
 						{
-							if (!(i3 < this.dataGridView1.RowCount - 1) || !(this.dataGridView1[this.LongitudeColumn, i3 + 1].Value.ToString().Trim() != "") || !(this.dataGridView1[this.LatitudeColumn, i3 + 1].Value.ToString().Trim() != ""))
+							if (!(i3 < this.dataGridView1.RowCount - 1) || !(Convert.ToString(this.dataGridView1[this.LongitudeColumn, i3 + 1].Value).Trim() != "") || !(Convert.ToString(this.dataGridView1[this.LatitudeColumn, i3 + 1].Value).Trim() != ""))
 							{
 								continue;
 							}
@@ -143,7 +146,7 @@ namespace EXCEL转KML高级模式通用版本改版
 						}
 						else
 						{
-							if (!(i3 < this.dataGridView1.RowCount - 1) || !(this.dataGridView1[this.LongitudeColumn, i3 + 1].Value.ToString().Trim() != "") || !(this.dataGridView1[this.LatitudeColumn, i3 + 1].Value.ToString().Trim() != ""))
+							if (!(i3 < this.dataGridView1.RowCount - 1) || !(Convert.ToString(this.dataGridView1[this.LongitudeColumn, i3 + 1].Value).Trim() != "") || !(Convert.ToString(this.dataGridView1[this.LatitudeColumn, i3 + 1].Value).Trim() != ""))
 							{
 								continue;
 							}
@@ -156,7 +159,7 @@ namespace EXCEL转KML高级模式通用版本改版
 				this.linedistance = 0.0;
 				if (this.comboBox1kindtag.Text != "未选定")
 				{
-					this.temp1 = this.dataGridView1[this.kindtag, 0].Value.ToString();
+					this.temp1 = this.dataGridView1[this.kindtag, this.LonLatStartRow - 1].Value.ToString();
 					for (int i4 = this.LonLatStartRow - 1; i4 < this.dataGridView1.RowCount - 1; i4++)
 					{
 						if (this.dataGridView1[this.kindtag, i4].Value.ToString() == this.temp1)
@@ -365,7 +368,6 @@ namespace EXCEL转KML高级模式通用版本改版
 								}
 								else if (this.dataGridView1[this.NormalIconScal, i4].Value.ToString().Trim() != "")
 								{
-									MessageBox.Show(this.dataGridView1[this.NormalIconScal, i4].Value.ToString());
 									if (this.checkBox6.Checked)
 									{
 										this.NormalIconScald = (this.NormalIconScale.Value + decimal.Parse(this.dataGridView1[this.NormalIconScal, i4].Value.ToString()) / this.numericUpDown8.Value * this.numericUpDown6.Value).ToString();
@@ -436,7 +438,7 @@ namespace EXCEL转KML高级模式通用版本改版
 								}
 								else
 								{
-									this.NormalLabelScald = this.NormalLabelScale.Value.ToString();
+									this.NormalLabelScald = this.dataGridView1[this.NormalLabelScal, i4].Value.ToString().Trim() != "" ? this.dataGridView1[this.NormalLabelScal, i4].Value.ToString().Trim() : this.NormalLabelScale.Value.ToString();
 								}
 								if (this.HighlightIconColorcomboBox9.Text == "未选定")
 								{
@@ -761,7 +763,6 @@ namespace EXCEL转KML高级模式通用版本改版
 								}
 								else if (this.dataGridView1[this.NormalIconScal, i4].Value.ToString().Trim() != "")
 								{
-									MessageBox.Show(this.dataGridView1[this.NormalIconScal, i4].Value.ToString());
 									if (this.checkBox6.Checked)
 									{
 										this.NormalIconScald = (this.NormalIconScale.Value + decimal.Parse(this.dataGridView1[this.NormalIconScal, i4].Value.ToString()) / this.numericUpDown8.Value * this.numericUpDown6.Value).ToString();
@@ -832,7 +833,7 @@ namespace EXCEL转KML高级模式通用版本改版
 								}
 								else
 								{
-									this.NormalLabelScald = this.NormalLabelScale.Value.ToString();
+									this.NormalLabelScald = this.dataGridView1[this.NormalLabelScal, i4].Value.ToString().Trim() != "" ? this.dataGridView1[this.NormalLabelScal, i4].Value.ToString().Trim() : this.NormalLabelScale.Value.ToString();
 								}
 								if (this.HighlightIconColorcomboBox9.Text == "未选定")
 								{
@@ -1058,7 +1059,7 @@ namespace EXCEL转KML高级模式通用版本改版
 							}
 							if (this.rB_dmsStyle.Checked)
 							{
-								if (i7 < this.dataGridView1.RowCount - 1 && this.dataGridView1[this.LongitudeColumn, i7 + 1].Value.ToString().Trim() != "" && this.dataGridView1[this.LatitudeColumn, i7 + 1].Value.ToString().Trim() != "")
+								if (i7 < this.dataGridView1.RowCount - 1 && Convert.ToString(this.dataGridView1[this.LongitudeColumn, i7 + 1].Value).Trim() != "" && Convert.ToString(this.dataGridView1[this.LatitudeColumn, i7 + 1].Value).Trim() != "")
 								{
 									this.linedistance = this.GetDistance(Convert.ToDouble(this.dmf2d(this.dataGridView1[this.LatitudeColumn, i7].Value.ToString())), Convert.ToDouble(this.dmf2d(this.dataGridView1[this.LongitudeColumn, i7].Value.ToString())), Convert.ToDouble(this.dmf2d(this.dataGridView1[this.LatitudeColumn, i7 + 1].Value.ToString())), Convert.ToDouble(this.dmf2d(this.dataGridView1[this.LongitudeColumn, i7 + 1].Value.ToString())));
 									this.distanceList.Add(this.linedistance);
@@ -1103,7 +1104,7 @@ namespace EXCEL转KML高级模式通用版本改版
 							}
 							else if (this.rb_dfmne.Checked)
 							{
-								if (i7 < this.dataGridView1.RowCount - 1 && this.dataGridView1[this.LongitudeColumn, i7 + 1].Value.ToString().Trim() != "" && this.dataGridView1[this.LatitudeColumn, i7 + 1].Value.ToString().Trim() != "")
+								if (i7 < this.dataGridView1.RowCount - 1 && Convert.ToString(this.dataGridView1[this.LongitudeColumn, i7 + 1].Value).Trim() != "" && Convert.ToString(this.dataGridView1[this.LatitudeColumn, i7 + 1].Value).Trim() != "")
 								{
 									this.linedistance = this.GetDistance(Convert.ToDouble(this.PTKdmf2d(this.dataGridView1[this.LatitudeColumn, i7].Value.ToString())), Convert.ToDouble(this.PTKdmf2d(this.dataGridView1[this.LongitudeColumn, i7].Value.ToString())), Convert.ToDouble(this.PTKdmf2d(this.dataGridView1[this.LatitudeColumn, i7 + 1].Value.ToString())), Convert.ToDouble(this.PTKdmf2d(this.dataGridView1[this.LongitudeColumn, i7 + 1].Value.ToString())));
 									this.distanceList.Add(this.linedistance);
@@ -1148,7 +1149,7 @@ namespace EXCEL转KML高级模式通用版本改版
 							}
 							else if (this.rbDMSLikeDStyle.Checked)
 							{
-								if (i7 < this.dataGridView1.RowCount - 1 && this.dataGridView1[this.LongitudeColumn, i7 + 1].Value.ToString().Trim() != "" && this.dataGridView1[this.LatitudeColumn, i7 + 1].Value.ToString().Trim() != "")
+								if (i7 < this.dataGridView1.RowCount - 1 && Convert.ToString(this.dataGridView1[this.LongitudeColumn, i7 + 1].Value).Trim() != "" && Convert.ToString(this.dataGridView1[this.LatitudeColumn, i7 + 1].Value).Trim() != "")
 								{
 									this.linedistance = this.GetDistance(Convert.ToDouble(this.RTKdmf2d(this.dataGridView1[this.LatitudeColumn, i7].Value.ToString())), Convert.ToDouble(this.RTKdmf2d(this.dataGridView1[this.LongitudeColumn, i7].Value.ToString())), Convert.ToDouble(this.RTKdmf2d(this.dataGridView1[this.LatitudeColumn, i7 + 1].Value.ToString())), Convert.ToDouble(this.RTKdmf2d(this.dataGridView1[this.LongitudeColumn, i7 + 1].Value.ToString())));
 									this.distanceList.Add(this.linedistance);
@@ -1193,7 +1194,7 @@ namespace EXCEL转KML高级模式通用版本改版
 							}
 							else
 							{
-								if (i7 < this.dataGridView1.RowCount - 1 && this.dataGridView1[this.LongitudeColumn, i7 + 1].Value.ToString().Trim() != "" && this.dataGridView1[this.LatitudeColumn, i7 + 1].Value.ToString().Trim() != "")
+								if (i7 < this.dataGridView1.RowCount - 1 && Convert.ToString(this.dataGridView1[this.LongitudeColumn, i7 + 1].Value).Trim() != "" && Convert.ToString(this.dataGridView1[this.LatitudeColumn, i7 + 1].Value).Trim() != "")
 								{
 									this.linedistance = this.GetDistance(Convert.ToDouble(this.dataGridView1[this.LatitudeColumn, i7].Value.ToString()), Convert.ToDouble(this.dataGridView1[this.LongitudeColumn, i7].Value.ToString()), Convert.ToDouble(this.dataGridView1[this.LatitudeColumn, i7 + 1].Value.ToString()), Convert.ToDouble(this.dataGridView1[this.LongitudeColumn, i7 + 1].Value.ToString()));
 									this.distanceList.Add(this.linedistance);
@@ -1287,7 +1288,7 @@ namespace EXCEL转KML高级模式通用版本改版
 									this.icons.Add(this.NormalIcon.BackgroundImage.Tag.ToString());
 								}
 							}
-							else if (this.dataGridView1[this.NormalIconHref, i7].Value.ToString().Trim() != "" && !this.dataGridView1[this.NormalIconHref, i7].Value.ToString().StartsWith("http:"))
+							else if (this.dataGridView1[this.NormalIconHref, i7].Value.ToString().Trim() != "" && !this.dataGridView1[this.NormalIconHref, i7].Value.ToString().StartsWith("http:") && !this.dataGridView1[this.NormalIconHref, i7].Value.ToString().StartsWith("https:"))
 							{
 								this.NormalIconHrefd = "files/" + Path.GetFileName(this.dataGridView1[this.NormalIconHref, i7].Value.ToString());
 								if (!this.pics.Contains(this.dataGridView1[this.NormalIconHref, i7].Value.ToString()))
@@ -1336,7 +1337,7 @@ namespace EXCEL转KML高级模式通用版本改版
 							}
 							else
 							{
-								this.NormalLabelScald = this.NormalLabelScale.Value.ToString();
+								this.NormalLabelScald = this.dataGridView1[this.NormalLabelScal, i7].Value.ToString().Trim() != "" ? this.dataGridView1[this.NormalLabelScal, i7].Value.ToString().Trim() : this.NormalLabelScale.Value.ToString();
 							}
 							if (this.HighlightIconColorcomboBox9.Text == "未选定")
 							{
@@ -1370,7 +1371,7 @@ namespace EXCEL转KML高级模式通用版本改版
 									this.icons.Add(this.HiglightIcon.BackgroundImage.Tag.ToString());
 								}
 							}
-							else if (this.dataGridView1[this.HighlightIconHref, i7].Value.ToString().Trim() != "" && !this.dataGridView1[this.HighlightIconHref, i7].Value.ToString().Trim().StartsWith("http:"))
+							else if (this.dataGridView1[this.HighlightIconHref, i7].Value.ToString().Trim() != "" && !this.dataGridView1[this.HighlightIconHref, i7].Value.ToString().Trim().StartsWith("http:") && !this.dataGridView1[this.HighlightIconHref, i7].Value.ToString().Trim().StartsWith("https:"))
 							{
 								this.HighlightIconHrefd = "files/" + Path.GetFileName(this.dataGridView1[this.HighlightIconHref, i7].Value.ToString());
 								if (!this.pics.Contains(this.dataGridView1[this.HighlightIconHref, i7].Value.ToString()))
@@ -1543,6 +1544,11 @@ namespace EXCEL转KML高级模式通用版本改版
 					}
 				}
 				MessageBox.Show("已经生成点文件");
+				this.button3.Enabled = true;
+			}
+			}
+			finally
+			{
 				this.button3.Enabled = true;
 			}
 		}

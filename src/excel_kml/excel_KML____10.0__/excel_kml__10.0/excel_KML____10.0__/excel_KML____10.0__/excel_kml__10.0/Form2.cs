@@ -71,6 +71,7 @@ namespace EXCEL转KML高级模式通用版本改版
                 kmldata = "";
                 kmldata2 = "";
                 IconSyle = "";
+                pointcolect.Clear();
                 plackname = "";
                 distanceList.Clear();
                 linedistance = 0;
@@ -123,7 +124,7 @@ namespace EXCEL转KML高级模式通用版本改版
                             {
                                 if (i < dataGridView1.RowCount - 1)
                                 {
-                                    if (dataGridView1[LongitudeColumn, i + 1].Value.ToString().Trim() != "" && dataGridView1[LatitudeColumn, i + 1].Value.ToString().Trim() != "")
+                                    if (Convert.ToString(dataGridView1[LongitudeColumn, i + 1].Value).Trim() != "" && Convert.ToString(dataGridView1[LatitudeColumn, i + 1].Value).Trim() != "")
                                     {
                                         linedistance = GetDistance(Convert.ToDouble(dmf2d(dataGridView1[LatitudeColumn, i].Value.ToString())), Convert.ToDouble(dmf2d(dataGridView1[LongitudeColumn, i].Value.ToString())), Convert.ToDouble(dmf2d(dataGridView1[LatitudeColumn, i + 1].Value.ToString())), Convert.ToDouble(dmf2d(dataGridView1[LongitudeColumn, i + 1].Value.ToString())));
                                         starttoenddistance += linedistance;
@@ -135,7 +136,7 @@ namespace EXCEL转KML高级模式通用版本改版
                             {
                                 if (i < dataGridView1.RowCount - 1)
                                 {
-                                    if (dataGridView1[LongitudeColumn, i + 1].Value.ToString().Trim() != "" && dataGridView1[LatitudeColumn, i + 1].Value.ToString().Trim() != "")
+                                    if (Convert.ToString(dataGridView1[LongitudeColumn, i + 1].Value).Trim() != "" && Convert.ToString(dataGridView1[LatitudeColumn, i + 1].Value).Trim() != "")
                                     {
                                         linedistance = GetDistance(Convert.ToDouble(PTKdmf2d(dataGridView1[LatitudeColumn, i].Value.ToString())), Convert.ToDouble(PTKdmf2d(dataGridView1[LongitudeColumn, i].Value.ToString())), Convert.ToDouble(PTKdmf2d(dataGridView1[LatitudeColumn, i + 1].Value.ToString())), Convert.ToDouble(PTKdmf2d(dataGridView1[LongitudeColumn, i + 1].Value.ToString())));
                                         starttoenddistance += linedistance;
@@ -147,7 +148,7 @@ namespace EXCEL转KML高级模式通用版本改版
                             {
                                 if (i < dataGridView1.RowCount - 1)
                                 {
-                                    if (dataGridView1[LongitudeColumn, i + 1].Value.ToString().Trim() != "" && dataGridView1[LatitudeColumn, i + 1].Value.ToString().Trim() != "")
+                                    if (Convert.ToString(dataGridView1[LongitudeColumn, i + 1].Value).Trim() != "" && Convert.ToString(dataGridView1[LatitudeColumn, i + 1].Value).Trim() != "")
                                     {
                                         linedistance = GetDistance(Convert.ToDouble(RTKdmf2d(dataGridView1[LatitudeColumn, i].Value.ToString())), Convert.ToDouble(RTKdmf2d(dataGridView1[LongitudeColumn, i].Value.ToString())), Convert.ToDouble(RTKdmf2d(dataGridView1[LatitudeColumn, i + 1].Value.ToString())), Convert.ToDouble(RTKdmf2d(dataGridView1[LongitudeColumn, i + 1].Value.ToString())));
                                         starttoenddistance += linedistance;
@@ -159,7 +160,7 @@ namespace EXCEL转KML高级模式通用版本改版
                             {
                                 if (i < dataGridView1.RowCount - 1)
                                 {
-                                    if (dataGridView1[LongitudeColumn, i + 1].Value.ToString().Trim() != "" && dataGridView1[LatitudeColumn, i + 1].Value.ToString().Trim() != "")
+                                    if (Convert.ToString(dataGridView1[LongitudeColumn, i + 1].Value).Trim() != "" && Convert.ToString(dataGridView1[LatitudeColumn, i + 1].Value).Trim() != "")
                                     {
                                         linedistance = GetDistance(Convert.ToDouble(dataGridView1[LatitudeColumn, i].Value.ToString()), Convert.ToDouble(dataGridView1[LongitudeColumn, i].Value.ToString()), Convert.ToDouble(dataGridView1[LatitudeColumn, i + 1].Value.ToString()), Convert.ToDouble(dataGridView1[LongitudeColumn, i + 1].Value.ToString()));
                                         starttoenddistance += linedistance;
@@ -178,7 +179,7 @@ namespace EXCEL转KML高级模式通用版本改版
                 #region 有分类字段的赛选并转换
                 if (comboBox1kindtag.Text != "未选定")
                 {
-                    temp1 = dataGridView1[kindtag, 0].Value.ToString();
+                    temp1 = dataGridView1[kindtag, LonLatStartRow - 1].Value.ToString();
                     for (int i = LonLatStartRow - 1; i < dataGridView1.RowCount - 1; i++)
                     {
                         if (dataGridView1[kindtag, i].Value.ToString() == temp1)//.Value是另一种形式,设置排序列，些代码实现同excel分类，但未进行全nullstring异常检测
@@ -287,7 +288,6 @@ namespace EXCEL转KML高级模式通用版本改版
                                 {
                                     if (dataGridView1[NormalIconScal, i].Value.ToString().Trim() != "")
                                     {
-                                        MessageBox.Show(dataGridView1[NormalIconScal, i].Value.ToString());
                                         if (checkBox6.Checked)
                                         {
                                             NormalIconScald = (NormalIconScale.Value + (Decimal.Parse(dataGridView1[NormalIconScal, i].Value.ToString()) / numericUpDown8.Value) * numericUpDown6.Value).ToString();
@@ -379,7 +379,7 @@ namespace EXCEL转KML高级模式通用版本改版
                                     }
                                     else
                                     {
-                                        NormalLabelScald = NormalLabelScale.Value.ToString();
+                                        NormalLabelScald = dataGridView1[NormalLabelScal, i].Value.ToString().Trim() != "" ? dataGridView1[NormalLabelScal, i].Value.ToString().Trim() : NormalLabelScale.Value.ToString();
                                     }
 
 
@@ -648,7 +648,6 @@ namespace EXCEL转KML高级模式通用版本改版
                                 {
                                     if (dataGridView1[NormalIconScal, i].Value.ToString().Trim() != "")
                                     {
-                                        MessageBox.Show(dataGridView1[NormalIconScal, i].Value.ToString());
                                         if (checkBox6.Checked)
                                         {
                                             NormalIconScald = (NormalIconScale.Value + (Decimal.Parse(dataGridView1[NormalIconScal, i].Value.ToString()) / numericUpDown8.Value) * numericUpDown6.Value).ToString();
@@ -675,7 +674,7 @@ namespace EXCEL转KML高级模式通用版本改版
                                 }
                                 if (NormalIconHrefcomboBox5.Text == "未选定")
                                 {
-                                    NormalIconHrefd = "files\\" + Path.GetFileName(NormalIcon.BackgroundImage.Tag.ToString());
+                                    NormalIconHrefd = Path.GetFileName(NormalIcon.BackgroundImage.Tag.ToString());
                                     if (!pics.Contains(NormalIcon.BackgroundImage.Tag.ToString()))
                                     {
                                         pics.Add(NormalIcon.BackgroundImage.Tag.ToString());
@@ -685,12 +684,17 @@ namespace EXCEL转KML高级模式通用版本改版
                                 {
                                     if (dataGridView1[NormalIconHref, i].Value.ToString().Trim() != "")
                                     {
-                                        NormalIconHrefd = dataGridView1[NormalIconHref, i].Value.ToString();
+                                        NormalIconHrefd = Path.GetFileName(dataGridView1[NormalIconHref, i].Value.ToString());
+                                        if (!pics.Contains(dataGridView1[NormalIconHref, i].Value.ToString()))
+                                        {
+                                            pics.Add(dataGridView1[NormalIconHref, i].Value.ToString());
+                                        }
+
 
                                     }
                                     else
                                     {
-                                        NormalIconHrefd = "files\\" + Path.GetFileName(NormalIcon.BackgroundImage.Tag.ToString());
+                                        NormalIconHrefd = Path.GetFileName(NormalIcon.BackgroundImage.Tag.ToString());
 
                                         if (!pics.Contains(NormalIcon.BackgroundImage.Tag.ToString()))
                                         {
@@ -698,9 +702,7 @@ namespace EXCEL转KML高级模式通用版本改版
                                         }
                                     }
 
-
                                 }
-
                                 if (NormalLabelColorcomboBox1.Text == "未选定")
                                 {
                                     NormalLabelColord = ToHexColor(NormalLabelColorbutton8.BackColor);
@@ -736,7 +738,7 @@ namespace EXCEL转KML高级模式通用版本改版
                                     }
                                     else
                                     {
-                                        NormalLabelScald = NormalLabelScale.Value.ToString();
+                                        NormalLabelScald = dataGridView1[NormalLabelScal, i].Value.ToString().Trim() != "" ? dataGridView1[NormalLabelScal, i].Value.ToString().Trim() : NormalLabelScale.Value.ToString();
                                     }
 
                                 }
@@ -774,19 +776,35 @@ namespace EXCEL转KML高级模式通用版本改版
                                 }
                                 if (HighlightIconHrefcomboBox4.Text == "未选定")
                                 {
-                                    HighlightIconHrefd = HiglightIcon.BackgroundImage.Tag.ToString();
+                                    HighlightIconHrefd = Path.GetFileName(HiglightIcon.BackgroundImage.Tag.ToString());
+                                    if (!icons.Contains(HiglightIcon.BackgroundImage.Tag.ToString()))
+                                    {
+                                        zip.AddFile(HiglightIcon.BackgroundImage.Tag.ToString(), "");
+                                        icons.Add(HiglightIcon.BackgroundImage.Tag.ToString());
+                                    }
+
+
                                 }
                                 else
                                 {
                                     if (dataGridView1[HighlightIconHref, i].Value.ToString().Trim() != "")
                                     {
-                                        HighlightIconHrefd = dataGridView1[HighlightIconHref, i].Value.ToString();
+                                        HighlightIconHrefd = Path.GetFileName(dataGridView1[HighlightIconHref, i].Value.ToString());
+                                        if (!pics.Contains(dataGridView1[HighlightIconHref, i].Value.ToString()))
+                                        {
+                                            pics.Add(dataGridView1[HighlightIconHref, i].Value.ToString());
+                                        }
 
                                     }
                                     else
                                     {
-                                        HighlightIconHrefd = HiglightIcon.BackgroundImage.Tag.ToString();
+                                        HighlightIconHrefd = Path.GetFileName(HiglightIcon.BackgroundImage.Tag.ToString());
 
+                                        if (!icons.Contains(HiglightIcon.BackgroundImage.Tag.ToString()))
+                                        {
+                                            zip.AddFile(HiglightIcon.BackgroundImage.Tag.ToString(), "");
+                                            icons.Add(HiglightIcon.BackgroundImage.Tag.ToString());
+                                        }
                                     }
                                 }
                                 if (HighlightLabelColorcomboBox11.Text == "未选定")
@@ -969,7 +987,7 @@ namespace EXCEL转KML高级模式通用版本改版
                                 {
                                     if (i < dataGridView1.RowCount - 1)
                                     {
-                                        if (dataGridView1[LongitudeColumn, i + 1].Value.ToString().Trim() != "" && dataGridView1[LatitudeColumn, i + 1].Value.ToString().Trim() != "")
+                                        if (Convert.ToString(dataGridView1[LongitudeColumn, i + 1].Value).Trim() != "" && Convert.ToString(dataGridView1[LatitudeColumn, i + 1].Value).Trim() != "")
                                         {
                                             linedistance = GetDistance(Convert.ToDouble(dmf2d(dataGridView1[LatitudeColumn, i].Value.ToString())), Convert.ToDouble(dmf2d(dataGridView1[LongitudeColumn, i].Value.ToString())), Convert.ToDouble(dmf2d(dataGridView1[LatitudeColumn, i + 1].Value.ToString())), Convert.ToDouble(dmf2d(dataGridView1[LongitudeColumn, i + 1].Value.ToString())));
                                             distanceList.Add(linedistance);
@@ -990,7 +1008,7 @@ namespace EXCEL转KML高级模式通用版本改版
                                 {
                                     if (i < dataGridView1.RowCount - 1)
                                     {
-                                        if (dataGridView1[LongitudeColumn, i + 1].Value.ToString().Trim() != "" && dataGridView1[LatitudeColumn, i + 1].Value.ToString().Trim() != "")
+                                        if (Convert.ToString(dataGridView1[LongitudeColumn, i + 1].Value).Trim() != "" && Convert.ToString(dataGridView1[LatitudeColumn, i + 1].Value).Trim() != "")
                                         {
                                             linedistance = GetDistance(Convert.ToDouble(PTKdmf2d(dataGridView1[LatitudeColumn, i].Value.ToString())), Convert.ToDouble(PTKdmf2d(dataGridView1[LongitudeColumn, i].Value.ToString())), Convert.ToDouble(PTKdmf2d(dataGridView1[LatitudeColumn, i + 1].Value.ToString())), Convert.ToDouble(PTKdmf2d(dataGridView1[LongitudeColumn, i + 1].Value.ToString())));
                                             distanceList.Add(linedistance);
@@ -1011,7 +1029,7 @@ namespace EXCEL转KML高级模式通用版本改版
                                 {
                                     if (i < dataGridView1.RowCount - 1)
                                     {
-                                        if (dataGridView1[LongitudeColumn, i + 1].Value.ToString().Trim() != "" && dataGridView1[LatitudeColumn, i + 1].Value.ToString().Trim() != "")
+                                        if (Convert.ToString(dataGridView1[LongitudeColumn, i + 1].Value).Trim() != "" && Convert.ToString(dataGridView1[LatitudeColumn, i + 1].Value).Trim() != "")
                                         {
                                             linedistance = GetDistance(Convert.ToDouble(RTKdmf2d(dataGridView1[LatitudeColumn, i].Value.ToString())), Convert.ToDouble(RTKdmf2d(dataGridView1[LongitudeColumn, i].Value.ToString())), Convert.ToDouble(RTKdmf2d(dataGridView1[LatitudeColumn, i + 1].Value.ToString())), Convert.ToDouble(RTKdmf2d(dataGridView1[LongitudeColumn, i + 1].Value.ToString())));
                                             distanceList.Add(linedistance);
@@ -1032,7 +1050,7 @@ namespace EXCEL转KML高级模式通用版本改版
                                 {
                                     if (i < dataGridView1.RowCount - 1)
                                     {
-                                        if (dataGridView1[LongitudeColumn, i + 1].Value.ToString().Trim() != "" && dataGridView1[LatitudeColumn, i + 1].Value.ToString().Trim() != "")
+                                        if (Convert.ToString(dataGridView1[LongitudeColumn, i + 1].Value).Trim() != "" && Convert.ToString(dataGridView1[LatitudeColumn, i + 1].Value).Trim() != "")
                                         {
                                             linedistance = GetDistance(Convert.ToDouble(dataGridView1[LatitudeColumn, i].Value.ToString()), Convert.ToDouble(dataGridView1[LongitudeColumn, i].Value.ToString()), Convert.ToDouble(dataGridView1[LatitudeColumn, i + 1].Value.ToString()), Convert.ToDouble(dataGridView1[LongitudeColumn, i + 1].Value.ToString()));
                                             distanceList.Add(linedistance);
@@ -1118,7 +1136,7 @@ namespace EXCEL转KML高级模式通用版本改版
                                 }
                                 else
                                 {
-                                    if (dataGridView1[NormalIconHref, i].Value.ToString().Trim() != "" && !dataGridView1[NormalIconHref, i].Value.ToString().StartsWith("http:"))
+                                    if (dataGridView1[NormalIconHref, i].Value.ToString().Trim() != "" && !dataGridView1[NormalIconHref, i].Value.ToString().StartsWith("http:") && !dataGridView1[NormalIconHref, i].Value.ToString().StartsWith("https:"))
                                     {
                                         NormalIconHrefd = Path.GetFileName(dataGridView1[NormalIconHref, i].Value.ToString());
                                         if (!pics.Contains(dataGridView1[NormalIconHref, i].Value.ToString()))
@@ -1178,7 +1196,7 @@ namespace EXCEL转KML高级模式通用版本改版
                                     }
                                     else
                                     {
-                                        NormalLabelScald = NormalLabelScale.Value.ToString();
+                                        NormalLabelScald = dataGridView1[NormalLabelScal, i].Value.ToString().Trim() != "" ? dataGridView1[NormalLabelScal, i].Value.ToString().Trim() : NormalLabelScale.Value.ToString();
                                     }
 
                                 }
@@ -1226,7 +1244,7 @@ namespace EXCEL转KML高级模式通用版本改版
                                 }
                                 else
                                 {
-                                    if (dataGridView1[HighlightIconHref, i].Value.ToString().Trim() != "" && !dataGridView1[HighlightIconHref, i].Value.ToString().Trim().StartsWith("http:"))
+                                    if (dataGridView1[HighlightIconHref, i].Value.ToString().Trim() != "" && !dataGridView1[HighlightIconHref, i].Value.ToString().Trim().StartsWith("http:") && !dataGridView1[HighlightIconHref, i].Value.ToString().Trim().StartsWith("https:"))
                                     {
                                         HighlightIconHrefd = Path.GetFileName(dataGridView1[HighlightIconHref, i].Value.ToString());
                                         if (!pics.Contains(dataGridView1[HighlightIconHref, i].Value.ToString()))
