@@ -115,7 +115,7 @@ namespace ExcelToKml.Tests
             Ui.Call(form, "button4_Click", Path.Combine(dir, "坐标串.kml"));
             var marks = Marks(Path.Combine(dir, "坐标串.kml"));
             Assert.Equal(new[] { "116.1,39.9,0 116.2,39.95,0", "117.1,39.1,0 117.3,39.2,0" }, marks.Select(Coords));
-            Assert.Equal("说明中间", marks[1].Element(K + "description").Value);
+            Assert.Equal("<table border=\"1\"><tr><td>说明</td><td>中间</td></tr></table>", marks[1].Element(K + "description").Value);
             form.Close();
         }
 

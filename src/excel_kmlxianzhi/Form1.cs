@@ -226,7 +226,7 @@ namespace EXCEL转KML高级模式通用版本改版
                                 {
                                     descriptiontxt = descriptiontxt + "<tr><td>" + dataGridView1.Columns[Convert.ToInt32(pointdescriptionarray[di])].HeaderCell.Value.ToString() + "</td><td>" + dataGridView1[Convert.ToInt32(pointdescriptionarray[di]), r].Value.ToString() + "</td></tr>";
                                 }
-                                descriptiontxt = "<table border=\"1\">" + descriptiontxt + "</table>";
+                                descriptiontxt = cadathead + "<table border=\"1\">" + descriptiontxt + "</table>]]>";
 
 
                                 if (NormalLineColorcomboBox13.Text == "未选定")
@@ -325,26 +325,26 @@ namespace EXCEL转KML高级模式通用版本改版
                                 }
                                 else if (rb_dfmne.Checked)
                                 {
-                                    kmldata = conplacemarkname + creatpointname(r) + condescriptiontxt + descriptiontxt + desctiptionconid + linestyleurl + conattiduemode + PTKdmf2d(LineHightModed) + linemodend + PTKdmf2d(dataGridView1[LonLatColumn, r].Value.ToString()) + lineplaceend;
+                                    kmldata = conplacemarkname + creatpointname(r) + condescriptiontxt + descriptiontxt + desctiptionconid + linestyleurl + conattiduemode + LineHightModed + linemodend + PTKdmf2d(dataGridView1[LonLatColumn, r].Value.ToString()) + lineplaceend;
 
 
 
                                 }
                                 else if (rbDMSLikeDStyle.Checked)
                                 {
-                                    kmldata = conplacemarkname + creatpointname(r) + condescriptiontxt + descriptiontxt + desctiptionconid + linestyleurl + conattiduemode + RTKdmf2d(LineHightModed) + linemodend + RTKdmf2d(dataGridView1[LonLatColumn, r].Value.ToString()) + lineplaceend;
+                                    kmldata = conplacemarkname + creatpointname(r) + condescriptiontxt + descriptiontxt + desctiptionconid + linestyleurl + conattiduemode + LineHightModed + linemodend + RTKdmf2d(dataGridView1[LonLatColumn, r].Value.ToString()) + lineplaceend;
 
 
 
                                 }
                                 else
                                 {
-                                    kmldata = conplacemarkname + creatpointname(r) + condescriptiontxt + descriptiontxt + desctiptionconid + linestyleurl + conattiduemode + dmf2d(LineHightModed) + linemodend + dmf2d(dataGridView1[LonLatColumn, r].Value.ToString()) + lineplaceend;
+                                    kmldata = conplacemarkname + creatpointname(r) + condescriptiontxt + descriptiontxt + desctiptionconid + linestyleurl + conattiduemode + LineHightModed + linemodend + dmf2d(dataGridView1[LonLatColumn, r].Value.ToString()) + lineplaceend;
 
 
 
                                 }
-                                kmldata = kmldata.Replace (",0","," +LineHightd );
+                                kmldata = kmldata.Substring(0, kmldata.LastIndexOf(linemodend)) + System.Text.RegularExpressions.Regex.Replace(kmldata.Substring(kmldata.LastIndexOf(linemodend)), ",0(?=\\s|<)", "," + LineHightd);
                                 linecolcet += kmldata;
 
                             }

@@ -329,7 +329,7 @@ namespace EXCEL转KML高级模式通用版本改版
                              {
                                  descriptiont = descriptiont + "<tr><td>" + dataGridView1.Columns[Convert.ToInt32((string)pointdescriptionarray[j])].HeaderCell.Value.ToString() + "</td><td>" + dataGridView1[Convert.ToInt32((string)pointdescriptionarray[j]), i].Value.ToString() + "</td></tr>";
                              }
-                             descriptiont = "<table border=\"1\">" + descriptiont + "</table>";
+                             descriptiont = cadathead + "<table border=\"1\">" + descriptiont + "</table>]]>";
                              //点描述个性化处理结束
 
                              if (NormalLineColorcomboBox13.Text == "未选定")
@@ -433,7 +433,7 @@ namespace EXCEL转KML高级模式通用版本改版
                                  kmldata = conplacemarkname + creatpointname(i) + condescriptiontxt + descriptiont + desctiptionconid + linestyleurl + conattiduemode + LineHightModed + linemodend + dmf2d(dataGridView1[LonLatColumn, i].Value.ToString()) + lineplaceend;
 
                              }
-                             kmldata = kmldata.Replace(",0", "," + LineHightd);
+                             kmldata = kmldata.Substring(0, kmldata.LastIndexOf(linemodend)) + System.Text.RegularExpressions.Regex.Replace(kmldata.Substring(kmldata.LastIndexOf(linemodend)), ",0(?=\\s|<)", "," + LineHightd);
                              linecolcet += kmldata;
                          }
                      }

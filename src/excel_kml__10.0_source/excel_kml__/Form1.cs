@@ -303,6 +303,7 @@ namespace EXCEL转KML高级模式通用版本改版
                                               dataGridView1[Convert.ToInt32(pointdescriptionarray[ss]), dd].Value.ToString()
                                               + "</hr>";
                             }
+                            description = cadathead + description + "]]>";
 
                             if (NormalLineColorcomboBox13.Text == "未选定")
                             {
@@ -404,7 +405,7 @@ namespace EXCEL转KML高级模式通用版本改版
                                           + description
                                           + desctiptionconid + linestyleurl
                                           + conattiduemode
-                                          + PTKdmf2d(LineHightModed) + linemodend
+                                          + LineHightModed + linemodend
                                           + PTKdmf2d(dataGridView1[LonLatColumn, dd].Value.ToString()) +
                                           lineplaceend;
                             }
@@ -415,7 +416,7 @@ namespace EXCEL转KML高级模式通用版本改版
                                           + description
                                           + desctiptionconid + linestyleurl
                                           + conattiduemode
-                                          + RTKdmf2d(LineHightModed) + linemodend
+                                          + LineHightModed + linemodend
                                           + RTKdmf2d(dataGridView1[LonLatColumn, dd].Value.ToString()) +
                                           lineplaceend;
                             }
@@ -426,10 +427,10 @@ namespace EXCEL转KML高级模式通用版本改版
                                           + description
                                           + desctiptionconid + linestyleurl
                                           + conattiduemode
-                                          + dmf2d(LineHightModed) + linemodend
+                                          + LineHightModed + linemodend
                                           + dmf2d(dataGridView1[LonLatColumn, dd].Value.ToString()) + lineplaceend;
                             }
-                            kmldata = kmldata.Replace(",0", "," + LineHightd);
+                            kmldata = kmldata.Substring(0, kmldata.LastIndexOf(linemodend)) + System.Text.RegularExpressions.Regex.Replace(kmldata.Substring(kmldata.LastIndexOf(linemodend)), ",0(?=\\s|<)", "," + LineHightd);
                             linecolcet += kmldata;
                         }
                     }
@@ -509,7 +510,7 @@ namespace EXCEL转KML高级模式通用版本改版
                             }
                             linestyletxt = linestyletxt +
                                            cr.creatlinearraystyle("linestyle" + c.ToString(), NormalLineColord, NormalLineScaled, HighlightLineColord, HighlightLineScaled);
-                            if (!rB_dmsStyle.Checked)
+                            if (!rB_dmsStyle.Checked && !rbDMSLikeDStyle.Checked && !rb_dfmne.Checked)
                             {
                                 kmldata = conplacemarkname + creatpointname(c)
                                           + condescriptiontxt

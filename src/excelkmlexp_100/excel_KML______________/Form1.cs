@@ -229,7 +229,7 @@ namespace EXCEL转KML高级模式通用版本改版
                             {
                                 kmldescription = kmldescription + "<tr><td>" + dataGridView1.Columns[Convert.ToInt32(pointdescriptionarray[j])].HeaderCell.Value.ToString() + "</td><td>" + dataGridView1[Convert.ToInt32(pointdescriptionarray[j]), i].Value.ToString() + "</td></tr>";
                             }
-                            kmldescription = "<table border=\"1\">" + kmldescription + "</table>";
+                            kmldescription = cadathead + "<table border=\"1\">" + kmldescription + "</table>]]>";
 
                             #region "线的色彩"
 
@@ -315,18 +315,18 @@ namespace EXCEL转KML高级模式通用版本改版
                             }
                            else if (rb_dfmne.Checked)
                             {
-                                kmldata = conplacemarkname + creatpointname(i) + condescriptiontxt + kmldescription + desctiptionconid + linestyleurl + conattiduemode + PTKdmf2d(LineHightModed) + linemodend + PTKdmf2d(dataGridView1[LonLatColumn, i].Value.ToString()) + lineplaceend;
+                                kmldata = conplacemarkname + creatpointname(i) + condescriptiontxt + kmldescription + desctiptionconid + linestyleurl + conattiduemode + LineHightModed + linemodend + PTKdmf2d(dataGridView1[LonLatColumn, i].Value.ToString()) + lineplaceend;
                             }
                             else if (  rbDMSLikeDStyle.Checked)
                             {
-                                kmldata = conplacemarkname + creatpointname(i) + condescriptiontxt + kmldescription + desctiptionconid + linestyleurl + conattiduemode +RTKdmf2d( LineHightModed) + linemodend + RTKdmf2d(dataGridView1[LonLatColumn, i].Value.ToString()) + lineplaceend;
+                                kmldata = conplacemarkname + creatpointname(i) + condescriptiontxt + kmldescription + desctiptionconid + linestyleurl + conattiduemode +LineHightModed + linemodend + RTKdmf2d(dataGridView1[LonLatColumn, i].Value.ToString()) + lineplaceend;
                             }
                             else
                             {
-                                kmldata = conplacemarkname + creatpointname(i) + condescriptiontxt + kmldescription + desctiptionconid + linestyleurl + conattiduemode + dmf2d(LineHightModed) + linemodend + dmf2d(dataGridView1[LonLatColumn, i].Value.ToString()) + lineplaceend;
+                                kmldata = conplacemarkname + creatpointname(i) + condescriptiontxt + kmldescription + desctiptionconid + linestyleurl + conattiduemode + LineHightModed + linemodend + dmf2d(dataGridView1[LonLatColumn, i].Value.ToString()) + lineplaceend;
                             }
 
-                            kmldata = kmldata.Replace(",0", "," + LineHightd);
+                            kmldata = kmldata.Substring(0, kmldata.LastIndexOf(linemodend)) + System.Text.RegularExpressions.Regex.Replace(kmldata.Substring(kmldata.LastIndexOf(linemodend)), ",0(?=\\s|<)", "," + LineHightd);
 
                             #endregion
                             linecolcet = linecolcet + kmldata;

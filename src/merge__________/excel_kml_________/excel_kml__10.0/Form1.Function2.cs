@@ -144,7 +144,7 @@ namespace EXCEL转KML高级模式通用版本改版
 						    {
 							   description += "<tr><td>"+ this.dataGridView1.Columns[Convert.ToInt32(pointdescriptionarray[j])].HeaderCell.Value.ToString()+"</td><td>" + this.dataGridView1[Convert.ToInt32(pointdescriptionarray[j]),i].Value.ToString() + "</td></tr>";
 						    }
-							description = "<table border=\"1\">"+ description + "</table>";
+							description = cadathead + "<table border=\"1\">"+ description + "</table>]]>";
     if(this.NormalLineColorcomboBox13.Text=="未选定")
     {
         this.NormalLineColord= this.ToHexColor(this.NormalLineColorButton8.BackColor).ToString();
@@ -225,17 +225,17 @@ namespace EXCEL转KML高级模式通用版本改版
     }
     else if (this.rb_dfmne.Checked == true)
     {
-        this.kmldata = conplacemarkname + this.creatpointname(i) + condescriptiontxt + description + desctiptionconid + this.linestyleurl + conattiduemode + this.PTKdmf2d(this.LineHightModed) + linemodend + this.PTKdmf2d(this.dataGridView1[this.LonLatColumn, i].Value.ToString()) + lineplaceend;
+        this.kmldata = conplacemarkname + this.creatpointname(i) + condescriptiontxt + description + desctiptionconid + this.linestyleurl + conattiduemode + this.LineHightModed + linemodend + this.PTKdmf2d(this.dataGridView1[this.LonLatColumn, i].Value.ToString()) + lineplaceend;
     }
     else if (this.rbDMSLikeDStyle.Checked == true)
     {
-        this.kmldata = conplacemarkname + this.creatpointname(i) + condescriptiontxt + description + desctiptionconid + this.linestyleurl +conattiduemode +this.RTKdmf2d( this.LineHightModed) + linemodend +this.RTKdmf2d(this.dataGridView1[this.LonLatColumn, i].Value.ToString()) + lineplaceend;
+        this.kmldata = conplacemarkname + this.creatpointname(i) + condescriptiontxt + description + desctiptionconid + this.linestyleurl +conattiduemode +this.LineHightModed + linemodend +this.RTKdmf2d(this.dataGridView1[this.LonLatColumn, i].Value.ToString()) + lineplaceend;
     }
     else
     {
-        this.kmldata = conplacemarkname + this.creatpointname(i) + condescriptiontxt + description + desctiptionconid + this.linestyleurl + conattiduemode + this.dmf2d(this.LineHightModed) + linemodend + this.dmf2d(this.dataGridView1[this.LonLatColumn, i].Value.ToString()) + lineplaceend;
+        this.kmldata = conplacemarkname + this.creatpointname(i) + condescriptiontxt + description + desctiptionconid + this.linestyleurl + conattiduemode + this.LineHightModed + linemodend + this.dmf2d(this.dataGridView1[this.LonLatColumn, i].Value.ToString()) + lineplaceend;
     }
-                            this.kmldata = this.kmldata.Replace(",0", "," + LineHightd);//当高度为0的时候直接替换
+                            this.kmldata = this.kmldata.Substring(0, this.kmldata.LastIndexOf(linemodend)) + System.Text.RegularExpressions.Regex.Replace(this.kmldata.Substring(this.kmldata.LastIndexOf(linemodend)), ",0(?=\\s|<)", "," + LineHightd);//当高度为0的时候直接替换//当高度为0的时候直接替换
                             description = "";
 					        this.linecolcet += this.kmldata;
 						}
@@ -312,7 +312,7 @@ namespace EXCEL转KML高级模式通用版本改版
             this.LineHightModed = this.dataGridView1[this.LineHightMode, i].Value.ToString();
         }  
 #endregion
-    if (this.rB_dmsStyle.Checked == false)
+    if (this.rB_dmsStyle.Checked == false && this.rbDMSLikeDStyle.Checked == false && this.rb_dfmne.Checked == false)
     {
         this.kmldata = conplacemarkname + this.creatpointname(i) + condescriptiontxt + description + "</description><styleUrl>#linestyle" + i.ToString() +conattiduemode + this.LineHightModed + linemodend + this.dataGridView1[LongitudeColumn,i].Value.ToString()
 								                     + "," + this.dataGridView1[this.LatitudeColumn, i].Value.ToString() +"," + LineHightd + " " + this.dataGridView1[this.endLongitudeColumn, i].Value.ToString() + "," + this.dataGridView1[this.endLatitudeColumn, i].Value.ToString() + "," + LineHightd + lineplaceend;
