@@ -149,7 +149,7 @@ namespace EXCEL转KML高级模式通用版本改版
                     int rowsInt = m_objSheet.UsedRange.Rows.Count;
                     int columnsInt = m_objSheet.UsedRange.Columns.Count;
 
-                    if (rowsInt < 2 || columnsInt < 2) break;
+                    if (rowsInt < 2 || columnsInt < 2) continue;
 
                     sb.AppendLine("<table width=\"100%\" cellpadding=0 cellspacing=0 border=1 bordercolor=\"#888888\" style=\"border-collapse:collapse;padding:4px;\">");
                     for (int iRow = 0; iRow < rowsInt; iRow++)

@@ -757,7 +757,7 @@ namespace EXCEL转KML高级模式通用版本改版
             for (int i = 0; i < pointnamearray.Count; i++)
                 s = s + dataGridView1[System.Convert.ToInt32(pointnamearray[i]), hang].Value.ToString();
 
-            return s;
+            return System.Security.SecurityElement.Escape(s);
         }
 
 

@@ -516,6 +516,7 @@ public partial class Form1 : Form
                 IconNameColumns.Items.Clear();
                 IconInnerTextColumns.Items.Clear();
                 checkedListBox2.Items.Clear();
+                DatagridViewHeadText.Clear();
                 IconInnerImageColumns.Items.Clear();
                 
                 ModelColumnscomboBox1.Items.Clear();
