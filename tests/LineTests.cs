@@ -153,15 +153,23 @@ namespace ExcelToKml.Tests
         [Fact]
         public void Button18GroupsTheRowsOfEachNameIntoOnePolygon()
         {
-            var form = Open(new[] { "地块甲", "116.1", "39.1" }, new[] { "地块甲", "116.2", "39.1" }, new[] { "地块甲", "116.2", "39.2" },
-                new[] { "地块乙", "117.1", "38.1" }, new[] { "地块乙", "117.2", "38.1" }, new[] { "地块乙", "117.2", "38.2" });
-            Ui.Get<RadioButton>(form, "InSameColumnradioButtonAndName").Checked = true;
-            string kml = Path.Combine(Ui.TempDir("按名称"), "地块分组.kml");
-            Ui.Call(form, "button18_Click", kml);
-            var marks = Marks(kml);
-            Assert.Equal(new[] { "地块甲", "地块乙" }, marks.Select(m => m.Element(K + "name").Value));
-            Assert.Equal(new[] { "116.1,39.1,0 116.2,39.1,0 116.2,39.2,0", "117.1,38.1,0 117.2,38.1,0 117.2,38.2,0" }, marks.Select(Coords));
-            form.Close();
+            string[][] rows = { new[] { "地块甲", "116.1", "39.1" }, new[] { "地块甲", "116.2", "39.1" }, new[] { "地块甲", "116.2", "39.2" },
+                new[] { "地块乙", "117.1", "38.1" }, new[] { "地块乙", "117.2", "38.1" }, new[] { "地块乙", "117.2", "38.2" } };
+            string dir = Ui.TempDir("按名称");
+            // button2's sheet ends in a blank row; a double-clicked sheet ends at the last polygon's last row
+            foreach (var form in new[] { Open(rows), Ui.OpenSheet(Ui.Sheet(Path.Combine(dir, "地块Sheet表.xls"), new[] { Head }.Concat(rows).ToArray())) })
+            {
+                Ui.Get<RadioButton>(form, "InSameColumnradioButtonAndName").Checked = true;
+                foreach (string job in new[] { "button18_Click", "生成多边形ToolStripMenuItem_Click" })
+                {
+                    string kml = Path.Combine(Ui.TempDir("按名称"), "地块分组.kml");
+                    Ui.Call(form, job, kml);
+                    var marks = Marks(kml);
+                    Assert.Equal(new[] { "地块甲", "地块乙" }, marks.Select(m => m.Element(K + "name").Value));
+                    Assert.Equal(new[] { "116.1,39.1,0 116.2,39.1,0 116.2,39.2,0", "117.1,38.1,0 117.2,38.1,0 117.2,38.2,0" }, marks.Select(Coords));
+                }
+                form.Close();
+            }
         }
 
         /// <summary>The ring runs from the site along the arc of radius r from azimuth-beam/2 to azimuth+beam/2 and back to the site.</summary>

@@ -49,9 +49,9 @@ namespace ExcelToKml.Tests
         public void ModelPerRowKmzFromMenu()
         {
             string models = Ui.TempDir("模型库Models");
-            foreach (string m in new[] { "塔A.dae", "Tower二.dae" })
+            foreach (string m in new[] { "塔A.dae", "Tower&二.dae" })
                 File.Copy(Path.Combine(Application.StartupPath, "model", "SUPreview2.dae"), Path.Combine(models, m));
-            var form = Open(new[] { "一号塔", "118°40′10″", "32°15′0″", "塔A.dae", "90" }, new[] { "二号塔", "118°41′0″", "32°16′30″", "Tower二.dae", "180" },
+            var form = Open(new[] { "一号塔", "118°40′10″", "32°15′0″", "塔A.dae", "90" }, new[] { "二号塔<支线>", "118°41′0″", "32°16′30″", "Tower&二.dae", "180" },
                 new[] { "三号塔", "118°42′0″", "32°17′0″", "塔A.dae", "270" });
             Ui.Get<RadioButton>(form, "rB_dmsStyle").Checked = true;
             Ui.Get<CheckBox>(form, "ShareModelcheckBox1").Checked = false;
@@ -66,8 +66,9 @@ namespace ExcelToKml.Tests
             var doc = Kmz(Path.ChangeExtension(kml, ".kmz"), out entries);
             var marks = doc.Descendants(K + "Model").ToList();
             Assert.Equal(3, marks.Count);
-            Assert.Equal(new[] { "塔A.dae", "Tower二.dae", "塔A.dae" }, marks.Select(m => m.Descendants(K + "href").Single().Value));
-            Assert.Equal(Textures.Concat(new[] { "塔A.dae", "Tower二.dae", "线路Line模型.kml" }).OrderBy(x => x), entries.OrderBy(x => x));
+            Assert.Equal("二号塔<支线>模型", marks[1].Parent.Element(K + "name").Value);
+            Assert.Equal(new[] { "塔A.dae", "Tower&二.dae", "塔A.dae" }, marks.Select(m => m.Descendants(K + "href").Single().Value));
+            Assert.Equal(Textures.Concat(new[] { "塔A.dae", "Tower&二.dae", "线路Line模型.kml" }).OrderBy(x => x), entries.OrderBy(x => x));
             Assert.Equal(118 + 40 / 60.0 + 10 / 3600.0, double.Parse(marks[0].Descendants(K + "longitude").Single().Value), 9);
             Assert.Equal(32.275, double.Parse(marks[1].Descendants(K + "latitude").Single().Value), 9);
             Assert.Equal("270", marks[2].Descendants(K + "heading").Single().Value);

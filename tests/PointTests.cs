@@ -98,9 +98,35 @@ namespace ExcelToKml.Tests
             var form = Open(dir, Decimal);
             Ui.Get<ComboBox>(form, "comboBox1kindtag").SelectedIndex = 5;
             string kml = Path.Combine(dir, "分类Points.kml");
-            Ui.Run(() => Ui.Get<ToolStripMenuItem>(form, "生成点ToolStripMenuItem").PerformClick(), kml);
+            for (int run = 0; run < 2; run++) // 第二次不再带上第一次的文件夹
+            {
+                File.Delete(kml);
+                Ui.Run(() => Ui.Get<ToolStripMenuItem>(form, "生成点ToolStripMenuItem").PerformClick(), kml);
+            }
             var folders = ReadKmz(Path.ChangeExtension(kml, ".kmz")).Descendants(K + "Folder").Where(f => f.Elements(K + "Placemark").Any());
             Assert.Equal(new[] { "甲类:北京站,天津站", "乙类:上海站" }, folders.Select(f => (string)f.Element(K + "name") + ":" + string.Join(",", f.Elements(K + "Placemark").Select(p => (string)p.Element(K + "name")))));
+            form.Close();
+        }
+
+        [Fact]
+        public void Button3ReadsADoubleClickedSheetWithScaleColumnsSilently()
+        {
+            string dir = Ui.TempDir("点位Sheet");
+            var form = Ui.OpenSheet(Ui.Sheet(Path.Combine(dir, "站点Sheet表.xls"), new[] { "名称", "经度", "纬度", "大小", "类别" },
+                new[] { "北京站", "116.427", "39.903", "1.5", "甲类" }, new[] { "天津站", "117.2", "39.13", "2", "乙类" }));
+            Ui.Get<CheckBox>(form, "ShareIconCheckedBox").Checked = false;
+            Ui.Get<CheckBox>(form, "checkBox6").Checked = false;
+            Ui.Get<ComboBox>(form, "NormalIconScalcomboBox6").SelectedIndex = 3;
+            Ui.Get<ComboBox>(form, "NormalLabelScalcomboBox3").SelectedIndex = 3;
+            Ui.Get<ComboBox>(form, "comboBox1kindtag").SelectedIndex = 4;
+            string kml = Path.Combine(dir, "输出Points.kml");
+            Assert.Equal(new[] { "已经生成点文件" }, Ui.Run(() => Ui.Get<Button>(form, "button3").PerformClick(), kml));
+            string[] entries;
+            var doc = XDocument.Parse(Ui.KmlInKmz(Path.ChangeExtension(kml, ".kmz"), out entries));
+            Assert.Equal(new[] { "北京站 116.427,39.903,0", "天津站 117.2,39.13,0" }, Placemarks(doc));
+            var scales = doc.Descendants(K + "LabelStyle").Select(l => (string)l.Element(K + "scale")).ToList();
+            Assert.Contains("1.5", scales);
+            Assert.Contains("2", scales);
             form.Close();
         }
 

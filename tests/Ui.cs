@@ -120,6 +120,20 @@ namespace ExcelToKml.Tests
             return form;
         }
 
+        /// <summary>Opens the workbook with button17 and double-clicks its first sheet, so the grid ends without the blank row
+        /// button2 adds; columns as Open.</summary>
+        public static Form1 OpenSheet(string path)
+        {
+            var form = Start();
+            Call(form, "button17_Click", path);
+            Get<ListBox>(form, "listBox1").SelectedIndex = 0;
+            Call(form, "listBox1_DoubleClick");
+            Get<ComboBox>(form, "LongitudeColumncomboBox1").SelectedIndex = 1;
+            Get<ComboBox>(form, "LatitudeColumncomboBox1").SelectedIndex = 2;
+            Get<CheckedListBox>(form, "IconNameColumns").SetItemChecked(0, true);
+            return form;
+        }
+
         /// <summary>The text of the KML inside a KMZ, and the names of all its entries.</summary>
         public static string KmlInKmz(string kmz, out string[] entries)
         {
