@@ -514,7 +514,7 @@ namespace EXCEL转KML高级模式通用版本改版
                                 dataGridView1[PolygonOuterLineWidth, m].Value.ToString(), dataGridView1[PolygonFillColor, m].Value.ToString());
                             kmldata += creatpolygonplacemark(creatpointname(m), description, @"polygonstyle" + m.ToString(),
                                 dataGridView1[PolygonAltitude, m].Value.ToString(), dataGridView1[LonLatColumn, m].Value.ToString());
-                            description = advertisement;
+                            description = isreg ? "" : advertisement;
 
                         }
                     }
