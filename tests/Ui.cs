@@ -114,6 +114,11 @@ namespace ExcelToKml.Tests
         {
             var form = Start();
             Run(() => Get<Button>(form, "button2").PerformClick(), path);
+            return Columns(form);
+        }
+
+        static Form1 Columns(Form1 form)
+        {
             Get<ComboBox>(form, "LongitudeColumncomboBox1").SelectedIndex = 1;
             Get<ComboBox>(form, "LatitudeColumncomboBox1").SelectedIndex = 2;
             Get<CheckedListBox>(form, "IconNameColumns").SetItemChecked(0, true);
@@ -128,10 +133,7 @@ namespace ExcelToKml.Tests
             Call(form, "button17_Click", path);
             Get<ListBox>(form, "listBox1").SelectedIndex = 0;
             Call(form, "listBox1_DoubleClick");
-            Get<ComboBox>(form, "LongitudeColumncomboBox1").SelectedIndex = 1;
-            Get<ComboBox>(form, "LatitudeColumncomboBox1").SelectedIndex = 2;
-            Get<CheckedListBox>(form, "IconNameColumns").SetItemChecked(0, true);
-            return form;
+            return Columns(form);
         }
 
         /// <summary>The text of the KML inside a KMZ, and the names of all its entries.</summary>
