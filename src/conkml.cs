@@ -125,7 +125,7 @@ namespace EXCEL转KML高级模式通用版本
                     {
                         if (checkBox5DMS.Checked)
                         {
-                            if ((i < dataGridView1.RowCount - 1) && (dataGridView1[LongitudeColumn, i + 1].Value.ToString().Trim() != "") && (dataGridView1[LatitudeColumn, i + 1].Value.ToString().Trim() != ""))
+                            if ((i < dataGridView1.RowCount - 1) && (Convert.ToString(dataGridView1[LongitudeColumn, i + 1].Value).Trim() != "") && (Convert.ToString(dataGridView1[LatitudeColumn, i + 1].Value).Trim() != ""))
                             {
                                 linedistance = GetDistance(Convert.ToDouble(dmf2d(dataGridView1[LatitudeColumn, i].Value.ToString())), Convert.ToDouble(dmf2d(dataGridView1[LongitudeColumn, i].Value.ToString())), Convert.ToDouble(dmf2d(dataGridView1[LatitudeColumn, i + 1].Value.ToString())), Convert.ToDouble(dmf2d(dataGridView1[LongitudeColumn, i + 1].Value.ToString())));
                                 starttoenddistance += linedistance;
@@ -278,7 +278,7 @@ namespace EXCEL转KML高级模式通用版本
                             {
                                 if (dataGridView1[NormalIconScal, i].Value.ToString().Trim() != "")
                                 {
-                                    MessageBox.Show(dataGridView1[NormalIconScal, i].Value.ToString());
+                                    Debug.WriteLine(dataGridView1[NormalIconScal, i].Value.ToString());
 
                                     if (checkBox6.Checked)
                                     {
@@ -690,7 +690,11 @@ namespace EXCEL转KML高级模式通用版本
                                     {
                                         if (dataGridView1[NormalIconHref, i].Value.ToString().Trim() != "")
                                         {
-                                            NormalIconHrefd = dataGridView1[NormalIconHref, i].Value.ToString();
+                                            NormalIconHrefd = Path.GetFileName(dataGridView1[NormalIconHref, i].Value.ToString());
+                                            if (!pics.Contains(dataGridView1[NormalIconHref, i].Value.ToString()))
+                                            {
+                                                pics.Add(dataGridView1[NormalIconHref, i].Value.ToString());
+                                            }
                                         }
                                         else
                                         {
@@ -791,7 +795,11 @@ namespace EXCEL转KML高级模式通用版本
                                     {
                                         if (dataGridView1[HighlightIconHref, i].Value.ToString().Trim() != "")
                                         {
-                                            HighlightIconHrefd = dataGridView1[HighlightIconHref, i].Value.ToString();
+                                            HighlightIconHrefd = Path.GetFileName(dataGridView1[HighlightIconHref, i].Value.ToString());
+                                            if (!pics.Contains(dataGridView1[HighlightIconHref, i].Value.ToString()))
+                                            {
+                                                pics.Add(dataGridView1[HighlightIconHref, i].Value.ToString());
+                                            }
 
                                         }
                                         else
