@@ -307,6 +307,8 @@ namespace EXCEL转KML高级模式通用版本
                                 text1 = null;
                                 kmldata = null;
                                 polygoncoordnates = null;
+                                polygoncoordnates = polygoncoordnates + dataGridView1[LongitudeColumn, pp].Value.ToString()
+                              + "," + dataGridView1[LatitudeColumn, pp].Value.ToString() + "," + LineHightNumbericUpdown.Value.ToString() + "\r\n";
 
                             }
                         }
@@ -337,6 +339,10 @@ namespace EXCEL转KML高级模式通用版本
                     }
 
                 }
+                kmldata = creatpolygonplacemark(temp1, text1, "polygonstyleshare",
+                           PolygonAltituded, polygoncoordnates + " \r\n");
+                linecolcet += kmldata;
+                kmldata = null;
                 linestyletxt = creatpolygonStyle("polygonstyleshare", PolygonOuterLineColord, PolygonOuterLineWidthd, PolygonFillColord);
 
             }
@@ -574,6 +580,8 @@ namespace EXCEL转KML高级模式通用版本
         private void button19_Click(object sender, EventArgs e)
         {
             button19.Enabled=false;
+            try
+            {
             if (cantuse)
             {
                 MessageBox.Show("限止使用此功能,注册后才能使用");
@@ -755,10 +763,10 @@ namespace EXCEL转KML高级模式通用版本
                                 {
                                     coordsector1 = c.getcoordslist(Convert.ToDouble(dmf2d(dataGridView1[LongitudeColumn, i].Value.ToString())),
                                     Convert.ToDouble(dmf2d(dataGridView1[LatitudeColumn, i].Value.ToString())), h_default,
-                                    r_default, ang_default, theta_default, 0, h_default);
+                                    r_default, 0, theta_default, 0, h_default);
                                     coordsector2 = c.getcoordslist(Convert.ToDouble(dmf2d(dataGridView1[LongitudeColumn, i].Value.ToString())),
                                     Convert.ToDouble(dmf2d(dataGridView1[LatitudeColumn, i].Value.ToString())), h_default,
-                                    r_default, ang_default, theta_default,240, h_default);
+                                    r_default, 240, theta_default, 0, h_default);
  
                                 }
 
@@ -783,15 +791,16 @@ namespace EXCEL转KML高级模式通用版本
                                 }
                             }
 
-                            coordsector = dataGridView1[LongitudeColumn, i].Value.ToString() + "," + dataGridView1[LatitudeColumn, i].Value.ToString() + "," + h_default.ToString() + " " + coordsector;
-                            coordsector = coordsector + " " + dataGridView1[LongitudeColumn, i].Value.ToString() + "," + dataGridView1[LatitudeColumn, i].Value.ToString() + "," + h_default.ToString();
+                            string apexcoord = checkBox5DMS.Checked ? dmf2d(dataGridView1[LongitudeColumn, i].Value.ToString()) + "," + dmf2d(dataGridView1[LatitudeColumn, i].Value.ToString()) : dataGridView1[LongitudeColumn, i].Value.ToString() + "," + dataGridView1[LatitudeColumn, i].Value.ToString();
+                            coordsector = apexcoord + "," + h_default.ToString() + " " + coordsector;
+                            coordsector = coordsector + " " + apexcoord + "," + h_default.ToString();
                             if (checkBox5基站重复.Checked)
                             {
-                                coordsector1 = dataGridView1[LongitudeColumn, i].Value.ToString() + "," + dataGridView1[LatitudeColumn, i].Value.ToString() + "," + h_default.ToString() + " " + coordsector1;
-                                coordsector1 = coordsector1 + " " + dataGridView1[LongitudeColumn, i].Value.ToString() + "," + dataGridView1[LatitudeColumn, i].Value.ToString() + "," + h_default.ToString();
+                                coordsector1 = apexcoord + "," + h_default.ToString() + " " + coordsector1;
+                                coordsector1 = coordsector1 + " " + apexcoord + "," + h_default.ToString();
 
-                                coordsector2 = dataGridView1[LongitudeColumn, i].Value.ToString() + "," + dataGridView1[LatitudeColumn, i].Value.ToString() + "," + h_default.ToString() + " " + coordsector2;
-                                coordsector2 = coordsector2 + " " + dataGridView1[LongitudeColumn, i].Value.ToString() + "," + dataGridView1[LatitudeColumn, i].Value.ToString() + "," + h_default.ToString();
+                                coordsector2 = apexcoord + "," + h_default.ToString() + " " + coordsector2;
+                                coordsector2 = coordsector2 + " " + apexcoord + "," + h_default.ToString();
 
                             }
 
@@ -808,9 +817,13 @@ namespace EXCEL转KML高级模式通用版本
                             else
                             {
                                 kmldata = kmldata + creatpolygonplacemark(creatpointname(i), text1, "polygonstyleshare",
-                                polygonHeightModecomboBox1.Text, coordsector) + creatpolygonplacemark(creatpointname(i), text1, "polygonstyleshare",
+                                polygonHeightModecomboBox1.Text, coordsector);
+                                if (checkBox5基站重复.Checked)
+                                {
+                                    kmldata = kmldata + creatpolygonplacemark(creatpointname(i), text1, "polygonstyleshare",
                                 polygonHeightModecomboBox1.Text, coordsector1) + creatpolygonplacemark(creatpointname(i), text1, "polygonstyleshare",
                                 polygonHeightModecomboBox1.Text, coordsector2);
+                                }
 
                             }
 
@@ -839,6 +852,11 @@ namespace EXCEL转KML高级模式通用版本
 
                 File.WriteAllText(savepath, kmlstartconname + Path.GetFileNameWithoutExtension(saveFileDialog1.FileName) + "</name>" + linestyletxt + kmldata + "</Document></kml>");
                 MessageBox.Show("生成基站成功");
+                button19.Enabled = true;
+            }
+            }
+            finally
+            {
                 button19.Enabled = true;
             }
         }
