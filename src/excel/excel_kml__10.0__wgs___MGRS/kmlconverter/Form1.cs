@@ -98,7 +98,8 @@ namespace EXCEL转KML高级模式通用版本
                 }
                 if (comboBox1kindtag.Text != "无")
                 {
-                    temp1 = dataGridView1[kindtag, 1].Value.ToString();
+                    temp1 = dataGridView1[kindtag, LonLatStartRow - 1].Value.ToString();
+                    System.Text.StringBuilder pointcolect2 = new System.Text.StringBuilder();
                     for (int i = LonLatStartRow - 1; i < dataGridView1.RowCount - 1; i++)
                     {
                         if (dataGridView1[kindtag, i].Value.ToString() == temp1)
@@ -207,7 +208,6 @@ namespace EXCEL转KML高级模式通用版本
                                 {
                                     if (dataGridView1[NormalIconScal, i].Value.ToString().Trim() != "")
                                     {
-                                        MessageBox.Show(dataGridView1[NormalIconScal, i].Value.ToString());
                                         if (checkBox6.Checked)
                                         {
                                             NormalIconScald = (NormalIconScale.Value + decimal.Parse(dataGridView1[NormalIconScal, i].Value.ToString()) / numericUpDown8.Value * numericUpDown6.Value).ToString();
@@ -410,17 +410,22 @@ namespace EXCEL转KML高级模式通用版本
                         else
                         {
                             kmldata = "<Folder><name>" + temp1 + "</name>" + kmldata + "</Folder>";
+                            kmldata2 = "<Folder><name>" + temp1 + "</name>" + kmldata2 + "</Folder>";
                             temp1 = dataGridView1[kindtag, i].Value.ToString();
                             pointcolect.Append(kmldata); kmldata = null;
+                            pointcolect2.Append(kmldata2); kmldata2 = null;
+                            i--;
                         }
                     }
 
 
                     kmldata = "<Folder><name>" + temp1 + "</name>" + kmldata + "</Folder>";
                     pointcolect.Append(kmldata);
+                    kmldata2 = "<Folder><name>" + temp1 + "</name>" + kmldata2 + "</Folder>";
+                    pointcolect2.Append(kmldata2);
                     kmldata3 = kmlstartconname + Path.GetFileNameWithoutExtension(saveFileDialog1.FileName)
                     + "</name>" + IconSyle + pointcolect.ToString() + "</Document></kml>";
-                    kmldata2 = kmlstartconname + Path.GetFileNameWithoutExtension(saveFileDialog1.FileName) + "</name>" + IconSyle + pointcolect.ToString() + "</Document></kml>";
+                    kmldata2 = kmlstartconname + Path.GetFileNameWithoutExtension(saveFileDialog1.FileName) + "</name>" + IconSyle + pointcolect2.ToString() + "</Document></kml>";
                     if (Path.GetExtension(savefilename)!= ".kml")
                     {
                         savefilename = savefilename + ".kml";
