@@ -201,12 +201,12 @@ namespace EXCEL转KML高级模式通用版本
                 {
                     if (dataGridView1[LongitudeColumn, i].Value != null)//代表此单元格不为空
                     {
-                        if (dataGridView1[LongitudeColumn, i+1].Value.ToString().Trim() != "" && dataGridView1[LatitudeColumn, i+1].Value.ToString().Trim() != "")//代表此单元格不为空
+                        if (dataGridView1[LongitudeColumn, i+1].Value != null && dataGridView1[LatitudeColumn, i+1].Value != null && dataGridView1[LongitudeColumn, i+1].Value.ToString().Trim() != "" && dataGridView1[LatitudeColumn, i+1].Value.ToString().Trim() != "")//代表此单元格不为空
                         {
                             descriptiontxt = "";//一条线的描述
                             for (int ij = 0; ij < pointdescriptionarray.Count; ij++)
                             {
-                                descriptiontxt += "<tr><td>" + dataGridView1.Columns[Convert.ToInt32(pointdescriptionarray[ij])].HeaderCell.Value.ToString() + "</td><td>" + dataGridView1[Convert.ToInt32(pointdescriptionarray[ij]), i].Value.ToString() + "</td></tr>";
+                                descriptiontxt += "<tr><td>" + System.Security.SecurityElement.Escape(Convert.ToString(dataGridView1.Columns[Convert.ToInt32(pointdescriptionarray[ij])].HeaderCell.Value)) + "</td><td>" + System.Security.SecurityElement.Escape(Convert.ToString(dataGridView1[Convert.ToInt32(pointdescriptionarray[ij]), i].Value)) + "</td></tr>";
                             }
                             descriptiontxt = "<table border=\"1\">" + descriptiontxt + "</table>";
                             //高度的确定
@@ -336,21 +336,21 @@ namespace EXCEL转KML高级模式通用版本
                                     linestyletxt += dataGridView1[comboBoxHightligtStyle.SelectedIndex, i].Value.ToString();
                                 }
                             }
-                            if (!checkBox5DMS.Checked)
+                            if (!checkBox5DMS.Checked && !PTKcheckBox5.Checked && !RTKcheckBox5.Checked)
                             {
                                 kmldata = conplacemarkname + creatpointname(i) + condescriptiontxt + descriptiontxt + desctiptionconid + linestyleurl + conattiduemode + LineHightModed + linemodend + dataGridView1[LonLatColumn, i].Value.ToString() + lineplaceend;
                             }
                             else if (PTKcheckBox5.Checked)
                             {
-                                kmldata = conplacemarkname + creatpointname(i) + condescriptiontxt + descriptiontxt + desctiptionconid + linestyleurl + conattiduemode + PTKdmf2d(LineHightModed) + linemodend + PTKdmf2d(dataGridView1[LonLatColumn, i].Value.ToString()) + lineplaceend;
+                                kmldata = conplacemarkname + creatpointname(i) + condescriptiontxt + descriptiontxt + desctiptionconid + linestyleurl + conattiduemode + LineHightModed + linemodend + PTKdmf2d(dataGridView1[LonLatColumn, i].Value.ToString()) + lineplaceend;
                             }
                             else if (RTKcheckBox5.Checked)
                             {
-                                kmldata = conplacemarkname + creatpointname(i) + condescriptiontxt + descriptiontxt + desctiptionconid + linestyleurl + conattiduemode + RTKdmf2d(LineHightModed) + linemodend + RTKdmf2d(dataGridView1[LonLatColumn, i].Value.ToString()) + lineplaceend;
+                                kmldata = conplacemarkname + creatpointname(i) + condescriptiontxt + descriptiontxt + desctiptionconid + linestyleurl + conattiduemode + LineHightModed + linemodend + RTKdmf2d(dataGridView1[LonLatColumn, i].Value.ToString()) + lineplaceend;
                             }
                             else
                             {
-                                kmldata = conplacemarkname + creatpointname(i) + condescriptiontxt + descriptiontxt + desctiptionconid + linestyleurl + conattiduemode + dmf2d(LineHightModed) + linemodend + dmf2d(dataGridView1[LonLatColumn, i].Value.ToString()) + lineplaceend;
+                                kmldata = conplacemarkname + creatpointname(i) + condescriptiontxt + descriptiontxt + desctiptionconid + linestyleurl + conattiduemode + LineHightModed + linemodend + dmf2d(dataGridView1[LonLatColumn, i].Value.ToString()) + lineplaceend;
                             }
                             kmldata = kmldata.Replace(",0", "," + LineHightd);
                             linecolcet += kmldata;
@@ -428,7 +428,7 @@ namespace EXCEL转KML高级模式通用版本
 
                             linestyletxt += cr.creatlinearraystyle("linestyle" + i.ToString(), NormalLineColord, NormalLineScaled,
                                                                     HighlightLineColord, HighlightLineScaled);
-                            if (!checkBox5DMS.Checked)
+                            if (!checkBox5DMS.Checked && !PTKcheckBox5.Checked && !RTKcheckBox5.Checked)
                             {
                                 kmldata = conplacemarkname + creatpointname(i) + condescriptiontxt + descriptiontxt + "</description><styleUrl>#linestyle" + i.ToString() + conattiduemode + LineHightModed + linemodend + dataGridView1[LongitudeColumn, i].Value.ToString() + "," + dataGridView1[LatitudeColumn, i].Value.ToString() + "," + LineHightd + " " + dataGridView1[endLongitudeColumn, i].Value.ToString() + "," + dataGridView1[endLatitudeColumn, i].Value.ToString() + "," + LineHightd + lineplaceend;
                             }
