@@ -125,7 +125,8 @@ namespace EXCEL转KML高级模式通用版本
 
             if (comboBox1kindtag.Text != "无")
             {
-                 temp1 = dataGridView1[kindtag, 1].Value.ToString();
+                 temp1 = dataGridView1[kindtag, LonLatStartRow - 1].Value.ToString();
+                System.Text.StringBuilder pointcolect2 = new System.Text.StringBuilder();
                 for (int row = LonLatStartRow - 1; row < dataGridView1.RowCount-1; row++)
                 {
                     if (dataGridView1[kindtag, row].Value.ToString() == temp1)
@@ -238,16 +239,22 @@ namespace EXCEL转KML高级模式通用版本
                     else
                     {
                         kmldata = "<Folder><name>" + temp1 + "</name>" + kmldata + "</Folder>";
+                        kmldata2 = "<Folder><name>" + temp1 + "</name>" + kmldata2 + "</Folder>";
                         temp1 = dataGridView1[kindtag, row].Value.ToString();
                         pointcolect.Append(kmldata);
+                        pointcolect2.Append(kmldata2);
                         kmldata = null;
+                        kmldata2 = null;
+                        row--;
                        
                     }
                 }
                 kmldata = "<Folder><name>" + temp1 + "</name>" + kmldata + "</Folder>";
+                kmldata2 = "<Folder><name>" + temp1 + "</name>" + kmldata2 + "</Folder>";
                 pointcolect.Append(kmldata);
+                pointcolect2.Append(kmldata2);
                 kmldata3 = kmlstartconname +  Path.GetFileNameWithoutExtension(savefile) +"</name>"+ IconSyle + pointcolect.ToString() + "</Document></kml>";
-                kmldata2 = kmlstartconname + Path.GetFileNameWithoutExtension(savefile) + "</name>" + IconSyle + pointcolect.ToString() + "</Document></kml>";
+                kmldata2 = kmlstartconname + Path.GetFileNameWithoutExtension(savefile) + "</name>" + IconSyle + pointcolect2.ToString() + "</Document></kml>";
                 if (Path.GetExtension(savefile) != ".kml") { savefile += ".kml"; }
                 File.WriteAllText(savefile, kmldata3);
                 pics.Add(savefile);
