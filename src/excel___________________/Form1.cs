@@ -77,6 +77,7 @@ namespace EXCEL转KML高级模式通用版本
                 kmldata2 = "";
                 IconSyle = "";
                 plackname = "";
+                pointcolect.Clear();
 
                 distanceList.Clear();
                 linedistance = 0;
@@ -209,7 +210,7 @@ namespace EXCEL转KML高级模式通用版本
 
                 if (comboBox1kindtag.Text != "无")
                 {
-                    temp1 = dataGridView1[kindtag, 1].Value.ToString();
+                    temp1 = dataGridView1[kindtag, LonLatStartRow - 1].Value.ToString();
                     for (int i = (LonLatStartRow - 1); i < dataGridView1.RowCount - 1; i++)
                     {
                         if (dataGridView1[kindtag, i].Value.ToString() == temp1)
@@ -335,7 +336,6 @@ namespace EXCEL转KML高级模式通用版本
                                 {
                                     if (dataGridView1[NormalIconScal, i].Value.ToString().Trim() != "")
                                     {
-                                        MessageBox.Show(dataGridView1[NormalIconScal, i].Value.ToString());
                                         if (checkBox6.Checked)
                                         {
                                             NormalIconScald = (NormalIconScale.Value + decimal.Parse(dataGridView1[NormalIconScal, i].Value.ToString()) / numericUpDown8.Value * numericUpDown6.Value).ToString();
@@ -519,11 +519,11 @@ namespace EXCEL转KML高级模式通用版本
                                 {
                                     if (isHightlightMode)
                                     {
-                                        IconSyle = cr.creatpointarraystyle("ABC", ToHexColor(NormalIconColorButton8.BackColor), NormalIconScale.Value.ToString(), NormalIcon.BackgroundImage.Tag.ToString(), ToHexColor(NormalLabelColorbutton8.BackColor), NormalLabelScale.Value.ToString(), ToHexColor(HiglightIconColorButton.BackColor), HiglightIconScal.Value.ToString(), HiglightIcon.BackgroundImage.Tag.ToString(), ToHexColor(HiglightLabelColorbutton.BackColor), HiglightLabelScal.Value.ToString());
+                                        IconSyle = cr.creatpointarraystyle("ABC", ToHexColor(NormalIconColorButton8.BackColor), NormalIconScale.Value.ToString(), NormalIconHrefd, ToHexColor(NormalLabelColorbutton8.BackColor), NormalLabelScale.Value.ToString(), ToHexColor(HiglightIconColorButton.BackColor), HiglightIconScal.Value.ToString(), HighlightIconHrefd, ToHexColor(HiglightLabelColorbutton.BackColor), HiglightLabelScal.Value.ToString());
                                     }
                                     else
                                     {
-                                        IconSyle = cr.creatzdyplacemarkstyle("ABC", ToHexColor(NormalIconColorButton8.BackColor), NormalIconScale.Value.ToString(), NormalIcon.BackgroundImage.Tag.ToString(), ToHexColor(NormalLabelColorbutton8.BackColor), NormalLabelScale.Value.ToString()); ;
+                                        IconSyle = cr.creatzdyplacemarkstyle("ABC", ToHexColor(NormalIconColorButton8.BackColor), NormalIconScale.Value.ToString(), NormalIconHrefd, ToHexColor(NormalLabelColorbutton8.BackColor), NormalLabelScale.Value.ToString()); ;
                                     }
                                 }
                                 else
@@ -699,7 +699,6 @@ namespace EXCEL转KML高级模式通用版本
                                 {
                                     if (dataGridView1[NormalIconScal, i].Value.ToString().Trim() != "")
                                     {
-                                        MessageBox.Show(dataGridView1[NormalIconScal, i].Value.ToString());
                                         if (checkBox6.Checked)
                                         {
                                             NormalIconScald = (NormalIconScale.Value + decimal.Parse(dataGridView1[NormalIconScal, i].Value.ToString()) / numericUpDown8.Value * numericUpDown6.Value).ToString();
@@ -725,7 +724,7 @@ namespace EXCEL转KML高级模式通用版本
                                 }
                                 if (NormalIconHrefcomboBox5.Text == "无")
                                 {
-                                    NormalIconHrefd = "files\\" + System.IO.Path.GetFileName(NormalIcon.BackgroundImage.Tag.ToString());
+                                    NormalIconHrefd = System.IO.Path.GetFileName(NormalIcon.BackgroundImage.Tag.ToString());
                                     if (!pics.Contains(NormalIcon.BackgroundImage.Tag.ToString()))
                                     {
                                         pics.Add(NormalIcon.BackgroundImage.Tag.ToString());
@@ -737,12 +736,16 @@ namespace EXCEL转KML高级模式通用版本
                                 {
                                     if (dataGridView1[NormalIconHref, i].Value.ToString().Trim() != "")
                                     {
-                                        NormalIconHrefd = dataGridView1[NormalIconHref, i].Value.ToString();
+                                        NormalIconHrefd = System.IO.Path.GetFileName(dataGridView1[NormalIconHref, i].Value.ToString());
+                                        if (!pics.Contains(dataGridView1[NormalIconHref, i].Value.ToString()))
+                                        {
+                                            pics.Add(dataGridView1[NormalIconHref, i].Value.ToString());
+                                        }
 
                                     }
                                     else
                                     {
-                                        NormalIconHrefd = "files\\" + System.IO.Path.GetFileName(NormalIcon.BackgroundImage.Tag.ToString());
+                                        NormalIconHrefd = System.IO.Path.GetFileName(NormalIcon.BackgroundImage.Tag.ToString());
                                         if (!pics.Contains(NormalIcon.BackgroundImage.Tag.ToString()))
                                         {
                                             pics.Add(NormalIcon.BackgroundImage.Tag.ToString());
@@ -819,17 +822,29 @@ namespace EXCEL转KML高级模式通用版本
                                 }
                                 if (HighlightIconHrefcomboBox4.Text == "无")
                                 {
-                                    HighlightIconHrefd = HiglightIcon.BackgroundImage.Tag.ToString();
+                                    HighlightIconHrefd = System.IO.Path.GetFileName(HiglightIcon.BackgroundImage.Tag.ToString());
+                                    if (!pics.Contains(HiglightIcon.BackgroundImage.Tag.ToString()))
+                                    {
+                                        pics.Add(HiglightIcon.BackgroundImage.Tag.ToString());
+                                    }
                                 }
                                 else
                                 {
                                     if (dataGridView1[HighlightIconHref, i].Value.ToString().Trim() != "")
                                     {
-                                        HighlightIconHrefd = dataGridView1[HighlightIconHref, i].Value.ToString();
+                                        HighlightIconHrefd = System.IO.Path.GetFileName(dataGridView1[HighlightIconHref, i].Value.ToString());
+                                        if (!pics.Contains(dataGridView1[HighlightIconHref, i].Value.ToString()))
+                                        {
+                                            pics.Add(dataGridView1[HighlightIconHref, i].Value.ToString());
+                                        }
                                     }
                                     else
                                     {
-                                        HighlightIconHrefd = HiglightIcon.BackgroundImage.Tag.ToString();
+                                        HighlightIconHrefd = System.IO.Path.GetFileName(HiglightIcon.BackgroundImage.Tag.ToString());
+                                        if (!pics.Contains(HiglightIcon.BackgroundImage.Tag.ToString()))
+                                        {
+                                            pics.Add(HiglightIcon.BackgroundImage.Tag.ToString());
+                                        }
                                     }
                                 }
                                 if (HighlightLabelColorcomboBox11.Text == "无")
@@ -866,11 +881,11 @@ namespace EXCEL转KML高级模式通用版本
                                 {
                                     if (isHightlightMode)
                                     {
-                                        IconSyle = cr.creatpointarraystyle("ABC", ToHexColor(NormalIconColorButton8.BackColor), NormalIconScale.Value.ToString(), NormalIcon.BackgroundImage.Tag.ToString(), ToHexColor(NormalLabelColorbutton8.BackColor), NormalLabelScale.Value.ToString(), ToHexColor(HiglightIconColorButton.BackColor), HiglightIconScal.Value.ToString(), HiglightIcon.BackgroundImage.Tag.ToString(), ToHexColor(HiglightLabelColorbutton.BackColor), HiglightLabelScal.Value.ToString());
+                                        IconSyle = cr.creatpointarraystyle("ABC", ToHexColor(NormalIconColorButton8.BackColor), NormalIconScale.Value.ToString(), NormalIconHrefd, ToHexColor(NormalLabelColorbutton8.BackColor), NormalLabelScale.Value.ToString(), ToHexColor(HiglightIconColorButton.BackColor), HiglightIconScal.Value.ToString(), HighlightIconHrefd, ToHexColor(HiglightLabelColorbutton.BackColor), HiglightLabelScal.Value.ToString());
                                     }
                                     else
                                     {
-                                        IconSyle = cr.creatzdyplacemarkstyle("ABC", ToHexColor(NormalIconColorButton8.BackColor), NormalIconScale.Value.ToString(), NormalIcon.BackgroundImage.Tag.ToString(), ToHexColor(NormalLabelColorbutton8.BackColor), NormalLabelScale.Value.ToString()); ;
+                                        IconSyle = cr.creatzdyplacemarkstyle("ABC", ToHexColor(NormalIconColorButton8.BackColor), NormalIconScale.Value.ToString(), NormalIconHrefd, ToHexColor(NormalLabelColorbutton8.BackColor), NormalLabelScale.Value.ToString()); ;
                                     }
                                 }
                                 else
@@ -1202,7 +1217,8 @@ Convert.ToDouble(dataGridView1[LongitudeColumn, i + 1].Value.ToString()));
                                 else
                                 {
                                     if (dataGridView1[NormalIconHref, i].Value.ToString().Trim() != "" &&
-                                        dataGridView1[NormalIconHref, i].Value.ToString().StartsWith("http:") == false)
+                                        dataGridView1[NormalIconHref, i].Value.ToString().StartsWith("http:") == false &&
+                                        dataGridView1[NormalIconHref, i].Value.ToString().StartsWith("https:") == false)
                                     {
                                         NormalIconHrefd = System.IO.Path.GetFileName(dataGridView1[NormalIconHref, i].Value.ToString());
                                         if (!pics.Contains(dataGridView1[NormalIconHref, i].Value.ToString()))
@@ -1304,7 +1320,7 @@ Convert.ToDouble(dataGridView1[LongitudeColumn, i + 1].Value.ToString()));
                                 else
                                 {
 
-                                    if (dataGridView1[HighlightIconHref, i].Value.ToString().Trim() != "" && dataGridView1[HighlightIconHref, i].Value.ToString().Trim().StartsWith("http:") == false)
+                                    if (dataGridView1[HighlightIconHref, i].Value.ToString().Trim() != "" && dataGridView1[HighlightIconHref, i].Value.ToString().Trim().StartsWith("http:") == false && dataGridView1[HighlightIconHref, i].Value.ToString().Trim().StartsWith("https:") == false)
                                     {
                                         HighlightIconHrefd = System.IO.Path.GetFileName(dataGridView1[HighlightIconHref, i].Value.ToString());
                                         if (!pics.Contains(dataGridView1[HighlightIconHref, i].Value.ToString()))
