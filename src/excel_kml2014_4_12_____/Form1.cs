@@ -105,8 +105,9 @@ namespace EXCEL转KML高级模式通用版本
                             linecolcet += kmldata;
                         }
                     }
-                    description = "";
+                    description = isreg ? "" : advertisement;
                 }
+            }
 
                 if (isSameRow)
                 {
@@ -136,7 +137,6 @@ namespace EXCEL转KML高级模式通用版本
                     File.WriteAllText(filename, kmlstartconname + Path.GetFileNameWithoutExtension(saveFileDialog1.FileName) + "</name>" + linestyletxt + linecolcet + "</Document></kml>");
                 }
                 button4.Enabled = true;
-            }
         }
         public string createlinesegmentnewreturn()
         {
