@@ -85,12 +85,15 @@ namespace GetImageThumbnail
             bili(_img.Width, _img.Height, newW, newH);
 
             Bitmap bp = new Bitmap(_img, _img.Width, _img.Height);
+            _img.Dispose();
             _img = (System.Drawing.Image)KiResizeImage(bp, _tWidth, _tHeight, Mode);
+            bp.Dispose();
 
             if (File.Exists(savePath))             
                 File.Delete(savePath);
             
             _img.Save(savePath, System.Drawing.Imaging.ImageFormat.Jpeg);
+            _img.Dispose();
         }
 
 
