@@ -254,7 +254,22 @@ namespace EXCEL转KML高级模式通用版本改版
         {
             if (Directory.Exists(target))
                 Directory.Delete(target, true);
-            Directory.Move(source, target);
+            if (string.Equals(Path.GetPathRoot(Path.GetFullPath(source)), Path.GetPathRoot(Path.GetFullPath(target)), StringComparison.OrdinalIgnoreCase))
+            {
+                Directory.Move(source, target);
+                return;
+            }
+            CopyGisFolder(source, target);
+            Directory.Delete(source, true);
+        }
+
+        private void CopyGisFolder(string source, string target)
+        {
+            Directory.CreateDirectory(target);
+            foreach (string file in Directory.GetFiles(source))
+                File.Copy(file, Path.Combine(target, Path.GetFileName(file)), true);
+            foreach (string dir in Directory.GetDirectories(source))
+                CopyGisFolder(dir, Path.Combine(target, Path.GetFileName(dir)));
         }
 
     }
