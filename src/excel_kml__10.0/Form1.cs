@@ -412,11 +412,11 @@ namespace EXCEL转KML高级模式通用版本
             if (isShare3dModel)
             {
                  temparray = ShareModePathtextBox2.Text.Split(new char[] { '\\' });
-                 modelist.Add(temparray[temparray.Length-2] + "\\texture0.png");
-                 modelist.Add(temparray[temparray.Length-2] + "\\texture1.png");
-                 modelist.Add(temparray[temparray.Length-2] + "\\texture2.png");
-                 modelist.Add(temparray[temparray.Length-2] + "\\texture3.png");
-                 modelist.Add(temparray[temparray.Length-2] + "\\texture4.png");
+                 modelist.Add(Path.GetDirectoryName(ShareModePathtextBox2.Text) + "\\texture0.png");
+                 modelist.Add(Path.GetDirectoryName(ShareModePathtextBox2.Text) + "\\texture1.png");
+                 modelist.Add(Path.GetDirectoryName(ShareModePathtextBox2.Text) + "\\texture2.png");
+                 modelist.Add(Path.GetDirectoryName(ShareModePathtextBox2.Text) + "\\texture3.png");
+                 modelist.Add(Path.GetDirectoryName(ShareModePathtextBox2.Text) + "\\texture4.png");
                  
             }
             else
@@ -431,7 +431,7 @@ namespace EXCEL转KML高级模式通用版本
 
             var zipper = new Ionic.Zip.ZipFile();
             
-            IEnumerable<string> linqQuery = modelist.OfType<string>();
+            IEnumerable<string> linqQuery = modelist.OfType<string>().Where(f => File.Exists(f) || Directory.Exists(f));
             zipper.AddFiles(linqQuery, "");
 
             zipper.Save(Path.ChangeExtension(savepath,".kmz"));
@@ -912,11 +912,11 @@ namespace EXCEL转KML高级模式通用版本
             if (openFileDialog1.ShowDialog() == DialogResult.OK)
             {
                 filename = openFileDialog1.FileName;
-                    if (filename.EndsWith(".xls"))
+                    if (filename.ToLower().EndsWith(".xls"))
                     {
                         GetDataFromExcelWithAppointSheetName(filename);
                     }
-                    else if (filename.EndsWith(".csv"))
+                    else if (filename.ToLower().EndsWith(".csv"))
                     {
                         GetDataSetFromCSV(Directory.GetParent(filename).ToString(), Path.GetFileName(filename));
                     }
