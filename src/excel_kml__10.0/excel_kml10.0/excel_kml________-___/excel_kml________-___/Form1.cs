@@ -220,7 +220,7 @@ namespace EXCEL转KML高级模式通用版本
                 {
                     if (dataGridView1[LongitudeColumn, i].Value != null)
                      {
-                         if (dataGridView1[LongitudeColumn, i+1].Value.ToString().Trim() != "" && dataGridView1[LatitudeColumn, i+1].Value.ToString().Trim() != "")
+                         if (Convert.ToString(dataGridView1[LongitudeColumn, i+1].Value).Trim() != "" && Convert.ToString(dataGridView1[LatitudeColumn, i+1].Value).Trim() != "")
                         { 
                              description = "";
                              //组成要素数据
@@ -417,10 +417,13 @@ namespace EXCEL转KML高级模式通用版本
                                     dmf2d(LineHightModed) + linemodend
                                    + dmf2d(dataGridView1[LonLatColumn, i].Value.ToString()) + lineplaceend;
                              }
-                             kmldata = kmldata.Replace(",0", "," + LineHightd);
+                             int coordstart = kmldata.LastIndexOf(linemodend) + linemodend.Length;
+                             int coordend = kmldata.LastIndexOf(lineplaceend);
+                             kmldata = kmldata.Substring(0, coordstart) + ReplaceZeroHeight(kmldata.Substring(coordstart, coordend - coordstart), LineHightd) + kmldata.Substring(coordend);
 
 
                              linecolcet += kmldata;
+                             description = "";
                            }
                     
                                   }
@@ -510,7 +513,7 @@ namespace EXCEL转KML高级模式通用版本
                                 HighlightLineColord, HighlightLineScaled);
 
 
-                            if (!checkBox5DMS.Checked)
+                            if (!checkBox5DMS.Checked && !PTKcheckBox5.Checked && !RTKcheckBox5.Checked)
                             {
                                 kmldata =conplacemarkname + creatpointname(i) + condescriptiontxt + description + "</description><styleUrl>#linestyle"
                                 + i.ToString() +
@@ -567,6 +570,20 @@ namespace EXCEL转KML高级模式通用版本
 
             return (linestyletxt+linecolcet);
                
+        }
+
+        private string ReplaceZeroHeight(string coords, string height)
+        {
+            string[] points = coords.Split(new char[] { ' ', '\t', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
+            for (int k = 0; k < points.Length; k++)
+            {
+                string[] parts = points[k].Split(',');
+                if (parts.Length == 3 && parts[2].Trim() == "0")
+                {
+                    points[k] = parts[0] + "," + parts[1] + "," + height;
+                }
+            }
+            return string.Join(" ", points);
         }
 
         #endregion
