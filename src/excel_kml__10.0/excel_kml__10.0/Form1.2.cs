@@ -91,6 +91,7 @@ namespace EXCEL转KML高级模式通用版本改版
                 if (comboBox1kindtag.Text != "未选定")
                 {
                     temp1 = dataGridView1[kindtag, 1].Value.ToString();
+                    System.Text.StringBuilder pointcolect2 = new System.Text.StringBuilder();
                     for (int i = LonLatStartRow - 1; i < dataGridView1.RowCount-1; i++)
                     {
                         if (dataGridView1[kindtag, i].Value.ToString() == temp1)
@@ -407,19 +408,25 @@ namespace EXCEL转KML高级模式通用版本改版
                         else
                         {
                             kmldata = "<Folder><name>" + temp1 + "</name>" + kmldata + "</Folder>";
+                            kmldata2 = "<Folder><name>" + temp1 + "</name>" + kmldata2 + "</Folder>";
 
                             temp1 = dataGridView1[kindtag, i].Value.ToString();
                             pointcolect.Append(kmldata);
+                            pointcolect2.Append(kmldata2);
                             kmldata = null;
+                            kmldata2 = null;
+                            i--;
                         }
                     }
                     kmldata = "<Folder><name>" + temp1 + "</name>" + kmldata + "</Folder>";
+                    kmldata2 = "<Folder><name>" + temp1 + "</name>" + kmldata2 + "</Folder>";
                     pointcolect.Append(kmldata);
+                    pointcolect2.Append(kmldata2);
 
                     #region 生成KML并输出KML
 
                         kmldata3 = kmlstartconname + Path.GetFileNameWithoutExtension(savefilename) + "</name>" + IconSyle + pointcolect.ToString() + "</Document></kml>";
-                        kmldata2 = kmlstartconname + Path.GetFileNameWithoutExtension(savefilename) + "</name>" + IconSyle + pointcolect.ToString() + "</Document></kml>";
+                        kmldata2 = kmlstartconname + Path.GetFileNameWithoutExtension(savefilename) + "</name>" + IconSyle + pointcolect2.ToString() + "</Document></kml>";
                         if (Path.GetExtension(savefilename) != ".kml")
                         {
                             savefilename = savefilename + ".kml";
@@ -448,7 +455,7 @@ namespace EXCEL转KML高级模式通用版本改版
                     #region
                     for (int i = LonLatStartRow - 1; i < dataGridView1.RowCount; i++)
                     {
-                        if (dataGridView1[LongitudeColumn, i].Value != null)
+                        if (dataGridView1[LongitudeColumn, i].Value != null && dataGridView1[LatitudeColumn, i].Value != null)
                         {
                             if (dataGridView1[LongitudeColumn, i].Value.ToString().Trim() != "" && dataGridView1[LatitudeColumn, i].Value.ToString().Trim() != "")
                             {
