@@ -308,6 +308,8 @@ namespace EXCEL转KML高级模式通用版本高尔夫
 			Thread t = new Thread(() =>
 			{
 				CreatModelButton.Enabled = false;
+				try
+				{
 				TablehasLonStart = Convert.ToInt32(textBox1.Text);
 				LonLatStartRow = Convert.ToInt32(textBox6.Text) - 1;
 				LongitudeColumn = LongitudeColumncomboBox1.SelectedIndex;
@@ -340,6 +342,7 @@ namespace EXCEL转KML高级模式通用版本高尔夫
 				kmldata = "";
 				IconSyle = "";
 				plackname = "";
+				modelcollection = "";
 				for (int i = 0; i < IconNameColumns.Items.Count; i++)
 				{
 					if (IconNameColumns.GetItemChecked(i))
@@ -399,7 +402,15 @@ namespace EXCEL转KML高级模式通用版本高尔夫
                 	System.IO.File.WriteAllText(savepath, modelindex);
 				}
 
-				CreatModelButton.Enabled = true;
+				}
+				catch (Exception ex)
+				{
+					MessageBox.Show(ex.Message);
+				}
+				finally
+				{
+					CreatModelButton.Enabled = true;
+				}
 
 			});
 			t.SetApartmentState(ApartmentState.STA);
