@@ -432,7 +432,7 @@ namespace EXCEL转KML高级模式通用版本改版
                     for (int i = LonLatStartRow - 1; i < this.dataGridView1.RowCount - 2; i++)
                     {
 
-                        if (this.dataGridView1[LongitudeColumn, i].Value != null)
+                        if (this.dataGridView1[LongitudeColumn, i].Value != null && this.dataGridView1[LongitudeColumn, i + 1].Value != null && this.dataGridView1[LatitudeColumn, i + 1].Value != null)
                         {
                             if (this.dataGridView1[LongitudeColumn, i + 1].Value.ToString().Trim() != "" &&
                                this.dataGridView1[LatitudeColumn, i + 1].Value.ToString().Trim() != "")
@@ -592,17 +592,17 @@ namespace EXCEL转KML高级模式通用版本改版
                                 }
                                 else if (this.rb_dfmne.Checked)
                                 {
-                                    kmldata = conplacemarkname + creatpointname(i) + condescriptiontxt + descriptionline + desctiptionconid + linestyleurl + conattiduemode + PTKdmf2d((LineHightModed)) + linemodend + PTKdmf2d(this.dataGridView1[LonLatColumn, i].Value.ToString()) + lineplaceend;
+                                    kmldata = conplacemarkname + creatpointname(i) + condescriptiontxt + descriptionline + desctiptionconid + linestyleurl + conattiduemode + LineHightModed + linemodend + PTKdmf2d(this.dataGridView1[LonLatColumn, i].Value.ToString()) + lineplaceend;
                                 }
                                 else if (this.rbDMSLikeDStyle.Checked)
                                 {
                                     kmldata = conplacemarkname + creatpointname(i) + condescriptiontxt + descriptionline +
-                                        desctiptionconid + linestyleurl + conattiduemode + RTKdmf2d((LineHightModed)) + linemodend + RTKdmf2d(this.dataGridView1[LonLatColumn, i].Value.ToString()) + lineplaceend;
+                                        desctiptionconid + linestyleurl + conattiduemode + LineHightModed + linemodend + RTKdmf2d(this.dataGridView1[LonLatColumn, i].Value.ToString()) + lineplaceend;
                                 }
                                     //经纬度30度15分20.00秒形式转换
                                 else
                                 {
-                                    kmldata = conplacemarkname + creatpointname(i) + condescriptiontxt + descriptionline + desctiptionconid + linestyleurl + conattiduemode + dmf2d((LineHightModed)) + linemodend + dmf2d(this.dataGridView1[LonLatColumn, i].Value.ToString()) + lineplaceend;
+                                    kmldata = conplacemarkname + creatpointname(i) + condescriptiontxt + descriptionline + desctiptionconid + linestyleurl + conattiduemode + LineHightModed + linemodend + dmf2d(this.dataGridView1[LonLatColumn, i].Value.ToString()) + lineplaceend;
                                 }
                                 kmldata=kmldata.Replace(",0", ","+LineHightd);
                                 this.linecolcet += kmldata;
