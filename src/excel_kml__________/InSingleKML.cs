@@ -115,7 +115,7 @@ namespace EXCEL转KML高级模式通用版本改版
                     this.coordsector1 = null;
                     this.coordsector2 = null;
 
-                    if (dataGridView1[LatitudeColumn, i].Value != null)
+                    if (dataGridView1[LatitudeColumn, i].Value != null && dataGridView1[LongitudeColumn, i].Value != null)
                     {
                         if (dataGridView1[this.LongitudeColumn, i].Value.ToString().Trim() != "")
                         {
@@ -241,6 +241,9 @@ namespace EXCEL转KML高级模式通用版本改版
                                 this.linestyletxt = this.linestyletxt + creatpolygonStyle("polygonstyle" + i.ToString(), dataGridView1[PolygonOuterLineColor,
                                     i].Value.ToString(), dataGridView1[PolygonOuterLineWidth, i].Value.ToString(), dataGridView1[PolygonFillColor, i].Value.ToString());
                                 kmldata = kmldata + creatpolygonplacemark(creatpointname(i), sectordescription, "polygonstyle" + i.ToString(), polygonHeightModecomboBox1.Text, coordsector);
+                                if (checkBox5基站重复.Checked)
+                                    kmldata = kmldata + creatpolygonplacemark(creatpointname(i), sectordescription, "polygonstyle" + i.ToString(), polygonHeightModecomboBox1.Text, coordsector1) +
+                                    creatpolygonplacemark(creatpointname(i), sectordescription, "polygonstyle" + i.ToString(), polygonHeightModecomboBox1.Text, coordsector2);
 
 
                             }
