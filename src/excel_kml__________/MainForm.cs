@@ -10,6 +10,7 @@ using NPOI.HSSF.UserModel;
 using 读取EXCEL;
 
 using System.Xml.Serialization;
+using System.Text.RegularExpressions;
 
 
 
@@ -101,7 +102,7 @@ namespace EXCEL转KML高级模式通用版本改版
         		{
                         if (this.dataGridView1[this.LongitudeColumn, passrow].Value != null)
         		    {
-        		 	 if ((this.dataGridView1[this.LongitudeColumn, passrow + 1].Value.ToString().Trim() != "") && (this.dataGridView1[this.LatitudeColumn, passrow + 1].Value.ToString().Trim() != ""))
+        		 	 if ((this.dataGridView1[this.LongitudeColumn, passrow + 1].Value != null) && (this.dataGridView1[this.LatitudeColumn, passrow + 1].Value != null) && (this.dataGridView1[this.LongitudeColumn, passrow + 1].Value.ToString().Trim() != "") && (this.dataGridView1[this.LatitudeColumn, passrow + 1].Value.ToString().Trim() != ""))
         		    {
 
                             desctiptiontemp = "";
@@ -206,6 +207,7 @@ namespace EXCEL转KML高级模式通用版本改版
                         {
                             if (this.dataGridView1[this.LonLatColumn, passrow].Value.ToString().Trim() != "")
                             {
+                                desctiptiontemp = "";
 
                                 //获取描述
                                 for (int i = 0; i < this.pointdescriptionarray.Count; i++)
@@ -301,7 +303,7 @@ namespace EXCEL转KML高级模式通用版本改版
                                 }
 
                                 //经纬度在同一列
-                                if (this.rB_dmsStyle.Checked != true)
+                                if (this.rB_dmsStyle.Checked != true && this.rb_dfmne.Checked != true && this.rbDMSLikeDStyle.Checked != true)
                                 {
                                     this.kmldata = conplacemarkname + this.creatpointname(passrow) + condescriptiontxt + desctiptiontemp
 
@@ -348,7 +350,8 @@ namespace EXCEL转KML高级模式通用版本改版
                                 }
 
 
-                                this.kmldata = this.kmldata.Replace(",0", "," + LineHightd);
+                                int coordstart = this.kmldata.LastIndexOf(linemodend) + linemodend.Length;
+                                this.kmldata = this.kmldata.Substring(0, coordstart) + Regex.Replace(this.kmldata.Substring(coordstart), ",0(?=[\\s<]|$)", "," + LineHightd);
                                 this.linecolcet = this.linecolcet + this.kmldata;
                             }
 
@@ -449,7 +452,7 @@ namespace EXCEL转KML高级模式通用版本改版
                     
                     
                     
-                    if (this.rB_dmsStyle.Checked != true)
+                    if (this.rB_dmsStyle.Checked != true && this.rb_dfmne.Checked != true && this.rbDMSLikeDStyle.Checked != true)
                     {
                         this.kmldata = conplacemarkname + this.creatpointname(passcolumn) + condescriptiontxt + desctiptiontemp
 
