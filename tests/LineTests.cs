@@ -109,6 +109,7 @@ namespace ExcelToKml.Tests
             string dir = Ui.TempDir("线段按钮");
             Ui.Call(form, "button4_Click", Path.Combine(dir, "起终点.kml"));
             Assert.Equal(new[] { "116.427,39.903,0 116.5,40,0", "117.2,39.13,0 117.6,39.5,0" }, Marks(Path.Combine(dir, "起终点.kml")).Select(Coords));
+            Ui.Get<RadioButton>(form, "radioButton1").Checked = true;
             Ui.Get<RadioButton>(form, "radioButton1isinsamexls").Checked = true;
             Ui.Get<ComboBox>(form, "comboBox1LonLatarray").SelectedIndex = 5;
             Ui.Get<CheckedListBox>(form, "IconInnerTextColumns").SetItemChecked(4, true);

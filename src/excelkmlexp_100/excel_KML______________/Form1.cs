@@ -309,7 +309,7 @@ namespace EXCEL转KML高级模式通用版本改版
                                     linestyletxt = linestyletxt + dataGridView1[comboBoxHightligtStyle.SelectedIndex, i].Value.ToString();
                                 }
                             }
-                            if (!rB_dmsStyle.Checked)
+                            if (!rB_dmsStyle.Checked && !rbDMSLikeDStyle.Checked && !rb_dfmne.Checked)
                             {
                                 kmldata = conplacemarkname + creatpointname(i) + condescriptiontxt + kmldescription + desctiptionconid + linestyleurl + conattiduemode + LineHightModed + linemodend + dataGridView1[LonLatColumn, i].Value.ToString() + lineplaceend;
                             }
