@@ -104,6 +104,7 @@ namespace EXCEL转KML高级模式通用版本改版
                 if (comboBox1kindtag.Text != "未选定")
                 {
                     temp1 = dataGridView1[kindtag, 1].Value.ToString();
+                    string pointcolect2 = "";
                     for (int i = (LonLatStartRow - 1); i < (dataGridView1.RowCount - 1); i++)
                     {
                         if (dataGridView1[kindtag, i].Value.ToString() == temp1)
@@ -209,7 +210,6 @@ namespace EXCEL转KML高级模式通用版本改版
                                 {
                                     if (dataGridView1[NormalIconScal, i].Value.ToString().Trim() != "")
                                     {
-                                        MessageBox.Show(dataGridView1[NormalIconScal, i].Value.ToString());
                                         if (checkBox6.Checked)
                                         {
                                             NormalIconScald = (NormalIconScale.Value + decimal.Parse(dataGridView1[NormalIconScal, i].Value.ToString()) / numericUpDown8.Value * numericUpDown6.Value).ToString();
@@ -405,15 +405,19 @@ namespace EXCEL转KML高级模式通用版本改版
                         else
                         {
                             kmldata = "<Folder><name>" + temp1 + "</name>" + kmldata + "</Folder>";
+                            pointcolect2 += "<Folder><name>" + temp1 + "</name>" + kmldata2 + "</Folder>";
                             temp1 = dataGridView1[kindtag, i].Value.ToString();
                             pointcolect.Append(kmldata);
                             kmldata = null;
+                            kmldata2 = null;
+                            i--;
                         }
                     }
                     kmldata = "<Folder><name>" + temp1 + "</name>" + kmldata + "</Folder>";
                     pointcolect.Append(kmldata);
+                    pointcolect2 += "<Folder><name>" + temp1 + "</name>" + kmldata2 + "</Folder>";
                     kmldata3 = kmlstartconname + System.IO.Path.GetFileNameWithoutExtension(saveFileDialog1.FileName) + "</name>" + IconSyle + pointcolect.ToString() + "</Document></kml>";
-                    kmldata2 = kmlstartconname + System.IO.Path.GetFileNameWithoutExtension(saveFileDialog1.FileName) + "</name>" + IconSyle + pointcolect.ToString() + "</Document></kml>";
+                    kmldata2 = kmlstartconname + System.IO.Path.GetFileNameWithoutExtension(saveFileDialog1.FileName) + "</name>" + IconSyle + pointcolect2 + "</Document></kml>";
                     if (System.IO.Path.GetExtension(savefilename) != ".kml")
                     {
                         savefilename += ".kml";
