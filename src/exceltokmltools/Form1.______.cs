@@ -114,7 +114,7 @@ namespace EXCEL转KML高级模式通用版本改版
                         {
                             if (rB_dmsStyle.Checked)
                             {
-                                if (i < dataGridView1.RowCount - 1 && dataGridView1[LongitudeColumn, i + 1].Value.ToString().Trim() != "" && dataGridView1[LatitudeColumn, i + 1].Value.ToString().Trim() != "")
+                                if (i < dataGridView1.RowCount - 1 && Convert.ToString(dataGridView1[LongitudeColumn, i + 1].Value).Trim() != "" && Convert.ToString(dataGridView1[LatitudeColumn, i + 1].Value).Trim() != "")
                                 {
                                     linedistance = GetDistance(Convert.ToDouble(dmf2d(dataGridView1[LatitudeColumn, i].Value.ToString())), Convert.ToDouble(dmf2d(dataGridView1[LongitudeColumn, i].Value.ToString())), Convert.ToDouble(dmf2d(dataGridView1[LatitudeColumn, i + 1].Value.ToString())), Convert.ToDouble(dmf2d(dataGridView1[LongitudeColumn, i + 1].Value.ToString())));
                                     starttoenddistance += linedistance;
@@ -122,7 +122,7 @@ namespace EXCEL转KML高级模式通用版本改版
                             }
                             else if (rb_dfmne.Checked)
                             {
-                                if (i < dataGridView1.RowCount - 1 && dataGridView1[LongitudeColumn, i + 1].Value.ToString().Trim() != "" && dataGridView1[LatitudeColumn, i + 1].Value.ToString().Trim() != "")
+                                if (i < dataGridView1.RowCount - 1 && Convert.ToString(dataGridView1[LongitudeColumn, i + 1].Value).Trim() != "" && Convert.ToString(dataGridView1[LatitudeColumn, i + 1].Value).Trim() != "")
                                 {
                                     linedistance = GetDistance(Convert.ToDouble(PTKdmf2d(dataGridView1[LatitudeColumn, i].Value.ToString())), Convert.ToDouble(PTKdmf2d(dataGridView1[LongitudeColumn, i].Value.ToString())), Convert.ToDouble(PTKdmf2d(dataGridView1[LatitudeColumn, i + 1].Value.ToString())), Convert.ToDouble(PTKdmf2d(dataGridView1[LongitudeColumn, i + 1].Value.ToString())));
                                     starttoenddistance += linedistance;
@@ -130,7 +130,7 @@ namespace EXCEL转KML高级模式通用版本改版
                             }
                             else if (rbDMSLikeDStyle.Checked)
                             {
-                                if (i < dataGridView1.RowCount - 1 && dataGridView1[LongitudeColumn, i + 1].Value.ToString().Trim() != "" && dataGridView1[LatitudeColumn, i + 1].Value.ToString().Trim() != "")
+                                if (i < dataGridView1.RowCount - 1 && Convert.ToString(dataGridView1[LongitudeColumn, i + 1].Value).Trim() != "" && Convert.ToString(dataGridView1[LatitudeColumn, i + 1].Value).Trim() != "")
                                 {
                                     linedistance = GetDistance(Convert.ToDouble(RTKdmf2d(dataGridView1[LatitudeColumn, i].Value.ToString())), Convert.ToDouble(RTKdmf2d(dataGridView1[LongitudeColumn, i].Value.ToString())), Convert.ToDouble(RTKdmf2d(dataGridView1[LatitudeColumn, i + 1].Value.ToString())), Convert.ToDouble(RTKdmf2d(dataGridView1[LongitudeColumn, i + 1].Value.ToString())));
                                     starttoenddistance += linedistance;
@@ -138,7 +138,7 @@ namespace EXCEL转KML高级模式通用版本改版
                             }
                             else
                             {
-                                if (i < dataGridView1.RowCount - 1 && dataGridView1[LongitudeColumn, i + 1].Value.ToString().Trim() != "" && dataGridView1[LatitudeColumn, i + 1].Value.ToString().Trim() != "")
+                                if (i < dataGridView1.RowCount - 1 && Convert.ToString(dataGridView1[LongitudeColumn, i + 1].Value).Trim() != "" && Convert.ToString(dataGridView1[LatitudeColumn, i + 1].Value).Trim() != "")
                                 {
                                     linedistance = GetDistance(Convert.ToDouble(dataGridView1[LatitudeColumn, i].Value.ToString()), Convert.ToDouble(dataGridView1[LongitudeColumn, i].Value.ToString()), Convert.ToDouble(dataGridView1[LatitudeColumn, i + 1].Value.ToString()), Convert.ToDouble(dataGridView1[LongitudeColumn, i + 1].Value.ToString()));
 
@@ -266,7 +266,6 @@ namespace EXCEL转KML高级模式通用版本改版
                                 {
                                     if (dataGridView1[NormalIconScal, i].Value.ToString().Trim() != "")
                                     {
-                                        MessageBox.Show(dataGridView1[NormalIconScal, i].Value.ToString());
                                         if (checkBox6.Checked)
                                         {
                                             NormalIconScald = (NormalIconScale.Value + decimal.Parse(dataGridView1[NormalIconScal, i].Value.ToString()) / numericUpDown8.Value * numericUpDown6.Value).ToString();
@@ -607,7 +606,6 @@ namespace EXCEL转KML高级模式通用版本改版
                                 {
                                     if (dataGridView1[NormalIconScal, i].Value.ToString().Trim() != "")
                                     {
-                                        MessageBox.Show(dataGridView1[NormalIconScal, i].Value.ToString());
                                         if (checkBox6.Checked)
                                         {
                                             NormalIconScald = (NormalIconScale.Value + decimal.Parse(dataGridView1[NormalIconScal, i].Value.ToString()) / numericUpDown8.Value * numericUpDown6.Value).ToString();
@@ -632,7 +630,7 @@ namespace EXCEL转KML高级模式通用版本改版
                                 //普通图标链接
                                 if (NormalIconHrefcomboBox5.Text == "未选定")
                                 {
-                                    NormalIconHrefd = ("files\\" + Path.GetFileName("" + NormalIcon.BackgroundImage.Tag.ToString()));
+                                    NormalIconHrefd = (Path.GetFileName("" + NormalIcon.BackgroundImage.Tag.ToString()));
                                     if (!pics.Contains("" + NormalIcon.BackgroundImage.Tag.ToString()))
                                     {
                                         pics.Add("" + NormalIcon.BackgroundImage.Tag.ToString());
@@ -642,12 +640,16 @@ namespace EXCEL转KML高级模式通用版本改版
                                 {
                                     if (dataGridView1[NormalIconHref, i].Value.ToString().Trim() != "")
                                     {
-                                        NormalIconHrefd = (dataGridView1[NormalIconHref, i].Value.ToString());
+                                        NormalIconHrefd = Path.GetFileName("" + dataGridView1[NormalIconHref, i].Value.ToString());
+                                        if (!pics.Contains("" + dataGridView1[NormalIconHref, i].Value.ToString()))
+                                        {
+                                            pics.Add("" + dataGridView1[NormalIconHref, i].Value.ToString());
+                                        }
                                     }
                                     else
                                     {
 
-                                        NormalIconHrefd = ("files\\" + Path.GetFileName("" + NormalIcon.BackgroundImage.Tag.ToString()));
+                                        NormalIconHrefd = (Path.GetFileName("" + NormalIcon.BackgroundImage.Tag.ToString()));
                                         if (!pics.Contains("" + NormalIcon.BackgroundImage.Tag.ToString()))
                                         {
                                             pics.Add("" + NormalIcon.BackgroundImage.Tag.ToString());
@@ -1061,7 +1063,7 @@ namespace EXCEL转KML高级模式通用版本改版
                                 }
                                 else
                                 {
-                                    if (dataGridView1[NormalIconHref, i].Value.ToString().Trim() != "" && !dataGridView1[NormalIconHref, i].Value.ToString().StartsWith("http:"))
+                                    if (dataGridView1[NormalIconHref, i].Value.ToString().Trim() != "" && !dataGridView1[NormalIconHref, i].Value.ToString().Trim().StartsWith("http:") && !dataGridView1[NormalIconHref, i].Value.ToString().Trim().StartsWith("https:"))
                                     {
                                         NormalIconHrefd = Path.GetFileName("" + dataGridView1[NormalIconHref, i].Value.ToString());
                                        
@@ -1080,7 +1082,7 @@ namespace EXCEL转KML高级模式通用版本改版
                                     }
                                     else
                                     {
-                                        NormalIconHrefd = dataGridView1[NormalIconHref, i].Value.ToString();
+                                        NormalIconHrefd = dataGridView1[NormalIconHref, i].Value.ToString().Trim();
                                     }
                                 }
 
@@ -1314,6 +1316,10 @@ namespace EXCEL转KML高级模式通用版本改版
                     if (checkBox8.Checked)
                     {
                         gisconvert.convertGisFile(gisconvert.GetEnumDescription(ogr2ogr.filetype.shp), Path.ChangeExtension(targetShpFolder + Path.DirectorySeparatorChar.ToString() + savekmlname, ".shp"), gisTemp + Path.DirectorySeparatorChar.ToString() + savekmlname);
+                        if (Directory.Exists(Path.GetDirectoryName(savepath) + Path.DirectorySeparatorChar.ToString() + Path.GetFileNameWithoutExtension(savepath) + "Shp文件"))
+                        {
+                            Directory.Delete(Path.GetDirectoryName(savepath) + Path.DirectorySeparatorChar.ToString() + Path.GetFileNameWithoutExtension(savepath) + "Shp文件", true);
+                        }
                         Directory.Move(targetShpFolder, Path.GetDirectoryName(savepath) + Path.DirectorySeparatorChar.ToString() + Path.GetFileNameWithoutExtension(savepath) + "Shp文件");
                         
                     }
