@@ -332,7 +332,7 @@ namespace EXCEL转KML高级模式通用版本
             string description = "";
             for (int i = 0; i < pointdescriptionarray.Count; i++)
             {
-                description = description + "<hr>" + Convert.ToString(dataGridView1[i, TablehasLonStart - 1].Value) + ":"
+                description = description + "<hr>" + Convert.ToString(dataGridView1[Convert.ToInt32(pointdescriptionarray[i]), TablehasLonStart - 1].Value) + ":"
                     + dataGridView1[Convert.ToInt32(pointdescriptionarray[i]), hang].Value.ToString() + "</hr>";
             }
             return description;
@@ -399,6 +399,10 @@ namespace EXCEL转KML高级模式通用版本
                     pics.Add(picture);
                     html = html + "<img  src=\"./" + Path.GetFileName(picture) + " \"width=\"" + innerpicWidth + "\" height=\"" + innerpicHeight + imgend;
                 }
+                else if (pics.Contains(picture))
+                {
+                    html = html + "<img  src=\"./" + Path.GetFileName(picture) + " \"width=\"" + innerpicWidth + "\" height=\"" + innerpicHeight + imgend;
+                }
                 else
                 {
                     html = html + imghead + picture.Replace("\\", "/") + " \"width=\"" + innerpicWidth + "\" height=\"" + innerpicHeight + imgend;
@@ -444,6 +448,7 @@ namespace EXCEL转KML高级模式通用版本
             }
             catch
             {
+                return null;
             }
             return ddd.ToString();
         }
@@ -536,6 +541,9 @@ namespace EXCEL转KML高级模式通用版本
             return ToHexColor(button27.BackColor, 70);
         }
 
+        [DllImport("user32.dll")]
+        private static extern int GetWindowThreadProcessId(IntPtr hWnd, out int lpdwProcessId);
+
         public string ExcelToHtml(string excelFileName)
         {
             if (excelFileName == "")
@@ -543,6 +551,8 @@ namespace EXCEL转KML高级模式通用版本
                 return null;
             }
             Excel.Application excelApp = new Excel.Application();
+            int excelProcessId;
+            GetWindowThreadProcessId(new IntPtr(excelApp.Hwnd), out excelProcessId);
             Excel.Workbook workbook = excelApp.Workbooks.Open(excelFileName);
             Excel.Worksheet worksheet = (Excel.Worksheet)workbook.Worksheets[1];
             object htmlPath = Path.ChangeExtension(excelFileName, "html");
@@ -562,8 +572,7 @@ namespace EXCEL转KML高级模式通用版本
             GC.Collect();
             foreach (Process process in Process.GetProcessesByName("EXCEL"))
             {
-                int elapsedSeconds = DateTime.Now.Second - process.StartTime.Second;
-                if (elapsedSeconds > 0 && elapsedSeconds < 5)
+                if (process.Id == excelProcessId)
                 {
                     process.Kill();
                 }
