@@ -357,11 +357,11 @@ namespace EXCEL转KML高级模式通用版本改版
                 if (chkboxModelDefault.Checked)
                 {
                     savepathsplit = ShareModePathtextBox2.Text.Split('\\');
-                    pics.Add(savepathsplit[savepathsplit.Length - 2] + "\\" + "texture0.png");
-                    pics.Add(savepathsplit[savepathsplit.Length - 2] + "\\" + "texture1.png");
-                    pics.Add(savepathsplit[savepathsplit.Length - 2] + "\\" + "texture2.png");
-                    pics.Add(savepathsplit[savepathsplit.Length - 2] + "\\" + "texture3.png");
-                    pics.Add(savepathsplit[savepathsplit.Length - 2] + "\\" + "texture4.png");
+                    pics.Add(Path.Combine(Path.GetDirectoryName(ShareModePathtextBox2.Text), "texture0.png"));
+                    pics.Add(Path.Combine(Path.GetDirectoryName(ShareModePathtextBox2.Text), "texture1.png"));
+                    pics.Add(Path.Combine(Path.GetDirectoryName(ShareModePathtextBox2.Text), "texture2.png"));
+                    pics.Add(Path.Combine(Path.GetDirectoryName(ShareModePathtextBox2.Text), "texture3.png"));
+                    pics.Add(Path.Combine(Path.GetDirectoryName(ShareModePathtextBox2.Text), "texture4.png"));
                 }
                 else
                 {
@@ -534,11 +534,11 @@ namespace EXCEL转KML高级模式通用版本改版
                 if (chkboxModelDefault.Checked)
                 {
                     savepathsplit = ShareModePathtextBox2.Text.Split('\\');
-                    pics.Add(savepathsplit[savepathsplit.Length - 2] + "\\" + "texture0.png");
-                    pics.Add(savepathsplit[savepathsplit.Length - 2] + "\\" + "texture1.png");
-                    pics.Add(savepathsplit[savepathsplit.Length - 2] + "\\" + "texture2.png");
-                    pics.Add(savepathsplit[savepathsplit.Length - 2] + "\\" + "texture3.png");
-                    pics.Add(savepathsplit[savepathsplit.Length - 2] + "\\" + "texture4.png");
+                    pics.Add(Path.Combine(Path.GetDirectoryName(ShareModePathtextBox2.Text), "texture0.png"));
+                    pics.Add(Path.Combine(Path.GetDirectoryName(ShareModePathtextBox2.Text), "texture1.png"));
+                    pics.Add(Path.Combine(Path.GetDirectoryName(ShareModePathtextBox2.Text), "texture2.png"));
+                    pics.Add(Path.Combine(Path.GetDirectoryName(ShareModePathtextBox2.Text), "texture3.png"));
+                    pics.Add(Path.Combine(Path.GetDirectoryName(ShareModePathtextBox2.Text), "texture4.png"));
                 }
                 else
                 {
@@ -826,11 +826,11 @@ namespace EXCEL转KML高级模式通用版本改版
             if (isShare3dModel)
             {
                 savepathsplit = ShareModePathtextBox2.Text.Split('\\');
-                modelist.Add(savepathsplit[savepathsplit.Length - 2] + "\\" + "texture0.png");
-                modelist.Add(savepathsplit[savepathsplit.Length - 2] + "\\" + "texture1.png");
-                modelist.Add(savepathsplit[savepathsplit.Length - 2] + "\\" + "texture2.png");
-                modelist.Add(savepathsplit[savepathsplit.Length - 2] + "\\" + "texture3.png");
-                modelist.Add(savepathsplit[savepathsplit.Length - 2] + "\\" + "texture4.png");
+                modelist.Add(Path.Combine(Path.GetDirectoryName(ShareModePathtextBox2.Text), "texture0.png"));
+                modelist.Add(Path.Combine(Path.GetDirectoryName(ShareModePathtextBox2.Text), "texture1.png"));
+                modelist.Add(Path.Combine(Path.GetDirectoryName(ShareModePathtextBox2.Text), "texture2.png"));
+                modelist.Add(Path.Combine(Path.GetDirectoryName(ShareModePathtextBox2.Text), "texture3.png"));
+                modelist.Add(Path.Combine(Path.GetDirectoryName(ShareModePathtextBox2.Text), "texture4.png"));
             }
             else
             {
