@@ -117,17 +117,19 @@ namespace EXCEL转KML高级模式通用版本改版
                             if (dataGridView1[LonLatColumn, trow].Value.ToString().Trim() != "")
                             {
 
+                                string rowdescription = description;
                                 for (int hj = 0; hj < pointdescriptionarray.Count; hj++)
                                 {
-                                    description = "<hr>" + dataGridView1.Columns[Convert.ToInt32(pointdescriptionarray[hj])].HeaderCell.Value.ToString() + ":" + dataGridView1[Convert.ToInt32(pointdescriptionarray[hj]), trow].Value.ToString() + "</hr>";
+                                    rowdescription += "<hr>" + dataGridView1.Columns[Convert.ToInt32(pointdescriptionarray[hj])].HeaderCell.Value.ToString() + ":" + dataGridView1[Convert.ToInt32(pointdescriptionarray[hj]), trow].Value.ToString() + "</hr>";
                                 }
                                 linestyletxt += cr.creatlinearraystyle("linestyle" + trow.ToString(), dataGridView1[NormalLineColor, trow].Value.ToString(), dataGridView1[NormalLineScale, trow].Value.ToString(), dataGridView1[HighlightLineColor, trow].Value.ToString(), dataGridView1[HighlightLineScale, trow].Value.ToString());
-                                kmldata = conplacemarkname + creatpointname(trow) + condescriptiontxt + description + "</description><styleUrl>#linestyle" + trow.ToString() + conattiduemode + dataGridView1[LineHightMode, trow].Value.ToString() + linemodend + dataGridView1[LonLatColumn, trow].Value.ToString() + lineplaceend;
+                                kmldata = conplacemarkname + creatpointname(trow) + condescriptiontxt + rowdescription + "</description><styleUrl>#linestyle" + trow.ToString() + conattiduemode + dataGridView1[LineHightMode, trow].Value.ToString() + linemodend + dataGridView1[LonLatColumn, trow].Value.ToString() + lineplaceend;
                                 linecolcet += kmldata;
                             }
 
                         }
                     }
+                }
                     if (isSameRow)
                     {
                         for (int trow = LonLatStartRow - 1; trow < dataGridView1.RowCount; trow++)
@@ -159,7 +161,6 @@ namespace EXCEL转KML高级模式通用版本改版
                         File.WriteAllText(kmlFileName, kmlstartconname + Path.GetFileNameWithoutExtension(saveFileDialog1.FileName) + "</name>" + linestyletxt + linecolcet + "</Document></kml>", Encoding.UTF8);
                     }
                     button4.Enabled = true;
-                }
             }
         }
         #endregion
@@ -214,7 +215,7 @@ namespace EXCEL转KML高级模式通用版本改版
 
         private void Level1numericUpDown9_ValueChanged(object sender, EventArgs e)
         {
-            Level1numericUpDown9.Value = Level2numericUpDown10.Value - 2 * Level2numericUpDown10.Increment;
+            Level1numericUpDown9.Maximum = Level2numericUpDown10.Value - 2 * Level2numericUpDown10.Increment;
         }
         private void button20_Click_1(object sender, EventArgs e)
         {
@@ -512,7 +513,7 @@ namespace EXCEL转KML高级模式通用版本改版
 
 
 
-            for (int i = 0; i < dtdatabase.Columns.Count - 1; i++)
+            for (int i = 0; dtdatabase.Rows.Count > 0 && i < dtdatabase.Columns.Count - 1; i++)
             {
                 drnew[datashema[i].ToString() + i.ToString()] = dtdatabase.Rows[0][i].ToString();
 
