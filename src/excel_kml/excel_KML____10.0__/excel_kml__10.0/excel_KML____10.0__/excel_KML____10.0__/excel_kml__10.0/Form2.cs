@@ -489,13 +489,13 @@ namespace EXCEL转KML高级模式通用版本改版
 
                                     if (isHightlightMode)
                                     {
-                                        IconSyle = cr.creatpointarraystyle("ABC", ToHexColor(this.NormalIconColorButton8.BackColor), NormalIconScale.Value.ToString(), NormalIcon.BackgroundImage.Tag.ToString(), ToHexColor(this.NormalLabelColorbutton8.BackColor), NormalLabelScale.Value.ToString(), ToHexColor(this.HiglightIconColorButton.BackColor), HiglightIconScal.Value.ToString(), HiglightIcon.BackgroundImage.Tag.ToString(), ToHexColor(this.HiglightLabelColorbutton.BackColor), HiglightLabelScal.Value.ToString());
+                                        IconSyle = cr.creatpointarraystyle("ABC", ToHexColor(this.NormalIconColorButton8.BackColor), NormalIconScale.Value.ToString(), NormalIconHrefd, ToHexColor(this.NormalLabelColorbutton8.BackColor), NormalLabelScale.Value.ToString(), ToHexColor(this.HiglightIconColorButton.BackColor), HiglightIconScal.Value.ToString(), HighlightIconHrefd, ToHexColor(this.HiglightLabelColorbutton.BackColor), HiglightLabelScal.Value.ToString());
 
                                     }
                                     else
                                     {
 
-                                        IconSyle = cr.creatzdyplacemarkstyle("ABC", ToHexColor(this.NormalIconColorButton8.BackColor), NormalIconScale.Value.ToString(), NormalIcon.BackgroundImage.Tag.ToString(), ToHexColor(this.NormalLabelColorbutton8.BackColor), NormalLabelScale.Value.ToString());
+                                        IconSyle = cr.creatzdyplacemarkstyle("ABC", ToHexColor(this.NormalIconColorButton8.BackColor), NormalIconScale.Value.ToString(), NormalIconHrefd, ToHexColor(this.NormalLabelColorbutton8.BackColor), NormalLabelScale.Value.ToString());
                                     }
 
                                 }
@@ -844,13 +844,13 @@ namespace EXCEL转KML高级模式通用版本改版
 
                                     if (isHightlightMode)
                                     {
-                                        IconSyle = cr.creatpointarraystyle("ABC", ToHexColor(this.NormalIconColorButton8.BackColor), NormalIconScale.Value.ToString(), NormalIcon.BackgroundImage.Tag.ToString(), ToHexColor(this.NormalLabelColorbutton8.BackColor), NormalLabelScale.Value.ToString(), ToHexColor(this.HiglightIconColorButton.BackColor), HiglightIconScal.Value.ToString(), HiglightIcon.BackgroundImage.Tag.ToString(), ToHexColor(this.HiglightLabelColorbutton.BackColor), HiglightLabelScal.Value.ToString());
+                                        IconSyle = cr.creatpointarraystyle("ABC", ToHexColor(this.NormalIconColorButton8.BackColor), NormalIconScale.Value.ToString(), NormalIconHrefd, ToHexColor(this.NormalLabelColorbutton8.BackColor), NormalLabelScale.Value.ToString(), ToHexColor(this.HiglightIconColorButton.BackColor), HiglightIconScal.Value.ToString(), HighlightIconHrefd, ToHexColor(this.HiglightLabelColorbutton.BackColor), HiglightLabelScal.Value.ToString());
 
                                     }
                                     else
                                     {
 
-                                        IconSyle = cr.creatzdyplacemarkstyle("ABC", ToHexColor(this.NormalIconColorButton8.BackColor), NormalIconScale.Value.ToString(), NormalIcon.BackgroundImage.Tag.ToString(), ToHexColor(this.NormalLabelColorbutton8.BackColor), NormalLabelScale.Value.ToString());
+                                        IconSyle = cr.creatzdyplacemarkstyle("ABC", ToHexColor(this.NormalIconColorButton8.BackColor), NormalIconScale.Value.ToString(), NormalIconHrefd, ToHexColor(this.NormalLabelColorbutton8.BackColor), NormalLabelScale.Value.ToString());
                                     }
 
                                 }
@@ -1138,7 +1138,7 @@ namespace EXCEL转KML高级模式通用版本改版
                                 {
                                     if (dataGridView1[NormalIconHref, i].Value.ToString().Trim() != "" && !dataGridView1[NormalIconHref, i].Value.ToString().StartsWith("http:") && !dataGridView1[NormalIconHref, i].Value.ToString().StartsWith("https:"))
                                     {
-                                        NormalIconHrefd = Path.GetFileName(dataGridView1[NormalIconHref, i].Value.ToString());
+                                        NormalIconHrefd = "files/" + Path.GetFileName(dataGridView1[NormalIconHref, i].Value.ToString());
                                         if (!pics.Contains(dataGridView1[NormalIconHref, i].Value.ToString()))
                                         {
                                             pics.Add(dataGridView1[NormalIconHref, i].Value.ToString());
@@ -1246,7 +1246,7 @@ namespace EXCEL转KML高级模式通用版本改版
                                 {
                                     if (dataGridView1[HighlightIconHref, i].Value.ToString().Trim() != "" && !dataGridView1[HighlightIconHref, i].Value.ToString().Trim().StartsWith("http:") && !dataGridView1[HighlightIconHref, i].Value.ToString().Trim().StartsWith("https:"))
                                     {
-                                        HighlightIconHrefd = Path.GetFileName(dataGridView1[HighlightIconHref, i].Value.ToString());
+                                        HighlightIconHrefd = "files/" + Path.GetFileName(dataGridView1[HighlightIconHref, i].Value.ToString());
                                         if (!pics.Contains(dataGridView1[HighlightIconHref, i].Value.ToString()))
                                         {
                                             pics.Add(dataGridView1[HighlightIconHref, i].Value.ToString());
