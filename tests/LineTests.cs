@@ -94,6 +94,10 @@ namespace ExcelToKml.Tests
                 }
             }
             Assert.Equal(Head.Length + 1, Ui.Get<DataGridView>(form, "dataGridView1").ColumnCount);
+            Ui.Get<ComboBox>(form, "LatitudeColumncomboBox1").Text = "未选定"; // 没选纬度：提示后按钮还能用，距离列不留下
+            Ui.Call(form, "生成线段ToolStripMenuItem_Click", kml);
+            Assert.True(Ui.Get<Button>(form, "button4").Enabled);
+            Assert.Equal(Head.Length + 1, Ui.Get<DataGridView>(form, "dataGridView1").ColumnCount);
             form.Close();
         }
 

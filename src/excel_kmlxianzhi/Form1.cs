@@ -114,12 +114,14 @@ namespace EXCEL转KML高级模式通用版本改版
 					if (LongitudeColumncomboBox1.Text == "未选定")
 					{
 						MessageBox.Show("开什么完笑，地球这么大，经度都没有怎么定位,请设置经度及纬度所在列，其它可根据需要转换的情况设置！");
-						button3.Enabled = true;
+						button4.Enabled = true;
+						distDGV.Columns.RemoveAt(distDGV.Columns.Count - 2);
 						return;
 					}
 					if (LatitudeColumncomboBox1.Text == "未选定")
 					{
-						button3.Enabled = true;
+						button4.Enabled = true;
+						distDGV.Columns.RemoveAt(distDGV.Columns.Count - 2);
 						MessageBox.Show("开什么完笑，地球这么大，经纬度都没有怎么定位,请设置经度及纬度所在列，其它可根据需要转换的情况设置！");
 						return;
 					}
@@ -316,7 +318,7 @@ namespace EXCEL转KML高级模式通用版本改版
 
 
 
-                                if (!rB_dmsStyle.Checked)
+                                if (!rB_dmsStyle.Checked && !rbDMSLikeDStyle.Checked && !rb_dfmne.Checked)
                                 {
                                     kmldata = conplacemarkname + creatpointname(r) + condescriptiontxt + descriptiontxt + desctiptionconid + linestyleurl + conattiduemode + LineHightModed + linemodend + dataGridView1[LonLatColumn, r].Value.ToString() + lineplaceend;
 
@@ -368,6 +370,7 @@ namespace EXCEL转KML高级模式通用版本改版
 								{
 									descriptiontxt = descriptiontxt+ "<hr>" + dataGridView1.Columns[Convert.ToInt32(pointdescriptionarray[di])].HeaderCell.Value.ToString() + ":" + dataGridView1[Convert.ToInt32(pointdescriptionarray[di]), r].Value.ToString()+"</hr>";
 								}
+								descriptiontxt = cadathead + descriptiontxt + "]]>";
 								if (NormalLineColorcomboBox13.Text == "未选定")
 								{
 									NormalLineColord = ToHexColor(NormalLineColorButton8.BackColor).ToString();

@@ -523,6 +523,8 @@ namespace EXCEL转KML高级模式通用版本改版
         private void button19_Click(object sender, EventArgs e)
         {
             button19.Enabled = false;
+            try
+            {
             #region
             if (cantuse)
             {
@@ -720,6 +722,8 @@ namespace EXCEL转KML高级模式通用版本改版
                             {
                                 linestyletxt += creatpolygonStyle("polygonstyle" + i.ToString(), dataGridView1[PolygonOuterLineColor, i].Value.ToString(), dataGridView1[PolygonOuterLineWidth, i].Value.ToString(), dataGridView1[PolygonFillColor, i].Value.ToString());
                                 kmldata += creatpolygonplacemark(creatpointname(i), kmlplademarkdescription, "polygonstyle" + i.ToString(), polygonHeightModecomboBox1.Text, coordsector);
+                                if (checkBox5基站重复.Checked)
+                                    kmldata += creatpolygonplacemark(creatpointname(i), kmlplademarkdescription, "polygonstyle" + i.ToString(), polygonHeightModecomboBox1.Text, coordsector1) + creatpolygonplacemark(creatpointname(i), kmlplademarkdescription, "polygonstyle" + i.ToString(), polygonHeightModecomboBox1.Text, coordsector2);
                             }
                             else
                             {
@@ -753,8 +757,11 @@ namespace EXCEL转KML高级模式通用版本改版
 
             }
             #endregion
+            }
+            finally
+            {
             button19.Enabled = true;
-
+            }
         }
 
         private void pfillcolorbutton20_Click(object sender, EventArgs e)

@@ -388,7 +388,7 @@ namespace EXCEL转KML高级模式通用版本改版
                                                        .ToString();
                                 }
                             }
-                            if (!rB_dmsStyle.Checked)
+                            if (!rB_dmsStyle.Checked && !rb_dfmne.Checked && !rbDMSLikeDStyle.Checked)
                             {
                                 kmldata = conplacemarkname + creatpointname(dd)
                                           + condescriptiontxt

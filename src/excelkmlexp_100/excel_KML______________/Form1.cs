@@ -348,6 +348,7 @@ namespace EXCEL转KML高级模式通用版本改版
                             {
                                 kmldescription = kmldescription + "<hr>" + dataGridView1.Columns[Convert.ToInt32(pointdescriptionarray[j])].HeaderCell.Value.ToString() + ":" + dataGridView1[Convert.ToInt32(pointdescriptionarray[j]), i].Value.ToString() + "</hr>";
                             }
+                            kmldescription = cadathead + kmldescription + "]]>";
 
                             #region "线的色彩"
 

@@ -87,7 +87,7 @@ namespace EXCEL转KML高级模式通用版本改版
                             {
                                 description += "<tr><td>" + this.dataGridView1.Columns[Convert.ToInt32(pointdescriptionarray[j])].HeaderCell.Value.ToString() + "</td><td>" + this.dataGridView1[Convert.ToInt32(pointdescriptionarray[j]), i].Value.ToString() + "</td></tr>";
                             }
-                            description = "<table border=\"1\">" + description + "</table>";
+                            description = cadathead + "<table border=\"1\">" + description + "</table>]]>";
 
                             if (this.comboBoxLineHight.Text == "未选定")
                             {
@@ -139,6 +139,7 @@ namespace EXCEL转KML高级模式通用版本改版
 					{
 						if(this.dataGridView1[LonLatColumn,i].Value.ToString().Trim()!="")
 						{
+							description = "";
 							//制作标注描述
 							for (int j = 0; j < pointdescriptionarray.Count; j++)
 						    {
@@ -219,7 +220,7 @@ namespace EXCEL转KML高级模式通用版本改版
     
 
 
-    if (this.rB_dmsStyle.Checked == false)
+    if (this.rB_dmsStyle.Checked == false && this.rb_dfmne.Checked == false && this.rbDMSLikeDStyle.Checked == false)
     {
         this.kmldata = conplacemarkname + this.creatpointname(i) + condescriptiontxt + description + desctiptionconid + this.linestyleurl +conattiduemode + this.LineHightModed + linemodend+ this.dataGridView1[this.LonLatColumn, i].Value.ToString()+lineplaceend;
     }
@@ -259,7 +260,7 @@ namespace EXCEL转KML高级模式通用版本改版
 						    {
 							   description +="<tr><td>"+this.dataGridView1.Columns[Convert.ToInt32(pointdescriptionarray[j])].HeaderCell.Value.ToString()+ "</td><td>" + this.dataGridView1[Convert.ToInt32(pointdescriptionarray[j]),i].Value.ToString() + "</td></tr>";
 						    }
-							description = "<table border=\"1\">"+ description + "</table>";
+							description = cadathead + "<table border=\"1\">"+ description + "</table>]]>";
 					   #region 线样式style
         if(this.NormalLineColorcomboBox13.Text=="未选定")
         {
