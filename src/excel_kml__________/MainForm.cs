@@ -10,7 +10,6 @@ using NPOI.HSSF.UserModel;
 using 读取EXCEL;
 
 using System.Xml.Serialization;
-using System.Text.RegularExpressions;
 
 
 
@@ -350,8 +349,7 @@ namespace EXCEL转KML高级模式通用版本改版
                                 }
 
 
-                                int coordstart = this.kmldata.LastIndexOf(linemodend) + linemodend.Length;
-                                this.kmldata = this.kmldata.Substring(0, coordstart) + Regex.Replace(this.kmldata.Substring(coordstart), ",0(?=[\\s<]|$)", "," + LineHightd);
+                                this.kmldata = ReplaceZeroAltitude(this.kmldata, LineHightd);
                                 this.linecolcet = this.linecolcet + this.kmldata;
                             }
 

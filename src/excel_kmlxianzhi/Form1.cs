@@ -346,7 +346,7 @@ namespace EXCEL转KML高级模式通用版本改版
 
 
                                 }
-                                kmldata = kmldata.Substring(0, kmldata.LastIndexOf(linemodend)) + System.Text.RegularExpressions.Regex.Replace(kmldata.Substring(kmldata.LastIndexOf(linemodend)), ",0(?=\\s|<)", "," + LineHightd);
+                                kmldata = ReplaceZeroAltitude(kmldata, LineHightd);
                                 linecolcet += kmldata;
 
                             }
@@ -552,6 +552,12 @@ namespace EXCEL转KML高级模式通用版本改版
 			}
 			    distDGV.Columns.RemoveAt(distDGV.Columns.Count-2);
 				MessageBox.Show("已经生成");
+		}
+		/// <summary>只把高度模式之后坐标里的 0 高度换成线高，名称、描述和 0.5 这样的纬度不动</summary>
+		private string ReplaceZeroAltitude(string placemark, string height)
+		{
+			int coordstart = placemark.LastIndexOf(linemodend);
+			return placemark.Substring(0, coordstart) + System.Text.RegularExpressions.Regex.Replace(placemark.Substring(coordstart), ",0(?=\\s|<)", "," + height);
 		}
 	}
 }

@@ -430,7 +430,7 @@ namespace EXCEL转KML高级模式通用版本改版
                                           + LineHightModed + linemodend
                                           + dmf2d(dataGridView1[LonLatColumn, dd].Value.ToString()) + lineplaceend;
                             }
-                            kmldata = kmldata.Substring(0, kmldata.LastIndexOf(linemodend)) + System.Text.RegularExpressions.Regex.Replace(kmldata.Substring(kmldata.LastIndexOf(linemodend)), ",0(?=\\s|<)", "," + LineHightd);
+                            kmldata = ReplaceZeroAltitude(kmldata, LineHightd);
                             linecolcet += kmldata;
                         }
                     }

@@ -236,7 +236,7 @@ namespace EXCEL转KML高级模式通用版本改版
     {
         this.kmldata = conplacemarkname + this.creatpointname(i) + condescriptiontxt + description + desctiptionconid + this.linestyleurl + conattiduemode + this.LineHightModed + linemodend + this.dmf2d(this.dataGridView1[this.LonLatColumn, i].Value.ToString()) + lineplaceend;
     }
-                            this.kmldata = this.kmldata.Substring(0, this.kmldata.LastIndexOf(linemodend)) + System.Text.RegularExpressions.Regex.Replace(this.kmldata.Substring(this.kmldata.LastIndexOf(linemodend)), ",0(?=\\s|<)", "," + LineHightd);//当高度为0的时候直接替换//当高度为0的时候直接替换
+                            this.kmldata = ReplaceZeroAltitude(this.kmldata, LineHightd);//当高度为0的时候直接替换
                             description = "";
 					        this.linecolcet += this.kmldata;
 						}
