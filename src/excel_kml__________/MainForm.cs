@@ -101,7 +101,7 @@ namespace EXCEL转KML高级模式通用版本改版
         		{
                         if (this.dataGridView1[this.LongitudeColumn, passrow].Value != null)
         		    {
-        		 	 if ((this.dataGridView1[this.LongitudeColumn, passrow + 1].Value != null) && (this.dataGridView1[this.LatitudeColumn, passrow + 1].Value != null) && (this.dataGridView1[this.LongitudeColumn, passrow + 1].Value.ToString().Trim() != "") && (this.dataGridView1[this.LatitudeColumn, passrow + 1].Value.ToString().Trim() != ""))
+        		 	 if ((Convert.ToString(this.dataGridView1[this.LongitudeColumn, passrow + 1].Value).Trim() != "") && (Convert.ToString(this.dataGridView1[this.LatitudeColumn, passrow + 1].Value).Trim() != ""))
         		    {
 
                             desctiptiontemp = "";
