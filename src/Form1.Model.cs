@@ -299,7 +299,7 @@ namespace EXCEL转KML高级模式通用版本改版
                             }
                             else
                             {
-                                modelforldertemp = ModelSourceFoldertextBox2.Text + @"\" + dataGridView1[ModelColumnscomboBox1.SelectedIndex, k].Value.ToString();
+                                modelforldertemp = ModelSourceFoldertextBox2.Text + System.IO.Path.DirectorySeparatorChar + dataGridView1[ModelColumnscomboBox1.SelectedIndex, k].Value.ToString();
                                 if (!pics.Contains(modelforldertemp) && dataGridView1[ModelColumnscomboBox1.SelectedIndex, k].Value.ToString().Trim() != "")
                                 {
                                     pics.Add(modelforldertemp);
@@ -476,7 +476,7 @@ namespace EXCEL转KML高级模式通用版本改版
                             }
                             else
                             {
-                                modelforldertemp = ModelSourceFoldertextBox2.Text + @"\" + dataGridView1[ModelColumnscomboBox1.SelectedIndex, k].Value.ToString();
+                                modelforldertemp = ModelSourceFoldertextBox2.Text + System.IO.Path.DirectorySeparatorChar + dataGridView1[ModelColumnscomboBox1.SelectedIndex, k].Value.ToString();
                                 if (!pics.Contains(modelforldertemp) && dataGridView1[ModelColumnscomboBox1.SelectedIndex, k].Value.ToString().Trim() != "")
                                 {
                                     pics.Add(modelforldertemp);
@@ -764,7 +764,7 @@ namespace EXCEL转KML高级模式通用版本改版
                             }
                             else
                             {
-                                modelforldertemp = ModelSourceFoldertextBox2.Text + @"\" + dataGridView1[ModelColumnscomboBox1.SelectedIndex, k].Value.ToString();
+                                modelforldertemp = ModelSourceFoldertextBox2.Text + System.IO.Path.DirectorySeparatorChar + dataGridView1[ModelColumnscomboBox1.SelectedIndex, k].Value.ToString();
                                 if (!modelist.Contains(modelforldertemp) && dataGridView1[ModelColumnscomboBox1.SelectedIndex, k].Value.ToString().Trim() != "")
                                 {
                                     modelist.Add(modelforldertemp);
@@ -834,15 +834,15 @@ namespace EXCEL转KML高级模式通用版本改版
             }
             else
             {
-                modelist.Add(ModelSourceFoldertextBox2.Text + "\\" + "texture0.png");
-                modelist.Add(ModelSourceFoldertextBox2.Text + "\\" + "texture1.png");
-                modelist.Add(ModelSourceFoldertextBox2.Text + "\\" + "texture2.png");
-                modelist.Add(ModelSourceFoldertextBox2.Text + "\\" + "texture3.png");
-                modelist.Add(ModelSourceFoldertextBox2.Text + "\\" + "texture4.png");
+                if (File.Exists(Path.Combine(ModelSourceFoldertextBox2.Text, "texture0.png"))) modelist.Add(Path.Combine(ModelSourceFoldertextBox2.Text, "texture0.png"));
+                if (File.Exists(Path.Combine(ModelSourceFoldertextBox2.Text, "texture1.png"))) modelist.Add(Path.Combine(ModelSourceFoldertextBox2.Text, "texture1.png"));
+                if (File.Exists(Path.Combine(ModelSourceFoldertextBox2.Text, "texture2.png"))) modelist.Add(Path.Combine(ModelSourceFoldertextBox2.Text, "texture2.png"));
+                if (File.Exists(Path.Combine(ModelSourceFoldertextBox2.Text, "texture3.png"))) modelist.Add(Path.Combine(ModelSourceFoldertextBox2.Text, "texture3.png"));
+                if (File.Exists(Path.Combine(ModelSourceFoldertextBox2.Text, "texture4.png"))) modelist.Add(Path.Combine(ModelSourceFoldertextBox2.Text, "texture4.png"));
             }
 
 
-            Ionic.Zip.ZipFile zip = new Ionic.Zip.ZipFile();
+            Ionic.Zip.ZipFile zip = new Ionic.Zip.ZipFile(System.Text.Encoding.UTF8);
             IEnumerable<string> namelist = modelist.OfType<string>();
             zip.AddFiles(namelist, "");
             zip.Save(Path.ChangeExtension(savepath, ".kmz"));

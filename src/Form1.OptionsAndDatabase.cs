@@ -179,7 +179,7 @@ namespace EXCEL转KML高级模式通用版本改版
             Process[] excelProc = Process.GetProcessesByName("EXCEL");
             foreach (Process pe in excelProc)
             {
-                if (!pe.CloseMainWindow())
+                if (pe.MainWindowHandle == IntPtr.Zero)
                     pe.Kill();
             }
         }

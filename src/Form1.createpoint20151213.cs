@@ -852,13 +852,9 @@ namespace EXCEL转KML高级模式通用版本改版
                                     kmldata2 += conplacemarkname + plackname + condescriptiontxt;
                                     for (int j = 0; j < pointdescriptionarray.Count; j++)
                                     {
-                                        if (Convert.ToInt32(pointdescriptionarray[j]) != 3)
-                                        {
-                                            description += "<tr><td>" + dataGridView1.Columns[Convert.ToInt32(pointdescriptionarray[j])].HeaderCell.Value.ToString() + "</td><td>" + dataGridView1[Convert.ToInt32(pointdescriptionarray[j]), i].Value.ToString() + "</td></tr>";
-                                        }
+                                        description += "<tr><td>" + dataGridView1.Columns[Convert.ToInt32(pointdescriptionarray[j])].HeaderCell.Value.ToString() + "</td><td>" + dataGridView1[Convert.ToInt32(pointdescriptionarray[j]), i].Value.ToString() + "</td></tr>";
                                     }
                                     description = "<table border=\"1\">" + description + "</table>";
-                                    description += dataGridView1[3, i].Value.ToString();
                                     for (int j = 0; j < htmltablelist.Count; j++)
                                     {
                                         description += Excel2Html(dataGridView1[Convert.ToInt32(htmltablelist[j]), i].Value.ToString());

@@ -280,7 +280,7 @@ namespace EXCEL转KML高级模式通用版本改版
                                     }
                                     else
                                     {
-                                        NormalLabelScald = NormalLabelScale.Value.ToString();
+                                        NormalLabelScald = dataGridView1[NormalLabelScal, i].Value.ToString().Trim() != "" ? dataGridView1[NormalLabelScal, i].Value.ToString().Trim() : NormalLabelScale.Value.ToString();
                                     }
                                 }
                                 if (HighlightIconColorcomboBox9.Text == "未选定")
@@ -607,7 +607,7 @@ namespace EXCEL转KML高级模式通用版本改版
                                     }
                                     else
                                     {
-                                        NormalLabelScald = NormalLabelScale.Value.ToString();
+                                        NormalLabelScald = dataGridView1[NormalLabelScal, i].Value.ToString().Trim() != "" ? dataGridView1[NormalLabelScal, i].Value.ToString().Trim() : NormalLabelScale.Value.ToString();
                                     }
                                 }
                                 if (HighlightIconColorcomboBox9.Text == "未选定")

@@ -72,6 +72,11 @@ namespace ExcelToKml.Tests
             Assert.Equal(118 + 40 / 60.0 + 10 / 3600.0, double.Parse(marks[0].Descendants(K + "longitude").Single().Value), 9);
             Assert.Equal(32.275, double.Parse(marks[1].Descendants(K + "latitude").Single().Value), 9);
             Assert.Equal("270", marks[2].Descendants(K + "heading").Single().Value);
+            // the handler's overload that is handed the file: the models folder has no textures
+            string file = Path.Combine(Ui.TempDir("Out"), "线路File模型.kml");
+            Ui.Run(() => form.CreatModelButton_Click(form, EventArgs.Empty, file));
+            Kmz(Path.ChangeExtension(file, ".kmz"), out entries);
+            Assert.Equal(new[] { "Tower&二.dae", "塔A.dae", "线路File模型.kml" }, entries.OrderBy(x => x, StringComparer.Ordinal));
             form.Close();
         }
 

@@ -108,17 +108,24 @@ namespace ExcelToKml.Tests
             form.Close();
         }
 
-        [Fact]
-        public void Button3ReadsADoubleClickedSheetWithScaleColumnsSilently()
+        /// <summary>A sheet (名称, 经度, 纬度, 大小, 类别) opened by double-click, grouped by 类别, the label scale from 大小 (自动 off).</summary>
+        static Form1 OpenScaleSheet(string dir)
         {
-            string dir = Ui.TempDir("点位Sheet");
             var form = Ui.OpenSheet(Ui.Sheet(Path.Combine(dir, "站点Sheet表.xls"), new[] { "名称", "经度", "纬度", "大小", "类别" },
                 new[] { "北京站", "116.427", "39.903", "1.5", "甲类" }, new[] { "天津站", "117.2", "39.13", "2", "乙类" }));
             Ui.Get<CheckBox>(form, "ShareIconCheckedBox").Checked = false;
             Ui.Get<CheckBox>(form, "checkBox6").Checked = false;
-            Ui.Get<ComboBox>(form, "NormalIconScalcomboBox6").SelectedIndex = 3;
             Ui.Get<ComboBox>(form, "NormalLabelScalcomboBox3").SelectedIndex = 3;
             Ui.Get<ComboBox>(form, "comboBox1kindtag").SelectedIndex = 4;
+            return form;
+        }
+
+        [Fact]
+        public void Button3ReadsADoubleClickedSheetWithScaleColumnsSilently()
+        {
+            string dir = Ui.TempDir("点位Sheet");
+            var form = OpenScaleSheet(dir);
+            Ui.Get<ComboBox>(form, "NormalIconScalcomboBox6").SelectedIndex = 3;
             string kml = Path.Combine(dir, "输出Points.kml");
             Assert.Equal(new[] { "已经生成点文件" }, Ui.Run(() => Ui.Get<Button>(form, "button3").PerformClick(), kml));
             string[] entries;
@@ -127,6 +134,29 @@ namespace ExcelToKml.Tests
             var scales = doc.Descendants(K + "LabelStyle").Select(l => (string)l.Element(K + "scale")).ToList();
             Assert.Contains("1.5", scales);
             Assert.Contains("2", scales);
+            // the button3 overload that is handed the file, ungrouped
+            Ui.Get<ComboBox>(form, "comboBox1kindtag").Text = "未选定";
+            string file = Path.Combine(dir, "输出File.kml");
+            Ui.Run(() => form.button3_Click(form, EventArgs.Empty, file));
+            scales = XDocument.Parse(Ui.KmlInKmz(Path.ChangeExtension(file, ".kmz"), out entries)).Descendants(K + "LabelStyle").Select(l => (string)l.Element(K + "scale")).ToList();
+            Assert.Equal(new[] { "1.5", "2" }, scales.Where(s => s != "1.2"));
+            form.Close();
+        }
+
+        [Fact]
+        public void Createpoin20160613WritesGroupedToTheChosenFileAndUngroupedToTheGivenOne()
+        {
+            string dir = Ui.TempDir("点位20160613");
+            var form = OpenScaleSheet(dir);
+            string given = Path.Combine(Ui.TempDir("给定Given"), "给定.kml"), chosen = Path.Combine(dir, "选定Chosen.kml");
+            Ui.Run(() => form.createpoin20160613(0, 2, given), chosen);
+            string[] entries;
+            var doc = XDocument.Parse(Ui.KmlInKmz(Path.ChangeExtension(chosen, ".kmz"), out entries));
+            Assert.False(File.Exists(Path.ChangeExtension(given, ".kmz")));
+            Assert.Equal(new[] { "1.5", "2" }, doc.Descendants(K + "LabelStyle").Select(l => (string)l.Element(K + "scale")).Where(s => s != "1.2"));
+            Ui.Get<ComboBox>(form, "comboBox1kindtag").Text = "未选定";
+            Ui.Run(() => form.createpoin20160613(0, 2, given));
+            Assert.Equal(new[] { "北京站 116.427,39.903,0", "天津站 117.2,39.13,0" }, Placemarks(XDocument.Parse(Ui.KmlInKmz(Path.ChangeExtension(given, ".kmz"), out entries))));
             form.Close();
         }
 

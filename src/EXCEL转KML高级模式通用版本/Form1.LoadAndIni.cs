@@ -519,7 +519,7 @@ namespace EXCEL转KML高级模式通用版本 {
                         {
                             ini.IniWriteValue("combox", cb.Name, "-1");
                         }
-                        if (x == 0)
+                        if (cb == this.LongitudeColumncomboBox1)
                         {
                             ini.IniWriteValue("comboxcount", "count", cb.Items.Count.ToString());
                             for (int i = 0; i < cb.Items.Count; i++)

@@ -195,7 +195,7 @@ namespace EXCEL转KML高级模式通用版本
             Process[] processes = Process.GetProcessesByName("EXCEL");
             foreach (Process p in processes)
             {
-                if (!p.CloseMainWindow())
+                if (p.MainWindowHandle == IntPtr.Zero)
                 {
                     p.Kill();
                 }

@@ -214,7 +214,7 @@ namespace EXCEL转KML高级模式通用版本
                                     { NormalLabelScald = NormalLabelScale.Value.ToString(); }
                                     else { NormalLabelScald = "0.0"; }
                                 }
-                                else { NormalLabelScald = NormalLabelScale.Value.ToString(); }
+                                else { NormalLabelScald = dataGridView1[NormalLabelScal, row].Value.ToString().Trim() != "" ? dataGridView1[NormalLabelScal, row].Value.ToString().Trim() : NormalLabelScale.Value.ToString(); }
                             }
                             if (HighlightIconColorcomboBox9.Text == "无") { HighlightIconColord = ToHexColor(HiglightIconColorButton.BackColor); }
                             else { if (dataGridView1[HighlightIconColor, row].Value.ToString().Trim() != "") { HighlightIconColord = dataGridView1[HighlightIconColor, row].Value.ToString(); } else { HighlightIconColord = ToHexColor(HiglightIconColorButton.BackColor); } }
@@ -357,7 +357,7 @@ namespace EXCEL转KML高级模式通用版本
                                 { NormalLabelScald = NormalLabelScale.Value.ToString(); }
                                 else { NormalLabelScald = "0.0"; }
                             }
-                            else { NormalLabelScald = NormalLabelScale.Value.ToString(); }
+                            else { NormalLabelScald = dataGridView1[NormalLabelScal, row].Value.ToString().Trim() != "" ? dataGridView1[NormalLabelScal, row].Value.ToString().Trim() : NormalLabelScale.Value.ToString(); }
                         }
                         if (HighlightIconColorcomboBox9.Text == "无") { HighlightIconColord = ToHexColor(HiglightIconColorButton.BackColor); }
                         else { if (dataGridView1[HighlightIconColor, row].Value.ToString().Trim() != "") { HighlightIconColord = dataGridView1[HighlightIconColor, row].Value.ToString(); } else { HighlightIconColord = ToHexColor(HiglightIconColorButton.BackColor); } }

@@ -423,7 +423,7 @@ namespace EXCEL转KML高级模式通用版本
                                     }
                                     else
                                     {
-                                        NormalLabelScald = NormalLabelScale.Value.ToString();
+                                        NormalLabelScald = dataGridView1[NormalLabelScal, i].Value.ToString().Trim() != "" ? dataGridView1[NormalLabelScal, i].Value.ToString().Trim() : NormalLabelScale.Value.ToString();
                                     }
                                 }
                                 if (HighlightIconColorcomboBox9.Text == "无")
@@ -787,7 +787,7 @@ namespace EXCEL转KML高级模式通用版本
                                     }
                                     else
                                     {
-                                        NormalLabelScald = NormalLabelScale.Value.ToString();
+                                        NormalLabelScald = dataGridView1[NormalLabelScal, i].Value.ToString().Trim() != "" ? dataGridView1[NormalLabelScal, i].Value.ToString().Trim() : NormalLabelScale.Value.ToString();
                                     }
                                 }
                                 if (HighlightIconColorcomboBox9.Text == "无")
@@ -1276,7 +1276,7 @@ Convert.ToDouble(dataGridView1[LongitudeColumn, i + 1].Value.ToString()));
                                     }
                                     else
                                     {
-                                        NormalLabelScald = NormalLabelScale.Value.ToString();
+                                        NormalLabelScald = dataGridView1[NormalLabelScal, i].Value.ToString().Trim() != "" ? dataGridView1[NormalLabelScal, i].Value.ToString().Trim() : NormalLabelScale.Value.ToString();
                                     }
                                 }
                                 if (HighlightIconColorcomboBox9.Text == "无")

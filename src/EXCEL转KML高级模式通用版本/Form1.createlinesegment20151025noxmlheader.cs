@@ -384,7 +384,7 @@ namespace EXCEL转KML高级模式通用版本
                                      linestyletxt += dataGridView1[comboBoxHightligtStyle.SelectedIndex, i].Value.ToString();
                                  }
                              }
-                             if (!checkBox5DMS.Checked)  //采用写表格的样式
+                             if (!checkBox5DMS.Checked && !PTKcheckBox5.Checked && !RTKcheckBox5.Checked)  //采用写表格的样式
                              {
                                  kmldata =  conplacemarkname + creatpointname(i) + condescriptiontxt + description + desctiptionconid
                                      +linestyleurl + conattiduemode+

@@ -371,7 +371,7 @@ namespace EXCEL转KML高级模式通用版本
                                     }
                                     else
                                     {
-                                        NormalLabelScald = NormalLabelScale.Value.ToString();
+                                        NormalLabelScald = dataGridView1[NormalLabelScal, i].Value.ToString().Trim() != "" ? dataGridView1[NormalLabelScal, i].Value.ToString().Trim() : NormalLabelScale.Value.ToString();
                                     }
 
 
@@ -736,7 +736,7 @@ namespace EXCEL转KML高级模式通用版本
                                     }
                                     else
                                     {
-                                        NormalLabelScald = NormalLabelScale.Value.ToString();
+                                        NormalLabelScald = dataGridView1[NormalLabelScal, i].Value.ToString().Trim() != "" ? dataGridView1[NormalLabelScal, i].Value.ToString().Trim() : NormalLabelScale.Value.ToString();
                                     }
 
 
@@ -1185,7 +1185,7 @@ namespace EXCEL转KML高级模式通用版本
                                     }
                                     else
                                     {
-                                        NormalLabelScald = NormalLabelScale.Value.ToString();
+                                        NormalLabelScald = dataGridView1[NormalLabelScal, i].Value.ToString().Trim() != "" ? dataGridView1[NormalLabelScal, i].Value.ToString().Trim() : NormalLabelScale.Value.ToString();
                                     }
 
 

@@ -356,7 +356,7 @@ namespace EXCEL转KML高级模式通用版本
                                 }
                                 else
                                 {
-                                    NormalLabelScald = NormalLabelScale.Value.ToString();
+                                    NormalLabelScald = dataGridView1[NormalLabelScal, row].Value.ToString().Trim() != "" ? dataGridView1[NormalLabelScal, row].Value.ToString().Trim() : NormalLabelScale.Value.ToString();
                                 }
                             }
                             if (HighlightIconColorcomboBox9.Text == "无")
@@ -668,7 +668,7 @@ namespace EXCEL转KML高级模式通用版本
                                 }
                                 else
                                 {
-                                    NormalLabelScald = NormalLabelScale.Value.ToString();
+                                    NormalLabelScald = dataGridView1[NormalLabelScal, row].Value.ToString().Trim() != "" ? dataGridView1[NormalLabelScal, row].Value.ToString().Trim() : NormalLabelScale.Value.ToString();
                                 }
                             }
                             if (HighlightIconColorcomboBox9.Text == "无")

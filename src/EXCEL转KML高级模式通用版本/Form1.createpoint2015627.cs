@@ -279,7 +279,7 @@ namespace EXCEL转KML高级模式通用版本
                                     }
                                     else
                                     {
-                                        NormalLabelScald = NormalLabelScale.Value.ToString();
+                                        NormalLabelScald = dataGridView1[NormalLabelScal, i].Value.ToString().Trim() != "" ? dataGridView1[NormalLabelScal, i].Value.ToString().Trim() : NormalLabelScale.Value.ToString();
                                     }
                                 }
                                 if (HighlightIconColorcomboBox9.Text == "无")
@@ -622,7 +622,7 @@ namespace EXCEL转KML高级模式通用版本
                                 }
                                 else
                                 {
-                                    NormalLabelScald = NormalLabelScale.Value.ToString();
+                                    NormalLabelScald = dataGridView1[NormalLabelScal, i].Value.ToString().Trim() != "" ? dataGridView1[NormalLabelScal, i].Value.ToString().Trim() : NormalLabelScale.Value.ToString();
                                 }
                             }
                             if (HighlightIconColorcomboBox9.Text == "无")

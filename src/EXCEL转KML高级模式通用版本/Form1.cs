@@ -442,7 +442,7 @@ namespace EXCEL转KML高级模式通用版本
                                         }
                                         else
                                         {
-                                            NormalLabelScald = NormalLabelScale.Value.ToString();
+                                            NormalLabelScald = dataGridView1[NormalLabelScal, i3].Value.ToString().Trim() != "" ? dataGridView1[NormalLabelScal, i3].Value.ToString().Trim() : NormalLabelScale.Value.ToString();
                                         }
 
 
@@ -838,7 +838,7 @@ namespace EXCEL转KML高级模式通用版本
                                         }
                                         else
                                         {
-                                            NormalLabelScald = NormalLabelScale.Value.ToString();
+                                            NormalLabelScald = dataGridView1[NormalLabelScal, i3].Value.ToString().Trim() != "" ? dataGridView1[NormalLabelScal, i3].Value.ToString().Trim() : NormalLabelScale.Value.ToString();
                                         }
 
 
@@ -1303,7 +1303,7 @@ namespace EXCEL转KML高级模式通用版本
                                     }
                                     else
                                     {
-                                        NormalLabelScald = NormalLabelScale.Value.ToString();
+                                        NormalLabelScald = dataGridView1[NormalLabelScal, i].Value.ToString().Trim() != "" ? dataGridView1[NormalLabelScal, i].Value.ToString().Trim() : NormalLabelScale.Value.ToString();
                                     }
 
 

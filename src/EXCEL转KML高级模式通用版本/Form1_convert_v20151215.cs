@@ -413,7 +413,7 @@ namespace EXCEL转KML高级模式通用版本
                                     }
                                     else
                                     {
-                                        NormalLabelScald = NormalLabelScale.Value.ToString();
+                                        NormalLabelScald = dataGridView1[NormalLabelScal, i2].Value.ToString().Trim() != "" ? dataGridView1[NormalLabelScal, i2].Value.ToString().Trim() : NormalLabelScale.Value.ToString();
                                     }
 
                                 }
@@ -807,7 +807,7 @@ namespace EXCEL转KML高级模式通用版本
                                     }
                                     else
                                     {
-                                        NormalLabelScald = NormalLabelScale.Value.ToString();
+                                        NormalLabelScald = dataGridView1[NormalLabelScal, i2].Value.ToString().Trim() != "" ? dataGridView1[NormalLabelScal, i2].Value.ToString().Trim() : NormalLabelScale.Value.ToString();
                                     }
 
                                 }
@@ -1051,14 +1051,10 @@ namespace EXCEL转KML高级模式通用版本
                                 //设置描述信息
                                 for (int d1 = 0; d1 < pointdescriptionarray.Count; d1++)
                                 {
-                                    if (Convert.ToInt32(pointdescriptionarray[d1]) != 3)
-                                    {
-                                        description
-                                            = description + "<tr><td>" + dataGridView1.Columns[Convert.ToInt32(pointdescriptionarray[d1])].HeaderCell.Value.ToString() + "</td><td>" + dataGridView1[Convert.ToInt32(pointdescriptionarray[d1]), i2].Value.ToString() + "</td></tr>";
-                                    }
+                                    description
+                                        = description + "<tr><td>" + dataGridView1.Columns[Convert.ToInt32(pointdescriptionarray[d1])].HeaderCell.Value.ToString() + "</td><td>" + dataGridView1[Convert.ToInt32(pointdescriptionarray[d1]), i2].Value.ToString() + "</td></tr>";
                                 }
                                 description = "<table border=\"1\">" + description + "</table>";//结合图片列数据，给description赋值CDATA描述信息
-                                description = description + dataGridView1[3, i2].Value.ToString();
 
 
 
@@ -1314,7 +1310,7 @@ namespace EXCEL转KML高级模式通用版本
                                     }
                                     else
                                     {
-                                        NormalLabelScald = NormalLabelScale.Value.ToString();
+                                        NormalLabelScald = dataGridView1[NormalLabelScal, i2].Value.ToString().Trim() != "" ? dataGridView1[NormalLabelScal, i2].Value.ToString().Trim() : NormalLabelScale.Value.ToString();
                                     }
                                     //正常状态下的标注比例
                                 }
