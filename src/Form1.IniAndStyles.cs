@@ -101,7 +101,6 @@ namespace EXCEL转KML高级模式通用版本改版
 
             foreach (Control ctr in cls.Controls)
             {
-                int flag = 0;
                 if (ctr.HasChildren)
                 {
                     savetoini(ctr, iniFilePath);
@@ -148,7 +147,6 @@ namespace EXCEL转KML高级模式通用版本改版
                             }
                         }
 
-                        flag++;
                     }
                     if (ctr.GetType() == typeof(TextBox))
                     {

@@ -52,8 +52,9 @@ namespace ExcelToKml.Tests
             Ui.Get<CheckedListBox>(form, "IconInnerTextColumns").SetItemChecked(3, true);
             Ui.Call(form, "button16_Click", dir);
             Assert.Equal(new[] { "116.3,39.3,0 117.1,38.1,0" }, Coords(Kml(Path.Combine(dir, "bridage0.kml")), "LineString"));
-            Assert.Equal(new[] { "116.1,39.1,0", "116.2,39.2,0", "116.3,39.3,0" }, Coords(Kml(Path.Combine(dir, "Tower塔位一.kmz")), "Point"));
-            Assert.All(Kml(Path.Combine(dir, "Tower塔位一.kmz")).Descendants(K + "description"), d => Assert.EndsWith("<td>照片</td><td>" + Path.Combine(dir, "塔照片A.jpg") + "</td></tr></table> ", d.Value));
+            var tower = Kml(Path.Combine(dir, "Tower塔位一.kmz"));
+            Assert.Equal(new[] { "116.1,39.1,0", "116.2,39.2,0", "116.3,39.3,0" }, Coords(tower, "Point"));
+            Assert.All(tower.Descendants(K + "description"), d => Assert.EndsWith("<td>照片</td><td>" + Path.Combine(dir, "塔照片A.jpg") + "</td></tr></table> ", d.Value));
             Assert.Equal(new[] { "117.1,38.1,0 117.2,38.2,0" }, Coords(Kml(Path.Combine(dir, "Line线路二线段.kml")), "LineString"));
             string sub = Path.Combine(dir, "Sub子目录", "Branch支线三");
             Assert.Equal("六号塔", Kml(sub + ".kmz").Descendants(K + "Placemark").First().Element(K + "name").Value);

@@ -490,7 +490,6 @@ namespace EXCEL转KML高级模式通用版本 {
             ini.IniWriteValue("datacolumncount", "count", this.LongitudeColumncomboBox1.Items.Count.ToString());
             foreach (System.Windows.Forms.Control item in cls.Controls)
             {
-                int x = 0;
                 if (item.HasChildren)
                 {
                     savetoini(item, iniFilePath);
@@ -530,7 +529,6 @@ namespace EXCEL转KML高级模式通用版本 {
 
 
 
-                        x++;
                     }
 
                     if (item.GetType() == typeof(System.Windows.Forms.TextBox))
